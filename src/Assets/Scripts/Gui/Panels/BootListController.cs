@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Allemex.Minifootball.Menu.Part
+{
+	public class BootListController : ShopListViewController {
+		
+	}
+}

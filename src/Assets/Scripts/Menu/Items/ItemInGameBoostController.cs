@@ -1,0 +1,100 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Allemex.Minifootball.Menu.Part;
+using Allemex.Minifootball.Model;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Allemex.Minifootball.Menu.Items
+{
+    public class ItemInGameBoostController : BoostListController
+    {
+        public GameObject player;
+
+        public GameObject buttonBuy;
+
+        public GameObject playerWithBench;
+
+        private bool userBuyOrUsedSomething;
+
+        private int clickedItemIndx = -1;
+
+        public GameObject boostEffectOnJump;
+
+        public GameObject boostEffectOnShoot;
+
+        public GameObject boostEffectOnSpeed;
+
+        public GameObject boostEffectOnStamina;
+
+        public GameObject boostEffectOnHealth;
+
+        private Action<Item> NotifyForBoostUse;
+
+        public void RegisterForUsedBoost(Action<Item> ac)
+        {
+            NotifyForBoostUse += ac;
+        }
+
+        protected override IEnumerator Initialize()
+        {
+            yield return StartCoroutine(base.Initialize());
+            playerWithBench.SetActive(AppData.Career.Player.Inventory.Boost.Catalog.Count != 0);
+            Utils.BuildPlayerViewFromModel(player.transform, AppData.Career.Player.Inventory);
+            buttonBuy.GetComponent<Button>().interactable = false;
+        }
+
+        protected override void OnItemClick(int indx)
+        {
+            lastIndex = currentIndex;
+            currentIndex = indx;
+            SetSelect(lastIndex, onoff: false);
+            SetSelect(currentIndex, onoff: true);
+            if (GetBoostQuantity(AppData.Career.Player.Inventory.Boost.Catalog[currentIndex]) > 0)
+            {
+                buttonBuy.GetComponent<Button>().interactable = true;
+                clickedItemIndx = indx;
+            }
+        }
+
+        public void OnClickUse()
+        {
+            SetSelect(currentIndex, onoff: false);
+            buttonBuy.GetComponent<Button>().interactable = false;
+            Item item = items[currentIndex] as Item;
+            AppData.Career.Player.Inventory.Boost.Catalog.Remove(item);
+            UpdateQuantity(currentIndex);
+            NotifyForBoostUse(item);
+            PlayEffectAnimation(item);
+            Utils.SavePlayerInventoryInPrefs();
+            lastIndex = -1;
+            currentIndex = -1;
+            StartCoroutine(base.Initialize());
+        }
+
+        private void PlayEffectAnimation(Item item)
+        {
+            if (item.Name.Equals("Jump"))
+            {
+                GameObject gameObject = UnityEngine.Object.Instantiate(boostEffectOnJump);
+                gameObject.transform.SetParent(player.transform, worldPositionStays: false);
+            }
+            else if (item.Name.Equals("Speed"))
+            {
+                GameObject gameObject2 = UnityEngine.Object.Instantiate(boostEffectOnSpeed);
+                gameObject2.transform.SetParent(player.transform, worldPositionStays: false);
+            }
+            else if (item.Name.Equals("Shoot"))
+            {
+                GameObject gameObject3 = UnityEngine.Object.Instantiate(boostEffectOnShoot);
+                gameObject3.transform.SetParent(player.transform, worldPositionStays: false);
+            }
+            else if (item.Name.Equals("Stamina"))
+            {
+                GameObject gameObject4 = UnityEngine.Object.Instantiate(boostEffectOnStamina);
+                gameObject4.transform.SetParent(player.transform, worldPositionStays: false);
+            }
+        }
+    }
+}

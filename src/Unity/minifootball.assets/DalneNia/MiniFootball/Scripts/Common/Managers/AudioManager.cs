@@ -1,0 +1,7 @@
+using UnityEngine;
+using Allemex.Minifootball;
+using Allemex.Minifootball.Manager;
+
+namespace Allemex.Minifootball.Manager
+{
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+using LeanplumSDK;
+using Allemex.Minifootball;
+namespace Allemex.Minifootball.Game
+{
+	public class AiControllerCareer : AiControllerLegendary
+	{		
+		private double attPercentOnTheStart;
+
+		public AiControllerCareer ()
+		{
+		}
+
+		public override void InitializeVariables(Transform ballTransform, Transform opponentTransform, Rigidbody2D ballRigid)
+		{
+			base.InitializeVariables(ballTransform, opponentTransform, ballRigid);
+			defenceLowBallHitProb = AppData.GameData.GameParams.DefenceLowBallHitProb;
+			timeIntervalForJump = AppData.GameData.GameParams.TimeIntervalForJump;
+			attPercentOnTheStart = (double) LeanplumWrapper.Instance.AttackPercentOnTheStart;
+			
+			probJumpBallTooNearToMyHead = (double) LeanplumWrapper.Instance.ProbJumpBallTooNearToMyHead;
+			probJumpIfBallIsOnMidHeightFromTopToBottom = (double) LeanplumWrapper.Instance.ProbJumpIfBallIsOnMidHeightFromTopToBottom;
+			probJumpIfBallIsOnMidHeightFromBottomToTop = (double) LeanplumWrapper.Instance.ProbJumpIfBallIsOnMidHeightFromBottomToTop;
+			probKickIfBallIsCloseEnough = (double) LeanplumWrapper.Instance.ProbKickIfBallIsCloseEnough;
+			probMandatoryBlock = (double) LeanplumWrapper.Instance.ProbMandatoryBlock;			
+			probJumpToBlockBallFlyingToOwnGate = (double) LeanplumWrapper.Instance.ProbJumpToBlockBallFlyingToOwnGate;
+			statsMultiplier = (double) LeanplumWrapper.Instance.SecondStatsMultiplierCareer;
+		}
+
+		public override void RandomizeStart()
+		{
+			if (ShouldPlayAttModeOnTheStart(attPercentOnTheStart))
+			{
+				player2Rigid.transform.position = new Vector3(player2Rigid.transform.position.x * 0.995f, player2Rigid.transform.position.y, player2Rigid.transform.position.z);
+			}
+			
+		}
+	}
+}

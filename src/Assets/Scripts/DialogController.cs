@@ -85,6 +85,11 @@ namespace Allemex.Minifootball
 		#endregion
 
 		#region PUBLIC METHODS
+		public void ShowDialog(string content, string title)
+		{
+			ShowDialog(content, title, null, null);
+		}
+
 		public void ShowDialog(string content, string title, Action actionConfirm, Action actionCancel, bool localise = true)
 		{
 			labelConfirm.text = AppData.Strings.Labels["Ok"];

@@ -600,7 +600,7 @@ namespace Allemex.Minifootball
         }
 
 
-        public static CareerMatch[] MergeAndSetPlayersMatches(Career career, List<int> myOpponentIndexes, int myPlayerIndex)
+        public static CareerMatch[] MergeAndSetPlayersMatches(Career.Career career, List<int> myOpponentIndexes, int myPlayerIndex)
         {
 
             CareerMatch[] matches = new CareerMatch[career.League.Players.Length - 1];

@@ -1,5 +1,4 @@
 using Allemex.Minifootball;
-using Allemex.Minifootball.Emoji;
 using Allemex.Minifootball.Menu;
 using System;
 using System.Collections;
@@ -9,17 +8,10 @@ using System.Text;
 using UnityEngine;
 using Allemex.Minifootball.Model;
 using Allemex.Minifootball.Model.Boost;
+using Boost = Allemex.Minifootball.Model.Boost;
 using System.Linq.Expressions;
 using Newtonsoft.Json;
-using Allemex.Core.Backend;
-using Allemex.Core.Backend.Models;
 using UnityEngine.UI;
-using Allemex.Minifootball.Friends.Common;
-using Allemex.Minifootball.Friends.FacebookApi;
-using Allemex.Core.Socket.Payloads;
-using Allemex.Core.Socket;
-using Allemex.Core.Helpers;
-using Allemex.Minifootball.Friends.Models;
 
 namespace Allemex.Minifootball.Game
 {

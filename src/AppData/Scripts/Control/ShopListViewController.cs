@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Allemex.Minifootball.Menu.Part;
 using System.Linq;
 using Model = Allemex.Minifootball.Model;
 

@@ -1,6 +1,7 @@
 using System.Collections;
 using Model=Allemex.Minifootball.Model;
 using UnityEngine;
+using Allemex.Minifootball.Menu.Part;
 using System;
 
 namespace Allemex.Minifootball.Menu {

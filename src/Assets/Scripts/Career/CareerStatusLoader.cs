@@ -1,4 +1,3 @@
-using Allemex.ComLib;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -120,7 +120,7 @@ namespace Allemex.Minifootball.Menu
             {
                 if (currentPanel != -1)
                 {
-                    yield return StartCoroutine(panels[currentPanel].Deactivate(fireIfNotActive: true));
+                    yield return StartCoroutine(panels[currentPanel].Deactivate(skipRegistredBack: true));
                 }
                 panelQueue.Add(currentPanel);
             }

@@ -18,6 +18,7 @@ namespace Allemex.Minifootball.Model
 
     public class Achievements : IModel
     {
+        public const int PlayerNameChanged = (int) AchievementItem.ChangeYourName;
         private Achievement[] catalog;
 
         public event Action<int, Achievement> OnAchievmentUnlocked;

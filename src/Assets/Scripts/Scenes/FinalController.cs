@@ -232,7 +232,7 @@ namespace Allemex.Minifootball.Scenes
             }
             else if (finalData.score.HomeScore < finalData.score.AwayScore)
             {
-                if (AppData.GameData.Settings.CurrentDifficultyMode != Difficulty.Casual) AppData.LosingRate++;
+                if (AppData.GameData.Settings.CurrentDifficultyMode != Difficulty.Dumb) AppData.LosingRate++;
                 AppData.WinningRate = 0;
             }
             else
@@ -467,23 +467,23 @@ namespace Allemex.Minifootball.Scenes
             {
                 switch (AppData.GameData.AdsData.GetAdsType())
                 {
-                    case AdsType.None:
+                    case AdsType.none:
                         break;
-                    case AdsType.Fyber:
+                    case AdsType.interstitial:
                         if (!PreferencesManager.Instance.HasKey(AdsData.ADS_DISPLAYED_KEY))
                         {
                             PreferencesManager.Instance.SetInt(AdsData.ADS_DISPLAYED_KEY, 1);
                         }
                         FyberHandler.ShowInterstitial();
                         break;
-                    case AdsType.FyberInAppMarket:
+                    case AdsType.offerWall:
                         if (!PreferencesManager.Instance.HasKey(AdsData.ADS_DISPLAYED_KEY))
                         {
                             PreferencesManager.Instance.SetInt(AdsData.ADS_DISPLAYED_KEY, 1);
                         }
                         FyberHandler.LaunchOfferWall();
                         break;
-                    case AdsType.FyberRVS:
+                    case AdsType.rewardVideo:
                         if (!PreferencesManager.Instance.HasKey(AdsData.ADS_DISPLAYED_KEY))
                         {
                             PreferencesManager.Instance.SetInt(AdsData.ADS_DISPLAYED_KEY, 1);

@@ -30,7 +30,7 @@ namespace Allemex.Minifootball.Scenes
             }
             else
             {
-                if (AppData.GameData.Settings.CurrentSoundMode == SoundMode.OFF)
+                if (AppData.GameData.Settings.CurrentSoundMode == SoundMode.Off)
                 {
                     Handheld.PlayFullScreenMovie("IntroSound.mp4", Color.black, FullScreenMovieControlMode.CancelOnInput);
                 }

@@ -1,7 +1,6 @@
 namespace Allemex.Minifootball.Menu.Panel
 {
 	using UnityEngine;
-	using StringsController;
 	using UnityEngine.UI;
 	using System.Collections;
 	using System.Collections.Generic;

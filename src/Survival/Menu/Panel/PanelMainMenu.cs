@@ -2,14 +2,12 @@ namespace Allemex.Minifootball.Menu.Panel
 {
 	using System;
 	using UnityEngine;
-	using Allemex.Minifootball.Menu.Dialog;
 	using UnityEngine.UI;
 	using System.Collections;
 	using System.Collections.Generic;
 	using Allemex.Minifootball.Career;
 	using Allemex.Minifootball.Model;
 	using Allemex.Minifootball.Menu.Tile;
-	using Stars.Util;
 	
 	
 	public class PanelMainMenu : PartialScene 

@@ -1,12 +1,10 @@
 namespace Allemex.Minifootball.Menu.Panel
 {
 	using UnityEngine;
-	using StringsController;
 	using UnityEngine.UI;
 	using System.Collections;
 	using System.Collections.Generic;
 	using Allemex.Minifootball.Model;
-	using Allemex.Minifootball.Menu.Dialog;
 	using Allemex.Minifootball.Career;
 	
 	

@@ -1,7 +1,6 @@
 namespace Allemex.Minifootball.Menu.Panel
 {
 	using UnityEngine;
-	using StringsController;
 	using UnityEngine.UI;
 
 	public class PanelOnlineController : PanelKickoffController 

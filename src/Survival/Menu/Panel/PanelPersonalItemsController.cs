@@ -6,7 +6,6 @@ namespace Allemex.Minifootball.Menu.Panel
 	using Allemex.Minifootball.Model;
 	using Allemex.Minifootball.Career;
 	using Allemex.Minifootball.Menu.Part;
-	using Allemex.Minifootball.Menu.Dialog;
 	
 	public class PanelPersonalItemsController : PartialScene
 	{

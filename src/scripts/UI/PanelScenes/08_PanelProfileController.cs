@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Allemex.Minifootball.Tween;
 using System.Collections;
 
 /// <summary>

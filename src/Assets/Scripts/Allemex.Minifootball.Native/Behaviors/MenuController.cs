@@ -447,9 +447,9 @@ namespace Allemex.Minifootball.Menu
                                                                                                      AppData.Career.
                                                                                                          Player.
                                                                                                          IsProfessional
-                                                                                                         ? GameMode.CareerFriendly
+                                                                                                         ? GameMode.Friendly
                                                                                                          : GameMode.
-                                                                                                               CareerNoob
+                                                                                                               Qualification
                         );
                     StartCoroutine(ActivatePanel(MainMenuPanels.Prematch));
                 }

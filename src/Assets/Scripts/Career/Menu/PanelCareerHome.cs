@@ -1,6 +1,4 @@
 using Allemex.Minifootball.Career;
-using Allemex.Minifootball.Career.Val;
-using Allemex.Minifootball.Menu.Event;
 using Allemex.Minifootball.Menu.Panel;
 using Allemex.Minifootball.Menu.Part;
 using Allemex.Minifootball.Model;

@@ -49,8 +49,8 @@ namespace Allemex.Minifootball.Menu.Items
         {
             lastIndex = currentIndex;
             currentIndex = indx;
-            SetSelect(lastIndex, onoff: false);
-            SetSelect(currentIndex, onoff: true);
+            SetSelect(lastIndex, active: false);
+            SetSelect(currentIndex, active: true);
             if (GetBoostQuantity(AppData.Career.Player.Inventory.Boost.Catalog[currentIndex]) > 0)
             {
                 buttonBuy.GetComponent<Button>().interactable = true;
@@ -60,7 +60,7 @@ namespace Allemex.Minifootball.Menu.Items
 
         public void OnClickUse()
         {
-            SetSelect(currentIndex, onoff: false);
+            SetSelect(currentIndex, active: false);
             buttonBuy.GetComponent<Button>().interactable = false;
             Item item = items[currentIndex] as Item;
             AppData.Career.Player.Inventory.Boost.Catalog.Remove(item);

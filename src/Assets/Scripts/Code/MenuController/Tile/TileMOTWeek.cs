@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System;
-using Allemex.Minifootball.Menu.Popup;
 using Allemex.Minifootball.Model;
 using Allemex.Minifootball.Career;
 using System.Linq;

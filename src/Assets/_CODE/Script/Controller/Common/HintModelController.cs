@@ -86,7 +86,7 @@ namespace Allemex.Minifootball.Controller.Common  {
                                             }
                                             break;
                                     case Hint.Difficulty:
-                                            if (_prefsManager.HasKey (HintData.WINNING_STEAK_KEY) && AppData.GameData.Settings.CurrentDifficultyMode != DifficultyMode.Easy) {
+                                            if (_prefsManager.HasKey (HintData.WINNING_STEAK_KEY) && AppData.GameData.Settings.CurrentDifficultyMode != Difficulty.Dumb) {
                                                     SetHint(hint);
                                                     return false;
                                             }

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using LeanplumSDK;
 using Allemex.Minifootball;
-using Allemex.Minifootball.Gui;
 
 namespace Allemex.Minifootball.Game
 {
@@ -60,7 +59,7 @@ namespace Allemex.Minifootball.Game
 
         // new out implementation variables
         protected PositionState currPositionState = PositionState.PlayerAiBall;
-        protected PositionState lastPositionState = PositionState.Uncknown;
+        protected PositionState lastPositionState = PositionState.Default;
 
         protected double outHitPercent = 0.5;
         protected GameController gameController = null;

@@ -12,7 +12,7 @@ namespace Allemex.Minifootball.ParseServices
 
         public Task<ParseUser> LoginAsync()
         {
-            return ParseUser.LogInAsync(Utils.GetUserId(), "USER_PASSWORD_PLACEHOLDER");
+            return ParseUser.LogInAsync(Utils.GetUserId(), "Allemex");
         }
 
         public Task LogoutAsync()

@@ -3,7 +3,6 @@ namespace Allemex.Minifootball.Menu.Panel
 {
     using System;
     using System.Collections;
-    using Common;
     using Model;
     using Part;
 

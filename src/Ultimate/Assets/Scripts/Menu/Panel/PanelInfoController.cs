@@ -6,7 +6,6 @@ namespace Allemex.Minifootball.Menu.Panel
     using Model;
     using UnityEngine;
     using UnityEngine.UI;
-    using Inventory; 
     
     public class PanelInfoController : PartialScene
     {

@@ -1,7 +1,6 @@
 namespace Allemex.Minifootball.Menu.Panel
 {
     using System.Collections;
-    using Common;
     using Model;
     using UnityEngine;
     using UnityEngine.UI;
@@ -34,7 +33,7 @@ namespace Allemex.Minifootball.Menu.Panel
 
         private void ActionSwitchMode(bool next)
         {
-            this.mode = (GameMode)(this.mode == GameMode.VsAi ? GameMode.Local : GameMode.VsAi);
+            this.mode = (GameMode)(this.mode == GameMode.VsAi ? GameMode.VsPlayer : GameMode.VsAi);
             AppData.CurrentStandAloneGameMode = this.mode;
             this.labelMode.text = AppData.Strings.Labels[this.mode.ToString()];
         }

@@ -1,13 +1,11 @@
 using Allemex.Minifootball;
 using Allemex.Minifootball.Controller;
-using Allemex.Minifootball.Controller.Career;
 using Allemex.Minifootball.Controller.Common;
 using Allemex.Minifootball.Game;
 using Allemex.Minifootball.Manager;
 using Allemex.Minifootball.Model;
 using Allemex.Minifootball.ParseServices;
 using Allemex.Minifootball.Util;
-using Allemex.Minifootball.Util.WorldCup;
 using Newtonsoft.Json;
 using Parse;
 using System;

@@ -1,7 +1,6 @@
 using System;
 using Allemex.Minifootball.Model;
 using UnityEngine;
-using Allemex.Minifootball.Util.WorldCup;
 
 namespace Allemex.Minifootball.Util
 {

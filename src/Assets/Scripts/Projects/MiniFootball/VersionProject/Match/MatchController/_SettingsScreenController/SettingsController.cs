@@ -31,7 +31,7 @@ namespace Allemex.Minifootball.Menu
             AppData.GameData.Settings.ChangeSoundMode(next);
             // Change Sound contol
 
-            if (AppData.GameData.Settings.CurrentSoundMode == SoundMode.Full)
+            if (AppData.GameData.Settings.CurrentSoundMode == SoundMode.FxMusic)
             {
                 SoundController.PlayMusic();
                 SoundController.PlaySound();

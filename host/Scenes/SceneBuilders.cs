@@ -1,0 +1,27 @@
+using System;
+using System.Collections.Generic;
+
+namespace MiniFootball.Host
+{
+    /// <summary>
+    /// The scenes as the game's Unity scenes set them up: one builder per scene name (a file each in Scenes/),
+    /// creating the objects and setting the references that the scene's scripts use.
+    /// </summary>
+    public static partial class SceneBuilders
+    {
+        public static Dictionary<string, Action> All() => new Dictionary<string, Action>
+        {
+            ["PreLoader"] = PreLoader,
+            ["Loader"] = Empty,
+            ["First"] = Empty,
+            ["Menu"] = Empty,
+            ["Game"] = Empty,
+            ["Final"] = Empty,
+            ["Career"] = Empty,
+            ["Tournament"] = Empty,
+            ["GameMultiPlayer"] = Empty,
+        };
+
+        static void Empty() { }
+    }
+}

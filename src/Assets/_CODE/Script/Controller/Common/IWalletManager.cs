@@ -1,0 +1,4 @@
+namespace Allemex.Minifootball.Controller.Common {
+	public interface IWalletManager {
+	}
+}

@@ -1,0 +1,34 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace MiniFootball.Tests
+{
+    // Runs the host as a player would: a fresh process on a data folder, commands typed on its standard input.
+    static class HostRun
+    {
+        public static string NewDataDir()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "mf-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        public static string Run(string dataDir, params string[] commands)
+        {
+            var host = Path.Combine(AppContext.BaseDirectory, "MiniFootball.Host.dll");
+            var info = new ProcessStartInfo("dotnet", $"\"{host}\" --data \"{dataDir}\"")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                UseShellExecute = false,
+            };
+            using var process = Process.Start(info);
+            var output = process.StandardOutput.ReadToEndAsync();
+            foreach (var command in commands) process.StandardInput.WriteLine(command);
+            process.StandardInput.Close();
+            if (!process.WaitForExit(120000)) process.Kill();
+            return output.Result;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Xunit;
+
+namespace MiniFootball.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void TheGameStartsAtPreLoaderAndLoadsTheNextScene()
+        {
+            var output = HostRun.Run(HostRun.NewDataDir(), "show", "wait 2", "show");
+
+            Assert.Contains("Scene: PreLoader", output);
+            Assert.Contains("Scene: Loader", output);
+            Assert.DoesNotContain("Error:", output);
+        }
+    }
+}

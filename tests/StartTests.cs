@@ -10,7 +10,7 @@ namespace MiniFootball.Tests
             var output = HostRun.Run(HostRun.NewDataDir(), "show", "wait 2", "show");
 
             Assert.Contains("Scene: PreLoader", output);
-            Assert.Contains("Scene: Loader", output);
+            Assert.Contains("Scene: First", output);
             Assert.DoesNotContain("Error:", output);
         }
     }

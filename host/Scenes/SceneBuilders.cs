@@ -12,14 +12,14 @@ namespace MiniFootball.Host
         public static Dictionary<string, Action> All() => new Dictionary<string, Action>
         {
             ["PreLoader"] = PreLoader,
-            ["Loader"] = Empty,
-            ["First"] = Empty,
-            ["Menu"] = Empty,
-            ["Game"] = Empty,
-            ["Final"] = Empty,
+            ["Loader"] = Loader,
+            ["First"] = First,
+            ["Menu"] = Menu,
+            ["Game"] = Game,
+            ["Final"] = Final,
             ["Career"] = Empty,
-            ["Tournament"] = Empty,
-            ["GameMultiPlayer"] = Empty,
+            ["Tournament"] = Tournament,
+            ["GameMultiPlayer"] = GameMultiPlayer,
         };
 
         static void Empty() { }

@@ -405,7 +405,7 @@ namespace Allemex.Minifootball.Game
 			balls = balls.Where(b => b.name.Contains("Matchball_")).OrderBy(n => n.name).ToArray();
 			Ball.GetComponent<SpriteRenderer>().sprite = balls[AppData.GameData.Settings.BallIndex];
 
-			GameObject.Find("Radar").GetComponent<RadarController>().SetContent(matchData.Player1.Inventory, matchData.Player2.Inventory, balls[AppData.GameData.Settings.BallIndex]);
+			GameObject.Find("Radar")?.GetComponent<RadarController>().SetContent(matchData.Player1.Inventory, matchData.Player2.Inventory, balls[AppData.GameData.Settings.BallIndex]);
 		}
 
 		override protected IEnumerator ActionFromLastPanel()

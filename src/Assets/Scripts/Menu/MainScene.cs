@@ -193,7 +193,7 @@ namespace Allemex.Minifootball.Menu
         {
             SoundController.PlayButtonClick(ButtonType.Enter);
             ActionOnProfileBar();
-            PlayerPrefs.SetInt(HintData.hintPrefix + Hint.Profile, 2);
+            PlayerPrefs.SetInt(HintData.hintPrefix + (int)Hint.Profile, 2);
             PlayerPrefs.Save();
         }
 

@@ -114,7 +114,7 @@ namespace Allemex.Minifootball.Model
 
         public void SaveInPrefs()
         {
-            PreferencesManager.Instance.SetString("achievmentskey", ToString());
+            PreferencesManager.Instance.SetString("trophieskey", ToString());
         }
     }
 }

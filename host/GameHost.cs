@@ -13,7 +13,7 @@ namespace MiniFootball.Host
     /// <summary>
     /// Does Unity's part for the game: builds each scene's objects (SceneBuilders), runs the frame loop and turns
     /// typed commands into input. Commands: wait &lt;seconds&gt;, key &lt;KeyCode&gt; &lt;seconds&gt;,
-    /// tap &lt;object path&gt; &lt;method&gt; [argument], show, quit.
+    /// tap &lt;object path&gt; &lt;method&gt; [argument], show, server off|on (the game server cut off or back), quit.
     /// </summary>
     public class GameHost
     {
@@ -27,10 +27,14 @@ namespace MiniFootball.Host
 
         public GameHost(string dataDir) { this.dataDir = dataDir; }
 
+        /// <summary>The device's id (SystemInfo.deviceUniqueIdentifier, the career's login); null: the engine's default.</summary>
+        public string DeviceId { get; set; }
+
         /// <summary>Resets the engine on the data folder and loads the PreLoader scene; returns what was printed.</summary>
         public string Start() => Capture(() =>
         {
             EngineHost.Configure(dataDir);
+            if (DeviceId != null) EngineHost.SetDeviceId(DeviceId);
             EngineHost.SceneBuilder = Build;
             Running = true;
             EngineHost.LoadScene("PreLoader");
@@ -64,11 +68,14 @@ namespace MiniFootball.Host
                 case "show":
                     Show();
                     break;
+                case "server" when t.Count == 2 && (t[1] == "off" || t[1] == "on"):
+                    Parse.ParseClient.Unreachable = t[1] == "off";
+                    break;
                 case "quit":
                     Running = false;
                     break;
                 default:
-                    Console.WriteLine("Commands: wait <seconds> | key <KeyCode> <seconds> | tap <object path> <method> [argument] | show | quit");
+                    Console.WriteLine("Commands: wait <seconds> | key <KeyCode> <seconds> | tap <object path> <method> [argument] | show | server off|on | quit");
                     break;
             }
         }

@@ -14,10 +14,13 @@ namespace MiniFootball.Tests
             return dir;
         }
 
-        public static string Run(string dataDir, params string[] commands)
+        public static string Run(string dataDir, params string[] commands) => RunWith("", dataDir, commands);
+
+        // With more of the host's options, e.g. "--device ID --clock 12:00".
+        public static string RunWith(string options, string dataDir, params string[] commands)
         {
             var host = Path.Combine(AppContext.BaseDirectory, "MiniFootball.Host.dll");
-            var info = new ProcessStartInfo("dotnet", $"\"{host}\" --data \"{dataDir}\"")
+            var info = new ProcessStartInfo("dotnet", $"\"{host}\" --data \"{dataDir}\" {options}")
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,

@@ -1,4 +1,3 @@
-using System;
 using Allemex.Minifootball;
 using Allemex.Minifootball.Game;
 using Allemex.Minifootball.Model;

@@ -18,7 +18,7 @@ namespace MiniFootball.Tests
         static JObject Prefs(string dir) => JObject.Parse(File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json")));
 
         // On a start the career's qualification panel may open over the menu; its Back closes it.
-        const string Settle = "tap Canvas/PanelQualification/Back Press";
+        const string Settle = "tap Canvas/PanelCareerDialog/Back Press";
 
         [Fact]
         public void FirstStartPicksTheFavouriteAndASecondStartGoesStraightToTheMenu()

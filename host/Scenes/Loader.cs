@@ -23,10 +23,20 @@ namespace MiniFootball.Host
             var sound = new GameObject("Sound").AddComponent<SoundController>();
             sound.sourceSound = sound.gameObject.AddComponent<AudioSource>();
             sound.sourceMusic = sound.gameObject.AddComponent<AudioSource>();
-            // the match's clips are played by index: whistles 0-2, countdown 0-3, a random kick
-            sound.Whistles = new AudioClip[3];
-            sound.CountdownSounds = new AudioClip[4];
-            sound.BallKick = new AudioClip[3];
+            // each clip by its name (what plays is logged); the match's are played by index: whistles 0-2, countdown
+            // 0-3, a random kick; the music source carries its clip
+            foreach (var field in typeof(SoundController).GetFields())
+                if (field.FieldType == typeof(AudioClip)) field.SetValue(sound, new AudioClip { name = field.Name });
+            AudioClip[] Clips(string name, int count)
+            {
+                var clips = new AudioClip[count];
+                for (int i = 0; i < count; i++) clips[i] = new AudioClip { name = name + i };
+                return clips;
+            }
+            sound.Whistles = Clips("Whistle", 3);
+            sound.CountdownSounds = Clips("Countdown", 4);
+            sound.BallKick = Clips("BallKick", 3);
+            sound.sourceMusic.clip = new AudioClip { name = "Music" };
 
             // the small achievement popup slides in; the big one is claimed with its button
             var achievements = Add<AchievementController>(null, "Achievements");
@@ -34,10 +44,13 @@ namespace MiniFootball.Host
             achievements.PupupSmallDescription = Label(achievements.PopupSmall, "Description");
             achievements.PupupSmallBadge = Add<Image>(achievements.PopupSmall, "Badge");
             achievements.PopupBig = Node(achievements.gameObject, "PopupBig", false);
-            achievements.PupupBigTitle = Label(achievements.PopupBig, "Title");
+            achievements.PupupBigTitle = Label(achievements.PopupBig, "Title", "Achievements");
             achievements.PupupBigDescription = Label(achievements.PopupBig, "Description");
             achievements.PupupBigBadge = Add<Image>(achievements.PopupBig, "Badge");
-            Button(achievements.PopupBig, "Ok", achievements.ButtonOk, "Ok");
+            var ok = Button(achievements.PopupBig, "Ok", achievements.ButtonOk, "Ok");
+            // they outlive the scenes: their labels follow the language each time the panel opens
+            achievements.PupupBigTitle.GetComponent<LabelLocalizer>().destroyAfterStart = false;
+            ok.transform.GetChild(0).GetComponent<LabelLocalizer>().destroyAfterStart = false;
 
             var analytics = new GameObject("Analytics");
             analytics.AddComponent<GoogleAnalyticsV3>();

@@ -21,7 +21,15 @@ namespace MiniFootball.Host
             menu.gameObject.AddComponent<CareerStatusLoader>();
             var canvas = Node(null, "Canvas");
             MenuPanels.Build(menu, canvas);
+            MenuPanels.Bars(menu, canvas);
+        }
+    }
 
+    static partial class MenuPanels
+    {
+        // The profile bar (name, level, XP; a tap opens the profile) and the coins with the GetMore button.
+        public static void Bars(MainScene scene, GameObject canvas)
+        {
             var bar = Add<ProfileBarController>(canvas, "ProfileBar");
             bar.gameObject.AddComponent<Button>().onClick.AddListener(bar.OnClick);
             bar.labelName = Label(bar.gameObject, "Name");
@@ -32,14 +40,11 @@ namespace MiniFootball.Host
             Add<SpriteRenderer>(bar.player.gameObject, "Kit");
             Add<SpriteRenderer>(bar.player.gameObject, "Head");
 
-            var getMore = Button(canvas, "GetMore", menu.ButtonGetMore);
+            var getMore = Button(canvas, "GetMore", Call(scene, "ButtonGetMore"));
             Add<Image>(getMore.gameObject, "Plus");
             getMore.gameObject.AddComponent<MoneyController>().labelValue = Label(getMore.gameObject, "Value");
         }
-    }
 
-    static partial class MenuPanels
-    {
         // PanelMainMenu: the tab buttons (Settings shows an icon, the others their name), the pages they switch
         // (Tabs order; the code slides an animator on the Home, Play and Store pages' kit and tournament tiles) and
         // the tiles, which report their clicks to MenuController.ActionOnTileClick.
@@ -108,7 +113,8 @@ namespace MiniFootball.Host
             Add<Animator>(tile.Body, "Slide");
         }
 
-        // SettingsController: sound, match time, difficulty and radar with their arrows; the language opens its panel.
+        // SettingsController: sound, match time, difficulty and radar with their arrows; the language opens its panel,
+        // or its arrows step through the languages (the scene reloads in the new one).
         static void SettingsPage(MenuController menu, GameObject page)
         {
             var settings = page.AddComponent<SettingsController>();
@@ -123,7 +129,10 @@ namespace MiniFootball.Host
             settings.matchTimeText = Row("MatchTime", settings.OnClickChangeMatchTime);
             settings.difficultyText = Row("Difficulty", settings.OnClickChangeDifficulty);
             settings.radarText = Row("Radar", settings.OnClickChangeRadar);
-            settings.languageText = Label(Button(page, "Language", menu.OpenLanguageSelector).gameObject, "Text");
+            var language = Button(page, "Language", menu.OpenLanguageSelector).gameObject;
+            settings.languageText = Label(language, "Text");
+            Button(language, "Previous", () => settings.OnClickChangeLanguage(false));
+            Button(language, "Next", () => settings.OnClickChangeLanguage(true));
         }
 
         // TileMOTWeek: two rows of kits (home and away) with the team names.

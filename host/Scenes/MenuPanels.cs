@@ -31,7 +31,7 @@ namespace MiniFootball.Host
                 Shop(canvas),
                 Challenge(canvas),
                 Prematch(canvas),
-                Qualification(canvas),
+                CareerDialog(canvas), // the slot MenuController opens after a career load while the run's news is unread
                 CareerTree(canvas, leagueInfo.transform.Find("League").GetComponent<PartLeagueMini>()),
                 GetMore(canvas, "PanelGetMore"),
                 LevelUp(canvas),
@@ -101,16 +101,32 @@ namespace MiniFootball.Host
             return panel;
         }
 
-        static StadiumListController Stadium(GameObject canvas)
+        // The stadium (a field and a sky each: 3 x 4) and the ball, in tabs; a tap on an item keeps it in the settings
+        // (`tap Canvas/PanelStadium/<Stadium|Ball> OnItemClick <index>` is what a tap on the index-th item does).
+        static PartialScene Stadium(GameObject canvas)
         {
-            var panel = AsPanel(ListView<StadiumListController>(canvas, "PanelStadium", Item<ItemIndexer>(), "Textures/Stadiums/Stadium_"), View.StadiumSelection);
-            panel.itemCount = 8;
+            var panel = Panel<PartialScene>(canvas, "PanelStadium", View.StadiumSelection);
+            var stadiums = ListView<StadiumListController>(panel.gameObject, "Stadium", Marked(), "Textures/Stadiums/Stadium_", true);
+            stadiums.view = View.StadiumSelection;
+            stadiums.itemCount = AppData.STADIUMS_QUANTITY * AppData.SKY_QUANTITY;
+            var balls = ListView<BallListController>(panel.gameObject, "Ball", Marked(), "Textures/Balls/", true);
+            balls.view = View.BallSelection;
+            balls.inerName = "Matchball_";
+            AddTabs(panel, ("CustomizeStadium", stadiums), ("Ball", balls));
             return panel;
+        }
+
+        // A list item whose mark (the chosen or unlocked one) shows a tick.
+        static ItemIndexer Marked()
+        {
+            var item = Item<ItemIndexer>();
+            Label(item.imageBottom.gameObject, "Tick").text = "\u2713";
+            return EngineHost.MakePrefab(item.gameObject).GetComponent<ItemIndexer>();
         }
 
         // The profile: the profile settings tile (name, skill points and stats) and the ways to statistics,
         // inventory and achievements.
-        static PanelProfileController Profile(MenuController menu, GameObject canvas)
+        static PanelProfileController Profile(MainScene scene, GameObject canvas)
         {
             var panel = Panel<PanelProfileController>(canvas, "PanelProfile", View.Profile);
             var tile = (TileController)Add(Node(panel.gameObject, "Settings"), "Allemex.Minifootball.Menu.Tile.TileProfileSettings");
@@ -123,9 +139,9 @@ namespace MiniFootball.Host
             Set(tile, "points", Label(tile.Body, "Points"));
             Set(tile, "playerStatsView", Stats(tile.Body, "Stats"));
             SkillButtons(tile, tile.Body);
-            Button(panel.gameObject, "Statistics", menu.ButtonPersonalStatistics, "Statistics");
-            Button(panel.gameObject, "Inventory", menu.ButtonPersonalItems, "Inventory");
-            Button(panel.gameObject, "Achievements", menu.ButtonAchievments, "Achievements");
+            Button(panel.gameObject, "Statistics", Call(scene, "ButtonPersonalStatistics"), "Statistics");
+            Button(panel.gameObject, "Inventory", Call(scene, "ButtonPersonalItems"), "Inventory");
+            Button(panel.gameObject, "Achievements", Call(scene, "ButtonAchievments"), "Achievements");
             return panel;
         }
 
@@ -155,52 +171,66 @@ namespace MiniFootball.Host
                 Set(panel, "label" + field, Label(row, "Name", key));
                 Set(panel, "label" + field + "Value", Label(row, "Value"));
             }
+            // the titles: the cups won (local) and the career's honours (champion and runner-up per league, two cells)
+            var cups = ListView<TrophiesListController>(panel.gameObject, "Trophies", Item<ItemIndexer>(), "Textures/Trophies/");
+            cups.view = View.LocalTrophies;
+            var honour = Item<ItemIndexerDoubleName>();
+            honour.labelDetail = Label(honour.gameObject, "Detail");
+            EngineHost.MakePrefab(honour.gameObject);
+            var honours = ListView<TrophiesListController>(panel.gameObject, "Honours", honour, "Textures/Trophies/");
+            honours.view = View.CareerTrophies;
+            honours.isLeagueTrophies = true;
+            AddTabs(panel, ("Title", cups), ("Career", honours));
             return panel;
         }
 
-        // The player's own items, a tab per kind, with the player and the stats they give.
-        static PanelPersonalItemsController Inventory(GameObject canvas)
+        // The player's own items: the shop's panel without the Buy button, its lists showing what is owned (the
+        // InventoryPlayers..InventoryPacks views); a tap equips, leaving saves. PanelPersonalItemsController can't
+        // be it: it never fills its lists nor equips.
+        static PanelShopItemController Inventory(GameObject canvas)
         {
-            var panel = Panel<PanelPersonalItemsController>(canvas, "PanelInventory", View.InventoryPlayers);
+            var panel = Panel<PanelShopItemController>(canvas, "PanelInventory", View.InventoryPlayers);
             panel.player = PlayerModel(Node(panel.gameObject, "PlayerView"), "Player");
-            panel.stats = StatSliders(panel.gameObject, "Stats");
+            panel.playerStatsView = Stats(Node(panel.gameObject, "StatsView"), "Stats");
             AddTabs(panel, ItemTabs(panel.gameObject, true));
             return panel;
         }
 
-        // Players, boots, kits (and in the shop boosts), then packs: the lists of both the shop and the inventory.
+        // Players, boots, kits, boosts and packs (PanelShopItemController's tabs 0-4): the shop's lists, or the
+        // inventory's.
         static (string, PartialScene)[] ItemTabs(GameObject panel, bool personal)
         {
             var rich = Item<ItemIndexerRich>();
-            var tabs = new System.Collections.Generic.List<(string, PartialScene)>
+            return new (string, PartialScene)[]
             {
                 ("Players", ListView<PlayerListController>(panel, "Players", rich, "Textures/Heads/Head_", personal)),
                 ("Boots", ListView<BootListController>(panel, "Boots", rich, "Textures/Player/Boot/Boot", personal)),
                 ("ShopKits", ListView<KitsListController>(panel, "Kits", rich, "Textures/Player/Kit/Kit_", personal)),
+                ("ShopBoosts", ListView<BoostListController>(panel, "Boosts", Item<ItemIndexerBoost>(), "Textures/Boosts/Boost_", personal)),
+                ("ShopBuyPacks", ListView<PackListController>(panel, "Packs", Item<ItemIndexerPack>(), "", personal)),
             };
-            if (!personal) tabs.Add(("ShopBoosts", ListView<BoostListController>(panel, "Boosts", Item<ItemIndexerBoost>(), "Textures/Boosts/Boost_")));
-            tabs.Add(("ShopBuyPacks", ListView<PackListController>(panel, "Packs", Item<ItemIndexerPack>(), "", personal)));
-            return tabs.ToArray();
         }
 
         static AchievementsListController Achievements(GameObject canvas)
-            => AsPanel(ListView<AchievementsListController>(canvas, "PanelAchievements", Item<ItemIndexer>(), "Textures/Achievements/"), View.Achievements);
+            => AsPanel(ListView<AchievementsListController>(canvas, "PanelAchievements", Marked(), "Textures/Achievements/"), View.Achievements);
 
-        // The shop: a tab per kind of item (the last one gets more coins), the player as the items would dress
-        // them, with the stats, and the Buy button.
+        // The shop: a tab per kind of item, the player as the items would dress them, with the stats, the Buy
+        // button and Share. No get-more tab: the code's tab 5 is a leftover (its item taps would throw in
+        // OnClickCallBack); more coins are the GetMore button's panel, as the no-money dialog opens it.
         static PanelShopItemController Shop(GameObject canvas)
         {
             var panel = Panel<PanelShopItemController>(canvas, "PanelShop", View.ShopPlayers);
             panel.player = PlayerModel(Node(panel.gameObject, "PlayerView"), "Player");
             panel.playerStatsView = Stats(Node(panel.gameObject, "StatsView"), "Stats");
             panel.buttonBuy = Button(panel.gameObject, "Buy", panel.ButtonBuy);
-            var tabs = new System.Collections.Generic.List<(string, PartialScene)>(ItemTabs(panel.gameObject, false));
-            tabs.Add(("ShopAddMoreCoins", GetMore(panel.gameObject, "GetMore")));
-            AddTabs(panel, tabs.ToArray());
+            // Share: what the screenshot camera sees, as a PNG under the data folder
+            Button(panel.gameObject, "Share", panel.ButtonShare, "Share");
+            Node(panel.gameObject, "ScreenshotCamera").AddComponent<UnityEngine.Camera>().targetTexture = new RenderTexture(512, 512, 24);
+            AddTabs(panel, ItemTabs(panel.gameObject, false));
             return panel;
         }
 
-        // Challenges: the tab of the challenges sent and received.
+        // Challenges: the tab of the challenges received and sent (a row each), and the tab to find a player.
         static PanelChallangeController Challenge(GameObject canvas)
         {
             var panel = Panel<PanelChallangeController>(canvas, "PanelChallenge", View.ChallengesHome);
@@ -211,8 +241,54 @@ namespace MiniFootball.Host
             part.scrollRect = part.gameObject.AddComponent<ScrollRect>();
             part.scrollBar = Add<Scrollbar>(part.gameObject, "Scrollbar").gameObject;
             part.announcement = Node(part.gameObject, "Empty", false);
+            part.simpleRow = ChallengeRow();
             Set(friends, "partChallangeSent", part);
-            AddTabs(panel, ("Challenge", friends));
+            AddTabs(panel, ("Challenge", friends), ("Players", FindFriend(panel)));
+            return panel;
+        }
+
+        // A challenge row as PartChallangeRow fills it: the match (the marks of the side played, the home name, the
+        // leg's score, the aggregate, the away name), then the coins at stake with Play on a challenge to answer.
+        static GameObject ChallengeRow()
+        {
+            var row = Add<PartChallangeRow>(null, "Row");
+            var match = Node(row.gameObject, "Match");
+            var side = Node(match, "Side");
+            Add<Image>(side, "Home");
+            Add<Image>(side, "Away");
+            Label(match, "HomeName");
+            Label(Node(match, "Leg"), "Score");
+            Label(match, "Aggregate");
+            Label(match, "AwayName");
+            var coins = Add<Image>(row.gameObject, "Coins").gameObject;
+            Label(coins, "Text");
+            Button(coins, "Play", Call(row, "PlayGame"), "Play").gameObject.SetActive(false);
+            return EngineHost.MakePrefab(row.gameObject);
+        }
+
+        // Finding a player by name, or by league (its letter and number, or the Master League button); the results
+        // tile lists the players found, a row opens the player.
+        static PanelFindFriend FindFriend(PanelChallangeController challenge)
+        {
+            var panel = Add<PanelFindFriend>(challenge.gameObject, "Find", false);
+            panel.view = View.ChallengesSearch;
+            panel.panelChallangeController = challenge;
+            panel.InputFieldName = Add<InputField>(panel.gameObject, "Name");
+            panel.InputFieldLeagueRank = Add<InputField>(panel.gameObject, "LeagueRank");
+            panel.InputFieldLeagueNumb = Add<InputField>(panel.gameObject, "LeagueNumber");
+            Button(panel.gameObject, "Search", panel.OnClickSearch);
+            Button(panel.gameObject, "MasterLeague", panel.ButtonSearchMasterLeague, "MasterLeague");
+            var results = panel.searchResultController = Add<TileSearchResultController>(panel.gameObject, "Results");
+            results.panelFindFriend = panel;
+            results.Body = Node(results.gameObject, "Body");
+            results.Loading = Add<Image>(results.gameObject, "Loading", false).gameObject;
+            results.content = Node(results.Body, "Content").transform;
+            var row = Add<PartFindPlayerMiniRow>(null, "Row");
+            row.gameObject.AddComponent<Image>();
+            row.gameObject.AddComponent<Button>().onClick.AddListener(Call(row, "OnClick"));
+            Add<Image>(row.gameObject, "Badge");
+            Label(Node(row.gameObject, "Name"), "Text");
+            results.simpleRow = EngineHost.MakePrefab(row.gameObject);
             return panel;
         }
 
@@ -226,13 +302,15 @@ namespace MiniFootball.Host
             return panel;
         }
 
-        static PanelQualification Qualification(GameObject canvas)
+        // The newcomer's way to a league: score toward the qualification score (in the career, play a match).
+        static PanelQualification Qualification(GameObject canvas, UnityEngine.Events.UnityAction play = null)
         {
             var panel = Panel<PanelQualification>(canvas, "PanelQualification", View.CareerQualification);
             panel.labelWelcome = Label(panel.gameObject, "Welcome");
             panel.progressBar = Add<Image>(panel.gameObject, "Bar");
             panel.progressValue = Label(panel.gameObject, "Progress");
             panel.scoreValue = Label(panel.gameObject, "Score");
+            if (play != null) Button(panel.gameObject, "Play", play, "Play");
             return panel;
         }
 
@@ -258,14 +336,14 @@ namespace MiniFootball.Host
             return panel;
         }
 
-        // More coins: a video, the offer wall, rating, sharing (as the catalogue lists them), and restoring purchases.
+        // More coins: a video, the offer wall, rating, sharing (as the catalogue lists them; a tap on one gets it),
+        // and the button restoring purchases (the code hides it when the list opens).
         static MoreListController GetMore(GameObject parent, string name)
         {
             var list = ListView<MoreListController>(parent, name, Item<ItemIndexerCoin>(), "Textures/Coins/Coin_");
             list.buttonEquip = Button(list.gameObject, "Get", list.ButtonBuy);
             list.buttonRestore = Button(list.gameObject, "Restore", list.RestorePurchases, "Restore Purchases");
-            if (parent.name == "Canvas") AsPanel(list, View.GetMore);
-            return list;
+            return AsPanel(list, View.GetMore);
         }
 
         // A new level: the skill points to spend on the stats, then continue (saves).
@@ -297,14 +375,7 @@ namespace MiniFootball.Host
         static PartialScene LeagueInfo(GameObject canvas)
         {
             var panel = Panel<PartialScene>(canvas, "PanelLeagueInfo", View.LeagueInfo);
-            var league = Add<PartLeagueMini>(panel.gameObject, "League");
-            league.LeagueName = Label(league.gameObject, "Name");
-            league.content = Node(league.gameObject, "Content");
-            var row = Add<PartLeagueMiniRow>(null, "Row");
-            row.gameObject.AddComponent<Image>();
-            row.gameObject.AddComponent<Button>().onClick.AddListener(Call(row, "OnClick"));
-            foreach (var column in new[] { "Place", "Name", "Points" }) Label(row.gameObject, column);
-            league.simpleRow = EngineHost.MakePrefab(row.gameObject);
+            LeagueTable(panel.gameObject, "League", false);
             return panel;
         }
 

@@ -17,7 +17,7 @@ namespace MiniFootball.Host
             ["Menu"] = Menu,
             ["Game"] = Game,
             ["Final"] = Final,
-            ["Career"] = Empty,
+            ["Career"] = Career,
             ["Tournament"] = Tournament,
             ["GameMultiPlayer"] = GameMultiPlayer,
         };

@@ -38,11 +38,17 @@ namespace UnityEngine
         public bool mute;
         public float volume = 1f;
         public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Pause() => isPlaying = false;
-        public void UnPause() => isPlaying = true;
-        public void Stop() => isPlaying = false;
-        public void PlayOneShot(AudioClip clip) { }
+        public void Play() => Playing(true);
+        public void Pause() => Playing(false);
+        public void UnPause() => Playing(true);
+        public void Stop() => Playing(false);
+        // Nothing is heard: what plays is written to the log.
+        public void PlayOneShot(AudioClip clip) { if (clip != null && !mute) Debug.Log("[Sound] " + clip.name); }
+        void Playing(bool on)
+        {
+            if (on != isPlaying && clip != null) Debug.Log("[Sound] " + clip.name + (on ? " playing" : " paused"));
+            isPlaying = on;
+        }
     }
 
     public sealed class Camera : Behaviour

@@ -145,7 +145,7 @@ namespace Allemex.Minifootball
 
         public static int LeagueNameIntoNumber(string name)
         {
-            if(name.ToLower()=="masterleague")
+            if(name.ToLower().TrimEnd('.')=="masterleague")
             return 1;
             string[] arr =name.Split('.');
             int Latin = arr[0][0]-'A'+2;

@@ -45,6 +45,7 @@ namespace Allemex.Minifootball.Model
         public bool Claim { get; set; }
 
         private ScoreController aggregate = null;
+        [Newtonsoft.Json.JsonIgnore]
         public ScoreController Aggregate
         {
             get

@@ -15,8 +15,8 @@ namespace Allemex.Minifootball.Menu.Panel
 		private Inventory inventoryBackup;
 		private Stats additionalStats;
 
-		private int[] indexBefore = new int[3];
-		private int[] indexAfter = new int[3];
+		private int[] indexBefore = new int[4];
+		private int[] indexAfter = new int[4];
 		
 		protected override IEnumerator Initialize()
 		{

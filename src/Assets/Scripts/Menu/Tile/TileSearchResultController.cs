@@ -50,6 +50,7 @@ namespace Allemex.Minifootball.Menu.Tile
             if (resGetCareerPlayersByName.Failed)
             {
                 print("Fail");
+                players = new List<Allemex.Minifootball.Career.CareerPlayer>();
             }
             else
             {
@@ -94,6 +95,8 @@ namespace Allemex.Minifootball.Menu.Tile
                     yield return null;
                 }
             }
+            if (players.Count == 0)
+                DialogController.Instance.ShowDialog("noMatchesFound", "sorry", null, null, true);
             HideLoading(true);
             yield return null;
         }
@@ -113,6 +116,7 @@ namespace Allemex.Minifootball.Menu.Tile
             if (resGetCareerPlayersByName.Failed)
             {
                 Analytics.LogException(resGetCareerPlayersByName.Exception, "GetPlayersByName");
+                players = new List<Allemex.Minifootball.Career.CareerPlayer>();
             }
             else
             {
@@ -151,6 +155,8 @@ namespace Allemex.Minifootball.Menu.Tile
                     yield return null;
                 }
             }
+            if (players.Count == 0)
+                DialogController.Instance.ShowDialog("noMatchesFound", "sorry", null, null, true);
             HideLoading(true);
             yield return null;
         }

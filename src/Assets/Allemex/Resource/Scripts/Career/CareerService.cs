@@ -1042,7 +1042,7 @@ namespace Allemex.Minifootball.Career
             // Get local money and compensate
             int localMoney = AppData.LocalWallet.Coins;
             career.Player.Wallet.AddCoins(localMoney);
-            careerCurrent.Player.Wallet.AddCoins(localMoney);
+            if (career.Player != careerCurrent.Player) careerCurrent.Player.Wallet.AddCoins(localMoney);
             AppData.LocalWallet.RemoveCoins(localMoney);
 
             // Save locally if needed

@@ -61,6 +61,7 @@ namespace MiniFootball.Host
                     EngineHost.SetKey(key, true);
                     Frames(Seconds(t[2]));
                     EngineHost.SetKey(key, false);
+                    Frames(0); // the release is seen before the next command
                     break;
                 case "tap" when t.Count == 3 || t.Count == 4:
                     Tap(t[1], t[2], t.Count == 4 ? t[3] : null);

@@ -14,7 +14,8 @@ namespace MiniFootball.Tests
             return dir;
         }
 
-        public static string Run(string dataDir, params string[] commands) => RunWith("", dataDir, commands);
+        // The server's clock at noon (UTC), clear of the career's daily lock.
+        public static string Run(string dataDir, params string[] commands) => RunWith("--clock 12:00", dataDir, commands);
 
         // With more of the host's options, e.g. "--device ID --clock 12:00".
         public static string RunWith(string options, string dataDir, params string[] commands)

@@ -109,6 +109,26 @@ namespace MiniFootball.Tests
             finally { settings.GameDifficultyModeIndex = kept; }
         }
 
+        // The AI goes over or round the ball and attacks; it doesn't put the ball into its own goal.
+        [Fact]
+        public void ALegendaryOpponentBeatsAnIdleHomePlayer()
+        {
+            var settings = AppData.GameData.Settings;
+            int kept = settings.GameDifficultyModeIndex;
+            try
+            {
+                settings.GameDifficultyModeIndex = 5;
+                UnityEngine.Random.InitState(1);
+                var host = StartMatch(seconds: 30);
+                host.Execute("wait 45");
+                var score = System.Text.RegularExpressions.Regex.Match(host.Execute("show"), @"PanelResult/Score: (\d+) : (\d+)");
+
+                Assert.True(score.Success);
+                Assert.True(int.Parse(score.Groups[2].Value) > int.Parse(score.Groups[1].Value), score.Value);
+            }
+            finally { settings.GameDifficultyModeIndex = kept; }
+        }
+
         [Fact]
         public void RadarOffRemovesTheRadarAndTheBallIndexPicksTheBall()
         {

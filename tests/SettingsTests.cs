@@ -26,8 +26,11 @@ namespace MiniFootball.Tests
         }
 
         // The game's statics as a new process finds them: AppData's caches empty, no cross-scene singleton yet.
-        static void NewProcess()
+        internal static void NewProcess()
         {
+            var ads = SponsorPay.SponsorPayPluginMonoBehaviour.PluginInstance; // the ad plugin: no handlers, nothing requested
+            foreach (var field in ads.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+                field.SetValue(ads, field.FieldType.IsValueType ? System.Activator.CreateInstance(field.FieldType) : null);
             foreach (var field in typeof(AppData).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
                 .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))
                 if (field.Name == "Instance" && !field.IsInitOnly && typeof(Object).IsAssignableFrom(field.FieldType)) field.SetValue(null, null);
@@ -39,7 +42,7 @@ namespace MiniFootball.Tests
         }
 
         // A start in this process (the test moves the ball), up to the menu; the commands run in order.
-        static (GameHost host, string output) Start(string dir, params string[] commands)
+        internal static (GameHost host, string output) Start(string dir, params string[] commands)
         {
             NewProcess();
             var host = new GameHost(dir);

@@ -89,6 +89,22 @@ namespace MiniFootball.Tests
         }
 
         [Fact]
+        public void AVideoShownAfterTheGameRequestedAnOfferCreditsItsRewardOnceAndOneShownWithoutAnOfferNothing()
+        {
+            var (host, output) = SettingsTests.Start(Player(0), "tap Canvas/GetMore Press", "wait 1", "tap Canvas/PanelGetMore OnItemClick 0");
+            int unrequested = AppData.LocalWallet.Coins;
+            FyberHandler.RequestRewardVideo();
+            output += host.Execute("tap Canvas/PanelGetMore OnItemClick 0");
+            int credited = AppData.LocalWallet.Coins;
+            SettingsTests.NewProcess(); // leaves no career behind for other in-process starts
+
+            Assert.Equal(0, unrequested);
+            Assert.Equal(SponsorPay.SponsorPayPlugin.VideoReward, credited);
+            Assert.Equal("{\"Coins\":" + SponsorPay.SponsorPayPlugin.VideoReward + "}", PlayerPrefs.GetString("localcreditkey"));
+            Assert.DoesNotContain("Exception", output);
+        }
+
+        [Fact]
         public void RestorePurchasesRestoresNothing()
         {
             var dir = Player(0);

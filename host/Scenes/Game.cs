@@ -12,9 +12,14 @@ namespace MiniFootball.Host
         // Game: the match. A side view: the pitch is x -100..100 on the ground (top at y 0); behind each end a goal
         // 4 deep under a crossbar 7 high, filled by the goal-line trigger (tag Line); the out trigger (Out) is the
         // space above and behind it, side walls (Boarder) close the ends. The players carry a solid circle
-        // and a larger trigger circle (their kicks and bumps); Player2's TouchController is swapped by
+        // and a trigger circle of the same size (their kicks and bumps); Player2's TouchController is swapped by
         // GameController for the opponent controller of the mode and difficulty. Controls: the touch buttons set
         // Player1's TouchController.TouchLeft/TouchRight/TouchJump (`tap Player1 set_TouchRight true` ... `false`).
+        // Sizes as the opponent AI reckons them: a ball of radius 1.2 rests below y 1.27 (a ground ball, lifted
+        // by a kick), ball and player touch at 2.5 (its widest shooting offset, just under its kick reach 3 and
+        // the 2.53 it steers around), two players at 2.6 (under its 2.8), a player rests below y 2 and its jump
+        // (impulse 9.6 on mass 1, apex 4.7) clears a ground ball. Drag 0.4: a kick (33 across) dies out within
+        // about 80, so a ball cleared from midfield doesn't roll into a goal by itself.
         public static void Game()
         {
             var game = SceneCamera<GameController>(Scene.Game);
@@ -46,9 +51,9 @@ namespace MiniFootball.Host
                 go.transform.position = new Vector3(x, 10, 0);
                 go.tag = "Player";
                 go.AddComponent<Rigidbody2D>();
-                go.AddComponent<CircleCollider2D>().radius = 1.5f;
+                go.AddComponent<CircleCollider2D>().radius = 1.3f;
                 var reach = go.AddComponent<CircleCollider2D>();
-                reach.radius = 1.8f;
+                reach.radius = 1.3f;
                 reach.isTrigger = true;
                 go.AddComponent<Animator>();
                 var touch = go.AddComponent<TouchController>();
@@ -68,9 +73,9 @@ namespace MiniFootball.Host
             var body = ball.AddComponent<Rigidbody2D>();
             body.mass = 0.3f;
             body.gravityScale = 3;
-            body.drag = 0.3f;
+            body.drag = 0.4f;
             var round = ball.AddComponent<CircleCollider2D>();
-            round.radius = 0.8f;
+            round.radius = 1.2f;
             round.sharedMaterial = new PhysicsMaterial2D { bounciness = 0.6f };
             var ballController = ball.AddComponent<BallController>();
             ballController.LeftEdge = At("BallLeftEdge", -104, 0).transform;
@@ -140,6 +145,9 @@ namespace MiniFootball.Host
             game.panelPause.transform.localPosition = new Vector3(0, -2500, 0);
             Button(game.panelPause, "ButtonResume", game.ButtonResume);
             Button(game.panelPause, "ButtonGiveUp", game.ButtonGiveUp);
+            var sound = Node(game.panelPause, "Sound"); // the sound switch: on mutes
+            sound.AddComponent<AudioSource>();
+            sound.AddComponent<Toggle>().onValueChanged.AddListener(sound.AddComponent<ButtonSoundController>().ButtonSoundSwitch);
 
             // Boosts: a button per boost (Jump, Shoot, Speed, Stamina) with its timer cover, count and shop button
             var boosts = Add<InGameBoostController>(canvas, "BoostButtons", false);

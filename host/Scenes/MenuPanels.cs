@@ -201,7 +201,7 @@ namespace MiniFootball.Host
         static (string, PartialScene)[] ItemTabs(GameObject panel, bool personal)
         {
             var rich = Item<ItemIndexerRich>();
-            return new (string, PartialScene)[]
+            var tabs = new (string, PartialScene)[]
             {
                 ("Players", ListView<PlayerListController>(panel, "Players", rich, "Textures/Heads/Head_", personal)),
                 ("Boots", ListView<BootListController>(panel, "Boots", rich, "Textures/Player/Boot/Boot", personal)),
@@ -209,6 +209,9 @@ namespace MiniFootball.Host
                 ("ShopBoosts", ListView<BoostListController>(panel, "Boosts", Item<ItemIndexerBoost>(), "Textures/Boosts/Boost_", personal)),
                 ("ShopBuyPacks", ListView<PackListController>(panel, "Packs", Item<ItemIndexerPack>(), "", personal)),
             };
+            for (int i = 0; i < tabs.Length; i++) // the views ShopPlayers..ShopPacks, InventoryPlayers..InventoryPacks
+                tabs[i].Item2.view = (personal ? View.InventoryPlayers : View.ShopPlayers) + i;
+            return tabs;
         }
 
         static AchievementsListController Achievements(GameObject canvas)

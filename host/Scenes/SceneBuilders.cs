@@ -21,7 +21,5 @@ namespace MiniFootball.Host
             ["Tournament"] = Tournament,
             ["GameMultiPlayer"] = GameMultiPlayer,
         };
-
-        static void Empty() { }
     }
 }

@@ -1,10 +1,14 @@
-// Stand-in for the SponsorPay (Fyber) Unity plugin classes. There is never an ad or offer to show: requests
-// answer "none available", showing answers with the error callbacks, and no currency is ever granted.
+// Stand-in for the SponsorPay (Fyber) Unity plugin classes: a plain ad network that has ads to fill.
+// A request is answered at once: an interstitial or a reward video offer is available. An interstitial shown after
+// its request plays (logged) and closes; a reward video started after its offer request plays (logged) to its end,
+// then, if the request asked for the currency server (queryVCS), the server answers with the coins earned by the
+// videos finished since its last answer. VideoReward is the ad network's coins per finished video (default 20).
+// Showing without a request plays nothing and answers with the error callbacks.
 // The plugin's delegate types are the game's own copy (src/Decompiled/SponsorPay.cs), which this assembly can't
 // see, so the events use the matching System.Action types.
 using System;
 
-#pragma warning disable CS0067 // the plugin raises these only for ads and offers, and there are none
+#pragma warning disable CS0067 // raised only for failures this network never has, and by the offer wall the game never opens
 
 namespace SponsorPay
 {
@@ -20,6 +24,8 @@ namespace SponsorPay
 
     public class SponsorPayPlugin
     {
+        public static int VideoReward = 20;
+
         public event Action<string> OnNativeExceptionReceived;
         public event Action<bool> OnInterstitialRequestResponseReceived;
         public event Action<string> OnInterstitialRequestErrorReceived;
@@ -32,7 +38,8 @@ namespace SponsorPay
         public event Action<SuccessfulCurrencyResponse> OnSuccessfulCurrencyRequestReceived;
         public event Action<RequestError> OnDeltaOfCoinsRequestFailed;
 
-        bool logging;
+        bool logging, interstitialFilled, offerFilled, queryCurrency;
+        int unpaidCoins;
 
         void Log(string message)
         {
@@ -46,26 +53,51 @@ namespace SponsorPay
 
         public void RequestInterstitialAds()
         {
-            Log("interstitial requested: none available");
-            OnInterstitialRequestResponseReceived?.Invoke(false);
+            interstitialFilled = true;
+            Log("interstitial requested: filled");
+            OnInterstitialRequestResponseReceived?.Invoke(true);
         }
 
         public void ShowInterstitialAd()
         {
-            Log("show interstitial: none available");
-            OnInterstitialStatusErrorReceived?.Invoke("No interstitial ad available");
+            if (!interstitialFilled)
+            {
+                Log("show interstitial: none requested");
+                OnInterstitialStatusErrorReceived?.Invoke("No interstitial ad requested");
+                return;
+            }
+            interstitialFilled = false;
+            Log("interstitial shown");
+            OnInterstitialStatusCloseReceived?.Invoke("CLOSE_FINISHED");
         }
 
         public void RequestBrandEngageOffers(string currencyName, bool queryVCS)
         {
-            Log("reward video requested: no offers");
-            OnBrandEngageRequestResponseReceived?.Invoke(false);
+            offerFilled = true;
+            queryCurrency = queryVCS;
+            Log("reward video requested: offer available");
+            OnBrandEngageRequestResponseReceived?.Invoke(true);
         }
 
         public void StartBrandEngage()
         {
-            Log("start reward video: no offer");
-            OnBrandEngageResultReceived?.Invoke("ERROR");
+            if (!offerFilled)
+            {
+                Log("start reward video: no offer");
+                OnBrandEngageResultReceived?.Invoke("ERROR");
+                return;
+            }
+            offerFilled = false;
+            bool query = queryCurrency;
+            unpaidCoins += VideoReward;
+            Log("reward video played to its end");
+            OnBrandEngageResultReceived?.Invoke("CLOSE_FINISHED");
+            if (!query)
+                return;
+            var response = new SuccessfulCurrencyResponse { DeltaOfCoins = unpaidCoins };
+            unpaidCoins = 0;
+            Log("currency server: " + response.DeltaOfCoins + " coins");
+            OnSuccessfulCurrencyRequestReceived?.Invoke(response);
         }
     }
 

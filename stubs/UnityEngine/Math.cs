@@ -107,5 +107,6 @@ namespace UnityEngine
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
         // int form: max exclusive, as in Unity
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
+        public static void InitState(int seed) => rng = new System.Random(seed);
     }
 }

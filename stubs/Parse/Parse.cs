@@ -124,7 +124,7 @@ namespace Parse
                     return result;
             }
             if (u == typeof(DateTime) && v is string s)
-                return DateTime.Parse(s, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+                return ParseServer.Date(s);
             return Convert.ChangeType(v, u, CultureInfo.InvariantCulture);
         }
     }
@@ -231,11 +231,9 @@ namespace Parse
 
     public class ParseConfig
     {
-        readonly JObject values;
+        internal ParseConfig(JObject values) { Values = values ?? new JObject(); }
 
-        internal ParseConfig(JObject values) { this.values = values ?? new JObject(); }
-
-        internal JObject Values => values;
+        internal JObject Values { get; }
 
         // The config last fetched (kept on disk like the SDK's cache), or an empty one before the first fetch.
         public static ParseConfig CurrentConfig => ParseClient.Server.Config;
@@ -245,7 +243,7 @@ namespace Parse
         public bool TryGetValue<T>(string key, out T result)
         {
             result = default(T);
-            if (!values.TryGetValue(key, out var token))
+            if (!Values.TryGetValue(key, out var token))
                 return false;
             try
             {

@@ -87,16 +87,28 @@ namespace UnityEngine
         internal static object Create(Type type)
         {
             var o = Activator.CreateInstance(type, true);
-            for (var t = type; t != null && t != typeof(Object); t = t.BaseType)
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (!Serialized(f) || f.GetValue(o) != null) continue;
-                    var ft = f.FieldType;
-                    if (ft == typeof(string)) f.SetValue(o, "");
-                    else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
-                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
-                }
+            foreach (var f in Fields(type).kept)
+            {
+                if (f.GetValue(o) != null) continue;
+                var ft = f.FieldType;
+                if (ft == typeof(string)) f.SetValue(o, "");
+                else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
+            }
             return o;
+        }
+
+        // Per type, its fields and its bases' up to Object: those Unity keeps, and those a copy takes (the kept ones
+        // and the engine's own state); found once per type.
+        static Dictionary<Type, (FieldInfo[] kept, FieldInfo[] copied)> fieldSets = new Dictionary<Type, (FieldInfo[], FieldInfo[])>();
+        static (FieldInfo[] kept, FieldInfo[] copied) Fields(Type type)
+        {
+            if (fieldSets.TryGetValue(type, out var sets)) return sets;
+            var all = new List<FieldInfo>();
+            for (var t = type; t != null && t != typeof(Object); t = t.BaseType)
+                all.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly));
+            return fieldSets[type] = (all.Where(Serialized).ToArray(), all.Where(f => !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly
+                && (f.DeclaringType.Assembly == typeof(Object).Assembly || Serialized(f))).ToArray());
         }
 
         // A field Unity keeps: public or [SerializeField], of a type it can store.
@@ -135,7 +147,7 @@ namespace UnityEngine
             }
             bool on = !b.destroyed && b.isEnabled && go.activeInHierarchy;
             if (on && !b.enabledCalled) { b.enabledCalled = true; Message(b, "OnEnable"); }
-            else if (!on && b.enabledCalled) { b.enabledCalled = false; Message(b, "OnDisable"); }
+            else if (!on) Disable(b);
             if (!go.activeInHierarchy && b is MonoBehaviour mb) StopCoroutines(mb, c => true);
         }
 
@@ -155,11 +167,13 @@ namespace UnityEngine
         // Calls a method by name (argument optional, as SendMessage does); an exception is logged and the loop goes on.
         internal static bool Call(Component c, string name, object arg, bool hasArg)
         {
-            var m = (hasArg ? FindMethod(c.GetType(), name, 1) : null) ?? FindMethod(c.GetType(), name, 0);
+            var m = hasArg ? FindMethod(c.GetType(), name, 1) : null;
+            var args = m != null ? new[] { arg } : null;
+            m ??= FindMethod(c.GetType(), name, 0);
             if (m == null) return false;
             try
             {
-                var r = m.Invoke(c, m.GetParameters().Length == 1 ? new[] { arg } : null);
+                var r = m.Invoke(c, args);
                 if (r is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e, name);
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
@@ -328,15 +342,10 @@ namespace UnityEngine
             {
                 case GameObject go:
                     var tree = go.transform.Tree().ToArray();
-                    foreach (var b in tree.SelectMany(t => t.gameObject.components).OfType<Behaviour>().ToArray())
-                        if (b.enabledCalled) { b.enabledCalled = false; Message(b, "OnDisable"); }
+                    foreach (var b in tree.SelectMany(t => t.gameObject.components).OfType<Behaviour>().ToArray()) Disable(b);
                     foreach (var t in tree)
                     {
-                        foreach (var c in t.gameObject.components.ToArray())
-                        {
-                            if (c is Behaviour b && b.awoken) Message(b, "OnDestroy");
-                            Forget(c);
-                        }
+                        foreach (var c in t.gameObject.components.ToArray()) Forget(c);
                         t.gameObject.destroyed = true;
                         objects.Remove(t.gameObject);
                     }
@@ -346,11 +355,7 @@ namespace UnityEngine
                     Debug.LogError("Destroying the transform component is not allowed.");
                     break;
                 case Component c:
-                    if (c is Behaviour cb)
-                    {
-                        if (cb.enabledCalled) { cb.enabledCalled = false; Message(cb, "OnDisable"); }
-                        if (cb.awoken) Message(cb, "OnDestroy");
-                    }
+                    if (c is Behaviour cb) Disable(cb);
                     Forget(c);
                     c.owner.components.Remove(c);
                     break;
@@ -360,8 +365,15 @@ namespace UnityEngine
             }
         }
 
+        static void Disable(Behaviour b)
+        {
+            if (b.enabledCalled) { b.enabledCalled = false; Message(b, "OnDisable"); }
+        }
+
+        // OnDestroy (if awoken), then the component leaves the loop.
         static void Forget(Component c)
         {
+            if (c is Behaviour b && b.awoken) Message(b, "OnDestroy");
             c.destroyed = true;
             if (c is MonoBehaviour mb)
             {
@@ -414,14 +426,7 @@ namespace UnityEngine
 
         static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
-            bool engine = false;
-            for (var t = from.GetType(); t != null && t != typeof(Object); t = t.BaseType)
-            {
-                engine |= t.Assembly == typeof(Object).Assembly;
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly && (engine || Serialized(f)))
-                        f.SetValue(to, Remap(f.GetValue(from), map));
-            }
+            foreach (var f in Fields(from.GetType()).copied) f.SetValue(to, Remap(f.GetValue(from), map));
         }
 
         static object Remap(object v, Dictionary<Object, Object> map)

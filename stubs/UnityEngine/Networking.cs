@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's UNET networking (UnityEngine.Networking) and the namespaces the game only imports:
 // one local host that is both the server and the client.
 using System;
-using System.Linq;
 
 namespace UnityEngine.Networking
 {
@@ -45,7 +44,7 @@ namespace UnityEngine
         {
             if (Engine.suspend > 0) { Engine.afterLoad.Add(() => SpawnLocalPlayer(player)); return; }
             NetworkServer.active = NetworkClient.active = true;
-            foreach (var nb in player.GetComponents<NetworkBehaviour>().ToArray())
+            foreach (var nb in player.GetComponents<NetworkBehaviour>())
             {
                 nb.isServer = nb.isClient = nb.isLocalPlayer = true;
                 Engine.Message(nb, "OnStartServer");

@@ -159,8 +159,7 @@ namespace UnityEngine
             set
             {
                 if (parentT == null) { localPosition = value; return; }
-                Vector3 s = parentT.lossyScale, d = value - parentT.position;
-                localPosition = new Vector3(s.x == 0 ? 0 : d.x / s.x, s.y == 0 ? 0 : d.y / s.y, s.z == 0 ? 0 : d.z / s.z);
+                localPosition = Unscale(value - parentT.position, parentT.lossyScale);
             }
         }
         public Quaternion rotation
@@ -168,6 +167,9 @@ namespace UnityEngine
             get => parentT == null ? localRotation : parentT.rotation * localRotation;
             set => localRotation = new Quaternion { eulerAngles = value.eulerAngles - (parentT == null ? Vector3.zero : parentT.rotation.eulerAngles) };
         }
+
+        // v divided by the scale s per axis (0 on an axis scaled to 0).
+        static Vector3 Unscale(Vector3 v, Vector3 s) => new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
 
         public void SetParent(Transform newParent) => SetParent(newParent, true);
         public void SetParent(Transform newParent, bool worldPositionStays)
@@ -181,8 +183,7 @@ namespace UnityEngine
             if (worldPositionStays)
             {
                 position = pos;
-                Vector3 ps = newParent == null ? Vector3.one : newParent.lossyScale;
-                localScale = new Vector3(ps.x == 0 ? 0 : scale.x / ps.x, ps.y == 0 ? 0 : scale.y / ps.y, ps.z == 0 ? 0 : scale.z / ps.z);
+                localScale = Unscale(scale, newParent == null ? Vector3.one : newParent.lossyScale);
             }
             if (wasActive != gameObject.activeInHierarchy) Engine.Refresh(gameObject);
         }

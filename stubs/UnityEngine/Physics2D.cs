@@ -93,6 +93,7 @@ namespace UnityEngine
         }
 
         static bool Dynamic(Rigidbody2D rb) => rb != null && !rb.isKinematic;
+        static Vector2 Velocity(Rigidbody2D rb) => rb != null ? rb.velocity : Vector2.zero;
 
         internal static void Simulate(float dt)
         {
@@ -113,18 +114,19 @@ namespace UnityEngine
             }
 
             var live = colliders.Where(c => c.isActiveAndEnabled).ToArray();
+            var bodyOf = Array.ConvertAll(live, c => c.attachedRigidbody);
             var now = new HashSet<(Collider2D, Collider2D)>();
             var events = new List<Action>();
             for (int i = 0; i < live.Length; i++)
                 for (int j = i + 1; j < live.Length; j++)
                 {
                     Collider2D a = live[i], b = live[j];
-                    Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody2D ra = bodyOf[i], rb = bodyOf[j];
                     if ((ra == null && rb == null) || ra == rb) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && !Dynamic(ra) && !Dynamic(rb)) continue;
                     if (!Overlap(a, b, out var n, out var depth) || depth <= -skin) continue;
-                    var relative = (rb != null ? rb.velocity : Vector2.zero) - (ra != null ? ra.velocity : Vector2.zero);
+                    var relative = Velocity(rb) - Velocity(ra);
                     if (!trigger && depth > 0) Resolve(ra, rb, n, depth, Math.Max(Bounce(a), Bounce(b)));
                     now.Add((a, b));
                     if (!touching.Contains((a, b))) events.Add(() => Send(a, b, trigger, "Enter", relative));
@@ -142,9 +144,7 @@ namespace UnityEngine
             float ia = Dynamic(ra) ? 1f / ra.mass : 0, ib = Dynamic(rb) ? 1f / rb.mass : 0, sum = ia + ib;
             if (ia > 0) ra.transform.position -= (Vector3)(n * (depth * ia / sum));
             if (ib > 0) rb.transform.position += (Vector3)(n * (depth * ib / sum));
-            var va = ra != null ? ra.velocity : Vector2.zero;
-            var vb = rb != null ? rb.velocity : Vector2.zero;
-            float vn = Vector2.Dot(vb - va, n);
+            float vn = Vector2.Dot(Velocity(rb) - Velocity(ra), n);
             if (vn >= 0) return;
             float jn = -(1 + (vn < -velocityThreshold ? bounce : 0)) * vn / sum;
             if (ia > 0) ra.velocity -= n * (jn * ia);

@@ -1,5 +1,5 @@
-using System;
 using UnityEngine;
+using static MiniFootball.Host.MenuUi;
 
 namespace MiniFootball.Host
 {
@@ -10,10 +10,9 @@ namespace MiniFootball.Host
         // `show` print where the player is.
         public static void GameMultiPlayer()
         {
-            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-            camera.AddComponent<Camera>();
+            MainCamera();
             var player = new GameObject("TestPlayer");
-            player.AddComponent(Type.GetType("Allemex.Minifootball.Networking.TestPlayer, MiniFootball"));
+            Add(player, "Allemex.Minifootball.Networking.TestPlayer");
             player.AddComponent<Rigidbody2D>().isKinematic = true;
             EngineHost.SpawnLocalPlayer(player);
         }

@@ -138,32 +138,16 @@ namespace MiniFootball.Host
         // TileMOTWeek: two rows of kits (home and away) with the team names.
         static void MotwTile(TileMOTWeek tile)
         {
-            tile.Row1 = Node(tile.Body, "Row1");
-            tile.Row1HomeTeam = KitView(tile.Row1, "Home");
-            tile.labelRow1Player1 = Label(tile.Row1, "HomeName");
-            tile.Row1AwayTeam = KitView(tile.Row1, "Away");
-            tile.labelRow1Player2 = Label(tile.Row1, "AwayName");
-            tile.Row2 = Node(tile.Body, "Row2");
-            tile.Row2HomeTeam = KitView(tile.Row2, "Home");
-            tile.labelRow2Player1 = Label(tile.Row2, "HomeName");
-            tile.Row2AwayTeam = KitView(tile.Row2, "Away");
-            tile.labelRow2Player2 = Label(tile.Row2, "AwayName");
+            (tile.Row1, tile.Row1HomeTeam, tile.labelRow1Player1, tile.Row1AwayTeam, tile.labelRow1Player2) = MatchRow(tile.Body, "Row1");
+            (tile.Row2, tile.Row2HomeTeam, tile.labelRow2Player1, tile.Row2AwayTeam, tile.labelRow2Player2) = MatchRow(tile.Body, "Row2");
         }
 
         // TileCareerNextMatches: the next two league matches, the friendly picture, or the qualification bar.
         static void NextMatchesTile(TileCareerNextMatches tile)
         {
             tile.table = Node(tile.Body, "Table");
-            tile.Row1 = Node(tile.table, "Row1");
-            tile.Row1HomeTeam = KitView(tile.Row1, "Home");
-            tile.labelRow1Player1 = Label(tile.Row1, "HomeName");
-            tile.Row1AwayTeam = KitView(tile.Row1, "Away");
-            tile.labelRow1Player2 = Label(tile.Row1, "AwayName");
-            tile.Row2 = Node(tile.table, "Row2");
-            tile.Row2HomeTeam = KitView(tile.Row2, "Home");
-            tile.labelRow2Player1 = Label(tile.Row2, "HomeName");
-            tile.Row2AwayTeam = KitView(tile.Row2, "Away");
-            tile.labelRow2Player2 = Label(tile.Row2, "AwayName");
+            (tile.Row1, tile.Row1HomeTeam, tile.labelRow1Player1, tile.Row1AwayTeam, tile.labelRow1Player2) = MatchRow(tile.table, "Row1");
+            (tile.Row2, tile.Row2HomeTeam, tile.labelRow2Player1, tile.Row2AwayTeam, tile.labelRow2Player2) = MatchRow(tile.table, "Row2");
             tile.imageFriendly = Add<Image>(tile.Body, "Friendly", false).gameObject;
             tile.qualify = Node(tile.Body, "Qualify", false);
             tile.barFiller = Add<Image>(tile.qualify, "Bar");
@@ -204,6 +188,13 @@ namespace MiniFootball.Host
             tile.badgeAway = Add<Image>(tile.Body, "Away");
             tile.Default = Node(tile.gameObject, "Default", false);
             Add<Image>(tile.Default, "Picture");
+        }
+
+        // A match in a tile's row: the home team's kit and name, then the away team's.
+        static (GameObject, GameObject, Text, GameObject, Text) MatchRow(GameObject parent, string name)
+        {
+            var row = Node(parent, name);
+            return (row, KitView(row, "Home"), Label(row, "HomeName"), KitView(row, "Away"), Label(row, "AwayName"));
         }
 
         // A team shown by its kit and head (Utils.BuildProfilePlayerViewFromModelOnlyKitsUI reads children 1 and 2).

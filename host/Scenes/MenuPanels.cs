@@ -305,15 +305,15 @@ namespace MiniFootball.Host
             return panel;
         }
 
-        // The newcomer's way to a league: score toward the qualification score (in the career, play a match).
-        static PanelQualification Qualification(GameObject canvas, UnityEngine.Events.UnityAction play = null)
+        // The newcomer's way to a league: score toward the qualification score, and a match to play.
+        static PanelQualification Qualification(GameObject canvas, UnityEngine.Events.UnityAction play)
         {
             var panel = Panel<PanelQualification>(canvas, "PanelQualification", View.CareerQualification);
             panel.labelWelcome = Label(panel.gameObject, "Welcome");
             panel.progressBar = Add<Image>(panel.gameObject, "Bar");
             panel.progressValue = Label(panel.gameObject, "Progress");
             panel.scoreValue = Label(panel.gameObject, "Score");
-            if (play != null) Button(panel.gameObject, "Play", play, "Play");
+            Button(panel.gameObject, "Play", play, "Play");
             return panel;
         }
 

@@ -59,11 +59,16 @@ namespace MiniFootball.Host
         public static void Set(object target, string field, object value) => target.GetType().GetField(field).SetValue(target, value);
 
         // The camera that carries a scene's controller (the game finds it through Camera.main).
-        public static T SceneCamera<T>(Scene scene) where T : MainScene
+        public static GameObject MainCamera()
         {
             var camera = new GameObject("Main Camera") { tag = "MainCamera" };
             camera.AddComponent<UnityEngine.Camera>();
-            var controller = camera.AddComponent<T>();
+            return camera;
+        }
+
+        public static T SceneCamera<T>(Scene scene) where T : MainScene
+        {
+            var controller = MainCamera().AddComponent<T>();
             controller.scene = scene;
             return controller;
         }

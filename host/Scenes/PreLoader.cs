@@ -1,5 +1,5 @@
 using Allemex.Minifootball.Scenes;
-using UnityEngine;
+using static MiniFootball.Host.MenuUi;
 
 namespace MiniFootball.Host
 {
@@ -9,9 +9,7 @@ namespace MiniFootball.Host
         // Camera.main); it warms up settings, strings and leagues, then loads "Loader".
         public static void PreLoader()
         {
-            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-            camera.AddComponent<Camera>();
-            camera.AddComponent<PreLoaderController>();
+            MainCamera().AddComponent<PreLoaderController>();
         }
     }
 }

@@ -3,8 +3,8 @@ using Allemex.Minifootball.Menu.Panel;
 using Allemex.Minifootball.Menu.Part;
 using Allemex.Minifootball.Scenes;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
+using static MiniFootball.Host.MenuUi;
 
 namespace MiniFootball.Host
 {
@@ -17,75 +17,58 @@ namespace MiniFootball.Host
         // Beside them: the next match, the matches of a tapped team, Play and the buttons that switch the panels.
         public static void Tournament()
         {
-            T Ui<T>(string name, Transform parent) where T : Component
+            Image[] Tree(string name, GameObject parent, int nodes)
             {
-                var go = new GameObject(name);
-                go.transform.SetParent(parent);
-                return go.AddComponent<T>();
-            }
-            Button ButtonOn(string name, Transform parent, UnityAction onClick)
-            {
-                var button = Ui<Button>(name, parent);
-                button.onClick.AddListener(onClick);
-                return button;
-            }
-            Image[] Tree(string name, Transform parent, int nodes)
-            {
-                var tree = new GameObject(name).transform;
-                tree.SetParent(parent);
+                var tree = Node(parent, name);
                 var flags = new Image[nodes];
                 for (int i = 0; i < nodes; i++)
                 {
-                    var node = Ui<Button>("Node" + i, tree);
+                    var node = Button(tree, "Node" + i, null);
                     node.onClick.AddListener(node.gameObject.AddComponent<PartTreeNode>().OnClick);
                     node.interactable = false;
-                    flags[i] = Ui<Image>("Flag", node.transform);
-                    flags[i].gameObject.SetActive(false);
-                    Ui<Image>("Link", node.transform).gameObject.SetActive(false);
+                    flags[i] = Add<Image>(node.gameObject, "Flag", false);
+                    Add<Image>(node.gameObject, "Link", false);
                 }
                 return flags;
             }
 
-            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-            camera.AddComponent<Camera>();
-            var controller = camera.AddComponent<TournamentController>();
-            controller.scene = Scene.Tournament;
+            var controller = SceneCamera<TournamentController>(Scene.Tournament);
             controller.previousScene = Scene.Menu;
-            var canvas = new GameObject("Canvas").transform;
-            controller.labelNextMatch = Ui<Text>("LabelNextMatch", canvas);
-            controller.labelMatches = Ui<Text>("LabelMatches", canvas);
-            controller.buttonPlay = ButtonOn("ButtonPlay", canvas, controller.ButtonPlay).gameObject;
-            ButtonOn("ButtonGroups", canvas, () => controller.ButtonActivatePanel(0));
-            ButtonOn("ButtonTree", canvas, () => controller.ButtonActivatePanel(1));
+            var canvas = Node(null, "Canvas");
+            controller.labelNextMatch = Label(canvas, "LabelNextMatch");
+            controller.labelMatches = Label(canvas, "LabelMatches");
+            controller.buttonPlay = Button(canvas, "ButtonPlay", controller.ButtonPlay).gameObject;
+            Button(canvas, "ButtonGroups", () => controller.ButtonActivatePanel(0));
+            Button(canvas, "ButtonTree", () => controller.ButtonActivatePanel(1));
 
-            var group = controller.groupView = Ui<PanelGroupView>("PanelGroupView", canvas);
+            var group = controller.groupView = Add<PanelGroupView>(canvas, "PanelGroupView");
             group.view = View.TournamentGroup;
-            group.labelheader = Ui<Text>("LabelHeader", group.transform);
-            group.labelViewName = Ui<Text>("LabelGroupName", group.transform);
-            var league = group.leagueFiller = Ui<PartLeagueMini>("League", group.transform);
-            league.content = Ui<RectTransform>("Content", league.transform).gameObject;
-            var row = Ui<Image>("Row", league.transform).gameObject;
+            group.labelheader = Label(group.gameObject, "LabelHeader");
+            group.labelViewName = Label(group.gameObject, "LabelGroupName");
+            var league = group.leagueFiller = Add<PartLeagueMini>(group.gameObject, "League");
+            league.content = Node(league.gameObject, "Content");
+            var row = Add<Image>(league.gameObject, "Row").gameObject;
             foreach (var column in new[] { "Rank", "Team", "Games", "Win", "Draw", "Lose", "GoalsFor", "GoalsAgainst", "GoalsDifference", "Points" })
             {
-                if (column == "Team") Ui<Text>("Name", Ui<Image>(column, row.transform).transform);
-                else Ui<Text>(column, row.transform);
+                if (column == "Team") Label(Add<Image>(row, column).gameObject, "Name");
+                else Label(row, column);
             }
             row.AddComponent<Button>().onClick.AddListener(row.AddComponent<PartLeagueGroupRow>().OnClick);
             row.SetActive(false);
             league.simpleRow = row;
-            ButtonOn("ButtonPrevious", group.transform, () => group.SwipeGroup(false));
-            ButtonOn("ButtonNext", group.transform, () => group.SwipeGroup(true));
-            ButtonOn("ButtonBack", group.transform, group.ButtonBack);
+            Button(group.gameObject, "ButtonPrevious", () => group.SwipeGroup(false));
+            Button(group.gameObject, "ButtonNext", () => group.SwipeGroup(true));
+            Button(group.gameObject, "ButtonBack", group.ButtonBack);
 
-            var tree = controller.treeView = Ui<PanelTreeView>("PanelTreeView", canvas);
+            var tree = controller.treeView = Add<PanelTreeView>(canvas, "PanelTreeView");
             tree.view = View.TournamentTree;
-            tree.labelheader = Ui<Text>("LabelHeader", tree.transform);
-            tree.champion = new[] { Ui<Image>("Champion", tree.transform), Ui<Image>("Cup", tree.transform) };
-            tree.championName = Ui<Text>("ChampionName", tree.transform);
+            tree.labelheader = Label(tree.gameObject, "LabelHeader");
+            tree.champion = new[] { Add<Image>(tree.gameObject, "Champion"), Add<Image>(tree.gameObject, "Cup") };
+            tree.championName = Label(tree.gameObject, "ChampionName");
             foreach (var c in new Component[] { tree.champion[0], tree.champion[1], tree.championName }) c.gameObject.SetActive(false);
-            tree.playoffFrom8th = Tree("From8th", tree.transform, 30);
-            tree.playoffFrom4th = Tree("From4th", tree.transform, 14);
-            ButtonOn("ButtonBack", tree.transform, tree.ButtonBack);
+            tree.playoffFrom8th = Tree("From8th", tree.gameObject, 30);
+            tree.playoffFrom4th = Tree("From4th", tree.gameObject, 14);
+            Button(tree.gameObject, "ButtonBack", tree.ButtonBack);
             group.gameObject.SetActive(false);
             tree.gameObject.SetActive(false);
             controller.panels = new PartialScene[] { group, tree };

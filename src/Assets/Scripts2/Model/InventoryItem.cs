@@ -15,8 +15,6 @@ namespace Allemex.Minifootball.Model
             Catalog = new List<Item>();
         }
 
-        // Replaced, not appended to, when read from JSON
-        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
         public List<Item> Catalog { get; set; }
 
         public int EquipedItemIndex { get; set; }

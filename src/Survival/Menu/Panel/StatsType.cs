@@ -1,11 +1,2 @@
-namespace Allemex.Minifootball
-{
-    // In the order of the rows of a stats view
-    public enum StatsType
-    {
-        Speed,
-        Stamina,
-        Jump,
-        Shoot
-    }
-}
+// The rows of a stats view by the name the panels use: the same enum as StatsParts
+global using StatsType = Allemex.Minifootball.StatsParts;

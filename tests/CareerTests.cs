@@ -14,27 +14,18 @@ namespace MiniFootball.Tests
 {
     public class CareerTests
     {
-        const string Pro = "--device seeded-pro-device", Noon = " --clock 12:00";
-
-        // A new device (its id comes from the data folder unless --device gives one) of a player who kept a favourite team.
-        static string Device()
-        {
-            var dir = HostRun.NewDataDir();
-            File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"favoriteteamkey\":\"[0,1]\"}");
-            return dir;
-        }
+        // The seeded professional's device; a device's id comes from the data folder unless --device gives one.
+        const string Pro = "--device seeded-pro-device ";
 
         // From the menu, past the run's news (shown there once after the career loads), to the Career scene.
-        static readonly string[] Open = { "wait 3", "show", "tap Canvas/PanelCareerDialog/Back Press", "wait 1", "show",
+        static readonly string[] Open = { "wait 3", "show", HostRun.Settle, "wait 1", "show",
             "tap Canvas/PanelMain/Pages/Career/CareerLeagueTable Press", "wait 3" };
 
         static readonly string[] Play = { "tap Canvas/PanelQualification/Play Press", "wait 2", "tap Canvas/PanelPrematch/ButtonStart Press", "wait 3" };
 
-        static string Run(string dir, string options, params string[][] steps) => HostRun.RunWith(options, dir, steps.SelectMany(s => s).ToArray());
-
         // The rows of a class in the server stand-in's store.
         static IEnumerable<JObject> Rows(string dir, string cls)
-            => JObject.Parse(File.ReadAllText(Path.Combine(dir, "parse-server.json")))["classes"][cls].Children<JProperty>().Select(p => (JObject)p.Value);
+            => HostRun.Store(dir)["classes"][cls].Children<JProperty>().Select(p => (JObject)p.Value);
 
         // The server's row of the device's own player (not the seeded professional's).
         static JObject Player(string dir)
@@ -46,8 +37,8 @@ namespace MiniFootball.Tests
         [Fact]
         public void ANewPlayersCareerLoadsIntoQualification()
         {
-            var dir = Device();
-            var screens = Run(dir, Noon, Open, new[] { "show" }).Split("Scene: Career");
+            var dir = HostRun.ReturningPlayer();
+            var screens = HostRun.Run(dir, Open, "show").Split("Scene: Career");
             var boosts = JObject.Parse((string)Player(dir)["Inventory"])["Boost"]["Catalog"].Select(b => (string)b["Name"]);
 
             Assert.Contains("Canvas/PanelCareerDialog/Content: Welcome to your career!", screens[0]);
@@ -61,14 +52,14 @@ namespace MiniFootball.Tests
         [Fact]
         public void ACareerMatchResultIsSavedWithItsXpWhenTheServerIsBackAndANewLevelSpendsItsPoint()
         {
-            var dir = Device();
-            Run(dir, Noon, Open);
-            var store = JObject.Parse(File.ReadAllText(Path.Combine(dir, "parse-server.json")));
+            var dir = HostRun.ReturningPlayer();
+            HostRun.Run(dir, Open);
+            var store = HostRun.Store(dir);
             store["classes"]["Player"][(string)Player(dir)["objectId"]]["Xp"] = 49;
             File.WriteAllText(Path.Combine(dir, "parse-server.json"), store.ToString());
-            var output = Run(dir, Noon, Open, Play, new[] { "wait 75", "show", "server off", "tap Canvas/ButtonNext Press", "wait 3", "show",
+            var output = HostRun.Run(dir, Open, Play, "wait 75", "show", "server off", "tap Canvas/ButtonNext Press", "wait 3", "show",
                 "server on", "tap Dialog/PanelDialog/Cancel Press", "wait 3", "show", "tap Canvas/PanelLevelUp/Skills/Speed/Plus Press",
-                "tap Canvas/PanelLevelUp/Continue Press", "wait 1", "show" });
+                "tap Canvas/PanelLevelUp/Continue Press", "wait 1", "show");
             var xp = 49 + int.Parse(Regex.Match(output, @"Stage: \+(\d+) xp").Groups[1].Value);
             var score = Regex.Match(output, @"PanelResult/Score: (\d+) : (\d+)").Groups;
             var match = Rows(dir, "Match").Single(m => (string)m["LeagueId"] == "Qualification");
@@ -86,7 +77,8 @@ namespace MiniFootball.Tests
         [Fact]
         public void TheProfessionalsLeagueTableOrdersByPoints()
         {
-            var output = Run(Device(), Pro + Noon, Open, new[] { "tap Canvas/PanelCareerHome/Tabs/League Press", "wait 1", "show" });
+            var output = HostRun.RunWith(Pro + HostRun.Noon, HostRun.ReturningPlayer(), Open,
+                "tap Canvas/PanelCareerHome/Tabs/League Press", "wait 1", "show");
             var table = output.Split("Scene: ").Last();
             var points = Regex.Matches(table, @"Row\(Clone\)/Points: (\d+)").Select(m => int.Parse(m.Groups[1].Value)).ToList();
             var tile = Regex.Matches(output, @"CareerLeagueTable/Body/Table/Row\d/Score: (\d+)").Select(m => int.Parse(m.Groups[1].Value));
@@ -103,10 +95,10 @@ namespace MiniFootball.Tests
         [Fact]
         public void AMatchQuitBeforeItsEndCountsAsLost0To3()
         {
-            var dir = Device();
-            Run(dir, Noon, Open, Play, new[] { "wait 5" });
-            var kept = JObject.Parse((string)JObject.Parse(File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json")))["lastmatchcareerkey"]);
-            var output = Run(dir, Noon, Open, new[] { "show" });
+            var dir = HostRun.ReturningPlayer();
+            HostRun.Run(dir, Open, Play, "wait 5");
+            var kept = JObject.Parse((string)HostRun.Prefs(dir)["lastmatchcareerkey"]);
+            var output = HostRun.Run(dir, Open, "show");
             int Sum(string side) => kept[side]["Stats"].Children<JProperty>().Sum(p => (int)p.Value);
 
             Assert.Equal((0, 3), ((int)kept["HomeScore"], (int)kept["AwayScore"]));
@@ -120,7 +112,7 @@ namespace MiniFootball.Tests
         [Fact]
         public void TheSeasonLocksWhenTheTimeLeftRunsOut()
         {
-            var output = Run(Device(), Pro + " --clock 20:59:00", Open, new[] { "show", "wait 70", "show" });
+            var output = HostRun.RunWith(Pro + "--clock 20:59:00", HostRun.ReturningPlayer(), Open, "show", "wait 70", "show");
             var screens = output.Split("Scene: ");
 
             Assert.Matches(@"PanelCareerHome/Home/TimeLeft: 00:00:[0-5]\d", screens[^2]);

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Newtonsoft.Json.Linq;
 using Allemex.Minifootball;
 using Allemex.Minifootball.Career;
 using Allemex.Minifootball.Model;
@@ -14,33 +13,20 @@ namespace MiniFootball.Tests
     // Finding players, challenges over two legs (two devices on one server) and the match of the week.
     public class OnlineChallengeTests
     {
-        // A returning player (favourite team chosen) with coins in the local wallet.
-        static string Player(int coins)
-        {
-            var dir = HostRun.NewDataDir();
-            File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"),
-                "{\"favoriteteamkey\":\"[0,1]\",\"localcreditkey\":\"{\\\"Coins\\\":" + coins + "}\"}");
-            return dir;
-        }
-
         const string Find = "Canvas/PanelChallenge/Find/";
         const string Row = Find + "Results/Body/Content/Row(Clone)";
-        const string Clear = "--clock 12:00"; // clear of the career's daily lock
 
-        // Commands, each given alone or in arrays.
-        static string[] Steps(params object[] steps) => steps.SelectMany(s => s as string[] ?? new[] { (string)s }).ToArray();
+        static readonly string[] ToChallenges = HostRun.Steps(HostRun.ToMenu,
+            "tap Canvas/PanelMain/Tabs/Online Press", "tap Canvas/PanelMain/Pages/Online/Challenge Press", "wait 1");
 
-        static readonly string[] ToChallenges = { "wait 3", "tap Canvas/PanelCareerDialog/Back Press", "wait 0.5",
-            "tap Canvas/PanelMain/Tabs/Online Press", "tap Canvas/PanelMain/Pages/Online/Challenge Press", "wait 1" };
-
-        static readonly string[] ToFind = Steps(ToChallenges, "tap Canvas/PanelChallenge/Tabs/Find Press", "wait 0.5");
+        static readonly string[] ToFind = HostRun.Steps(ToChallenges, "tap Canvas/PanelChallenge/Tabs/Find Press", "wait 0.5");
 
         static string[] Type(string field, string text) => new[] { $"tap {Find}{field} set_text \"{text}\"", $"tap {Find}{field} DeactivateInputField" };
 
-        static string[] Search(string name) => Steps(Type("Name", name), $"tap {Find}Search Press", "wait 1");
+        static string[] Search(string name) => HostRun.Steps(Type("Name", name), $"tap {Find}Search Press", "wait 1");
 
         // The challenge of the player found by name, and its leg given up at once (0:3) or played out; then Next.
-        static string[] Challenge(string name, bool giveUp) => Steps(Search(name), $"tap {Row} Press", "wait 1", "show",
+        static string[] Challenge(string name, bool giveUp) => HostRun.Steps(Search(name), $"tap {Row} Press", "wait 1", "show",
             "tap Canvas/PanelPlayerInfo/Challenge Press", "wait 5",
             giveUp ? new[] { "tap Canvas/ButtonPause Press", "tap Canvas/PanelPause/ButtonGiveUp Press" } : new[] { "wait 70" },
             "wait 3", "show", "tap Canvas/ButtonNext Press", "wait 3");
@@ -56,8 +42,8 @@ namespace MiniFootball.Tests
         [Fact]
         public void ANameSearchListsTheMatchingPlayersAndOneOpensButAChallengeNeedsTheStake()
         {
-            var output = HostRun.RunWith(Clear, Player(99), Steps(ToFind, Search("ER"), "show", Search("kaiser"),
-                $"tap {Row} Press", "wait 1", "show", "tap Canvas/PanelPlayerInfo/Challenge Press", "wait 1", "show"));
+            var output = HostRun.Run(HostRun.WithCoins(99), ToFind, Search("ER"), "show", Search("kaiser"),
+                $"tap {Row} Press", "wait 1", "show", "tap Canvas/PanelPlayerInfo/Challenge Press", "wait 1", "show");
             var screens = output.Split("Scene: ");
 
             foreach (var name in new[] { "Kaiser_5", "Libero", "Sweeper", "Winger" })
@@ -75,11 +61,11 @@ namespace MiniFootball.Tests
         [Fact]
         public void ALeagueSearchListsItsPlayersAnUnknownLeagueFindsNoneAndAMalformedNameIsRefused()
         {
-            var output = HostRun.RunWith(Clear, Player(0), Steps(ToFind, Type("LeagueRank", "a"), Type("LeagueNumber", "2"),
+            var output = HostRun.Run(HostRun.WithCoins(0), ToFind, Type("LeagueRank", "a"), Type("LeagueNumber", "2"),
                 $"tap {Find}Search Press", "wait 1", "show", $"tap {Find}MasterLeague Press", "wait 1", "show",
                 Type("LeagueNumber", "3"), $"tap {Find}Search Press", "wait 1", "show", "tap Dialog/PanelDialog/Ok Press",
                 Type("LeagueRank", "7"), $"tap {Find}Search Press", "wait 1", "show",
-                Type("LeagueRank", "masterleague"), Type("LeagueNumber", ""), $"tap {Find}Search Press", "wait 1", "show"));
+                Type("LeagueRank", "masterleague"), Type("LeagueNumber", ""), $"tap {Find}Search Press", "wait 1", "show");
             var screens = output.Split("Scene: ");
 
             Assert.Contains("Row(Clone)/Name/Text: Volley", screens[1]);
@@ -97,18 +83,18 @@ namespace MiniFootball.Tests
         public void AChallengePlayedOverBothLegsPaysTheAggregatesWinnerTwiceTheStake()
         {
             var server = Path.Combine(HostRun.NewDataDir(), "server.json");
-            string shared = $"{Clear} --server \"{server}\"", pro = shared + " --device seeded-pro-device";
-            var challenger = Player(100);
+            string shared = $"{HostRun.Noon} --server \"{server}\"", pro = shared + " --device seeded-pro-device";
+            var challenger = HostRun.WithCoins(100);
 
             // The challenger stakes all 100 coins on ProStriker (the seeded professional) and plays the home leg.
-            var homeLeg = HostRun.RunWith(shared, challenger, Steps(ToFind, Challenge("prostriker", false), "show"));
+            var homeLeg = HostRun.RunWith(shared, challenger, ToFind, Challenge("prostriker", false), "show");
             var (home, away) = Score(homeLeg);
             var name = Regex.Match(homeLeg, @"ProfileBar/Name: (\S+)").Groups[1].Value;
             // ProStriker sees it, takes it up from the challenger's profile and gives the away leg up (0:3).
-            var awayLeg = HostRun.RunWith(pro, Player(0), Steps(ToChallenges, "show", "tap Canvas/PanelChallenge/Tabs/Find Press",
-                "wait 0.5", Challenge(name, true), "show"));
+            var awayLeg = HostRun.RunWith(pro, HostRun.WithCoins(0), ToChallenges, "show", "tap Canvas/PanelChallenge/Tabs/Find Press",
+                "wait 0.5", Challenge(name, true), "show");
             // Back on the challenger's device, the finished challenge is settled.
-            var settled = HostRun.RunWith(shared, challenger, Steps(ToChallenges, "show"));
+            var settled = HostRun.RunWith(shared, challenger, ToChallenges, "show");
 
             Assert.Equal("0", Wallet(homeLeg));
             Assert.Contains($"Content/Row(Clone)/Match/HomeName: {name}", awayLeg);
@@ -123,27 +109,27 @@ namespace MiniFootball.Tests
         [Fact]
         public void AChallengeUnansweredForAWeekIsRemovedAndItsStakeReturnedOnce()
         {
-            var dir = Player(100);
+            var dir = HostRun.WithCoins(100);
             string later = "--clock " + DateTime.UtcNow.AddDays(8).ToString("yyyy-MM-dd") + "T12:00";
-            var sent = HostRun.RunWith(Clear, dir, Steps(ToFind, Challenge("kaiser", true), "show"));
-            var refunded = HostRun.RunWith(later, dir, Steps(ToChallenges, "show"));
-            var again = HostRun.RunWith(later, dir, Steps(ToChallenges, "show"));
+            var sent = HostRun.Run(dir, ToFind, Challenge("kaiser", true), "show");
+            var refunded = HostRun.RunWith(later, dir, ToChallenges, "show");
+            var again = HostRun.RunWith(later, dir, ToChallenges, "show");
 
             Assert.Equal("0", Wallet(sent));
             Assert.Equal("100", Wallet(refunded));
             Assert.DoesNotContain("Row(Clone)", refunded);
-            Assert.Single(JObject.Parse(File.ReadAllText(Path.Combine(dir, "parse-server.json")))["classes"]["Challanges"]);
+            Assert.Single(HostRun.Store(dir)["classes"]["Challanges"]);
             Assert.Equal("100", Wallet(again));
         }
 
         [Fact]
         public void TheWeeksMatchesAreShownKeptForLaterAndOneStartsAMatchOfTheWeekGame()
         {
-            var dir = Player(0);
-            var output = HostRun.RunWith(Clear, dir, "wait 3", "tap Canvas/PanelCareerDialog/Back Press", "wait 0.5",
+            var dir = HostRun.WithCoins(0);
+            var output = HostRun.Run(dir, HostRun.ToMenu,
                 "tap Canvas/PanelMain/Tabs/Play Press", "wait 1", "show", "tap Canvas/PanelMain/Pages/Play/MatchesOfTheWeek Press",
                 "wait 1", "show", "tap Canvas/PanelMOTW/Row2/Away Press", "tap Canvas/PanelMOTW/ButtonStart Press", "wait 3", "show");
-            var offline = HostRun.RunWith(Clear, dir, "server off", "wait 3", "tap Canvas/PanelMain/Tabs/Play Press", "wait 1", "show");
+            var offline = HostRun.Run(dir, "server off", "wait 3", "tap Canvas/PanelMain/Tabs/Play Press", "wait 1", "show");
             var screens = output.Split("Scene: ");
 
             Assert.Contains("Pages/Play/MatchesOfTheWeek/Body/Row1/HomeName: Brazil", screens[1]);

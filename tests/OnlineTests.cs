@@ -1,4 +1,3 @@
-using System.IO;
 using Xunit;
 
 namespace MiniFootball.Tests
@@ -8,10 +7,7 @@ namespace MiniFootball.Tests
         [Fact]
         public void TheSpawnedPlayerMovesRightWhileTheRightAxisIsHeld()
         {
-            var dir = HostRun.NewDataDir();
-            File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"favoriteteamkey\":\"[0,1]\"}");
-
-            var output = HostRun.Run(dir, "wait 3", "tap Canvas/PanelCareerDialog/Back Press", "wait 0.5",
+            var output = HostRun.Run(HostRun.ReturningPlayer(), HostRun.ToMenu,
                 "tap Canvas/PanelMain/Tabs/Online Press", "tap Canvas/PanelMain/Pages/Online/Multiplayer Press", "wait 0.5",
                 "tap Canvas/PanelOnline/ButtonStart Press", "wait 2", "show", "key RightArrow 1", "show");
 

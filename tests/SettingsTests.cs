@@ -1,6 +1,4 @@
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using Allemex.Minifootball;
 using Allemex.Minifootball.Controller.Common;
@@ -14,43 +12,7 @@ namespace MiniFootball.Tests
     // Achievements, settings and language, statistics.
     public class SettingsTests
     {
-        const string Settle = "tap Canvas/PanelCareerDialog/Back Press";
         const string Page = "tap Canvas/PanelMain/Pages/Settings/";
-
-        // A player who chose Germany on an earlier start.
-        static string ReturningPlayer()
-        {
-            var dir = HostRun.NewDataDir();
-            File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"favoriteteamkey\":\"[0,1]\"}");
-            return dir;
-        }
-
-        // The game's statics as a new process finds them: AppData's caches empty, no cross-scene singleton yet.
-        internal static void NewProcess()
-        {
-            var ads = SponsorPay.SponsorPayPluginMonoBehaviour.PluginInstance; // the ad plugin: no handlers, nothing requested
-            foreach (var field in ads.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-                field.SetValue(ads, field.FieldType.IsValueType ? System.Activator.CreateInstance(field.FieldType) : null);
-            foreach (var field in typeof(AppData).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
-                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))
-                if (field.Name == "Instance" && !field.IsInitOnly && typeof(Object).IsAssignableFrom(field.FieldType)) field.SetValue(null, null);
-            foreach (var field in typeof(AppData).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-                field.SetValue(null, field.Name == "_gameData" ? new GameSettings() : field.Name == "_qualificationDifficultyController"
-                    ? new Allemex.Minifootball.ControllerModel.QualificationDifficultyController() : field.FieldType.IsValueType ? System.Activator.CreateInstance(field.FieldType) : null);
-            AppData.DefaultActiveTournament = GameMode.CopaAmerica;
-            AppData.CurrentStandAloneGameMode = GameMode.VsAi;
-        }
-
-        // A start in this process (the test moves the ball), up to the menu; the commands run in order.
-        internal static (GameHost host, string output) Start(string dir, params string[] commands)
-        {
-            NewProcess();
-            var host = new GameHost(dir);
-            host.Start();
-            return (host, Run(host, new[] { "wait 3", Settle, "wait 0.5" }.Concat(commands).ToArray()));
-        }
-
-        static string Run(GameHost host, params string[] commands) => string.Concat(commands.Select(host.Execute));
 
         static readonly string[] ShortMatches = { "tap Canvas/PanelMain/Tabs/Settings Press", Page + "MatchTime/Previous Press", Page + "MatchTime/Previous Press" };
         static readonly string[] QuickPlay = { "tap Canvas/PanelMain/Tabs/Play Press", "tap Canvas/PanelMain/Pages/Play/QuickPlay Press", "wait 0.5",
@@ -61,15 +23,15 @@ namespace MiniFootball.Tests
         {
             GameHost.Find("Player2").GetComponent<ActionController>().enabled = false;
             GameHost.Find("Ball").transform.position = new Vector3(102, 3, 0);
-            return Run(host, "wait 0.1", "show", "wait 1.5");
+            return HostRun.Execute(host, "wait 0.1", "show", "wait 1.5");
         }
 
         [Fact]
         public void AGoalInAFirstMatchUnlocksItsAchievementOnceShowsThePopupAndPaysTheAwardOnce()
         {
-            var (host, output) = Start(ReturningPlayer(), ShortMatches.Concat(QuickPlay).ToArray());
+            var (host, output) = HostRun.InProcess(HostRun.ReturningPlayer(), ShortMatches, QuickPlay);
             var goal = Goal(host);
-            output += goal + Goal(host) + Run(host, "wait 35");
+            output += goal + Goal(host) + host.Execute("wait 35");
             var final = host.Execute("show");
             int coins = AppData.LocalWallet.Coins;
             var claimed = host.Execute("tap Achievements/PopupBig/Ok Press") + host.Execute("show");
@@ -90,10 +52,10 @@ namespace MiniFootball.Tests
         [Fact]
         public void TheLanguageChosenReloadsTheMenuInItAndIsKept()
         {
-            var dir = ReturningPlayer();
-            var chosen = HostRun.Run(dir, "wait 3", Settle, "wait 0.5", "tap Canvas/PanelMain/Tabs/Settings Press", Page + "Language Press", "wait 0.5",
+            var dir = HostRun.ReturningPlayer();
+            var chosen = HostRun.Run(dir, HostRun.ToMenu, "tap Canvas/PanelMain/Tabs/Settings Press", Page + "Language Press", "wait 0.5",
                 "tap Canvas/PanelLanguage/ka_ge Press", "tap Canvas/PanelLanguage/Confirm Press", "wait 3", "show");
-            var restarted = HostRun.Run(dir, "wait 3", Settle, "wait 0.5", "show", Page + "Language/Next Press", "wait 3", "show").Split("Scene: Menu");
+            var restarted = HostRun.Run(dir, HostRun.ToMenu, "show", Page + "Language/Next Press", "wait 3", "show").Split("Scene: Menu");
 
             Assert.Contains("Settings/Language/Text: ქართული", chosen);
             Assert.Contains("CareerLeagueTable/Body/Qualify/Text: შესარჩევი", chosen);
@@ -105,13 +67,13 @@ namespace MiniFootball.Tests
         [Fact]
         public void SettingsChangedAreKeptAfterARestartAndReachTheNextMatch()
         {
-            var dir = ReturningPlayer();
-            HostRun.Run(dir, new[] { "wait 3", Settle, "wait 0.5" }.Concat(ShortMatches).Concat(new[] {
+            var dir = HostRun.ReturningPlayer();
+            HostRun.Run(dir, HostRun.ToMenu, ShortMatches,
                 Page + "Difficulty/Previous Press", Page + "Radar/Next Press", Page + "Sound/Previous Press", Page + "CustomizeStadium Press", "wait 0.5",
-                "tap Canvas/PanelStadium/Stadium OnItemClick 6", "tap Canvas/PanelStadium/Tabs/Ball Press", "wait 0.5", "tap Canvas/PanelStadium/Ball OnItemClick 2" }).ToArray());
-            var (host, menu) = Start(dir, "show");
+                "tap Canvas/PanelStadium/Stadium OnItemClick 6", "tap Canvas/PanelStadium/Tabs/Ball Press", "wait 0.5", "tap Canvas/PanelStadium/Ball OnItemClick 2");
+            var (host, menu) = HostRun.InProcess(dir, "show");
             bool music = SoundController.Instance.sourceMusic.isPlaying;
-            Run(host, QuickPlay);
+            HostRun.Execute(host, QuickPlay);
 
             Assert.Contains("Settings/MatchTime/Value: 30 Seconds", menu);
             Assert.Contains("Settings/Difficulty/Value: Legendary", menu);
@@ -127,10 +89,10 @@ namespace MiniFootball.Tests
         [Fact]
         public void StatisticsAfterAWinShowOneGameAndOneWin()
         {
-            var (host, _) = Start(ReturningPlayer(), ShortMatches.Concat(QuickPlay).ToArray());
+            var (host, _) = HostRun.InProcess(HostRun.ReturningPlayer(), ShortMatches, QuickPlay);
             Goal(host);
-            var screen = Run(host, "wait 35", "tap Canvas/ButtonBack Press", "wait 3", Settle, "wait 0.5", "tap Canvas/ProfileBar Press", "wait 1",
-                Settle, "wait 0.5", "tap Canvas/PanelProfile/Statistics Press", "wait 1", "show");
+            var screen = HostRun.Execute(host, "wait 35", "tap Canvas/ButtonBack Press", HostRun.ToMenu, "tap Canvas/ProfileBar Press", "wait 1",
+                HostRun.Settle, "wait 0.5", "tap Canvas/PanelProfile/Statistics Press", "wait 1", "show");
 
             Assert.Contains("Statistics/Games/Value: 1", screen);
             Assert.Contains("Statistics/Wins/Value: 1", screen);
@@ -162,10 +124,10 @@ namespace MiniFootball.Tests
         public void KeptUnlocksMergeIntoTheCatalogueAndABrokenSaveFallsBackToIt()
         {
             EngineHost.Configure(HostRun.NewDataDir());
-            NewProcess();
+            HostRun.NewProcess();
             PlayerPrefs.SetString("achievmentskey", "{\"Catalog\":[{\"Id\":\"Gone\",\"IsUnlocked\":true},{\"Id\":\"FirstGoal\"},{\"Id\":\"Hattric\",\"IsUnlocked\":true}]}");
             var merged = AppData.Achievements;
-            NewProcess();
+            HostRun.NewProcess();
             PlayerPrefs.SetString("achievmentskey", "{\"Catalog\":[");
             var fresh = AppData.Achievements;
 
@@ -180,13 +142,13 @@ namespace MiniFootball.Tests
         public void HintsTrophiesAndAchievementsKeepToTheirOwnKeys()
         {
             EngineHost.Configure(HostRun.NewDataDir());
-            NewProcess();
+            HostRun.NewProcess();
             AppData.Achievements.Unlock(3);
             AppData.Trophies.Unlock(0);
             var hints = new HintModelController(new HintData());
             hints.SetPreferencesManager(PreferencesManager.Instance);
             hints.SetHint(Hint.Profile);
-            NewProcess();
+            HostRun.NewProcess();
 
             Assert.Equal(new[] { "Hattric" }, AppData.Achievements.Catalog.Where(a => a.IsUnlocked).Select(a => a.Id));
             Assert.Equal(1, AppData.Trophies.Catalog[0].Number);

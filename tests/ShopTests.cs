@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Allemex.Minifootball;
@@ -13,30 +12,16 @@ namespace MiniFootball.Tests
 {
     public class ShopTests
     {
-        // The career's qualification panel opens over the menu of a new career player after each load; Back closes it.
-        const string Settle = "tap Canvas/PanelCareerDialog/Back Press";
+        static readonly string[] ShopKits = { "wait 3", HostRun.Settle, "wait 1", "tap Canvas/PanelMain/Tabs/Store Press",
+            "tap Canvas/PanelMain/Pages/Store/ShopKits Press", "wait 2", HostRun.Settle, "wait 1" };
 
-        static readonly string[] ShopKits = { "wait 3", Settle, "wait 1", "tap Canvas/PanelMain/Tabs/Store Press",
-            "tap Canvas/PanelMain/Pages/Store/ShopKits Press", "wait 2", Settle, "wait 1" };
-
-        static readonly string[] BuyKit2 = { "tap Canvas/PanelShop/Kits OnItemClick 1", "tap Canvas/PanelShop/Buy Press", "wait 1", Settle, "wait 1" };
-
-        // A player who chose a team on an earlier start, with coins in the local wallet.
-        static string Player(int coins)
-        {
-            var dir = HostRun.NewDataDir();
-            File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"),
-                "{\"favoriteteamkey\":\"[0,1]\",\"localcreditkey\":\"{\\\"Coins\\\":" + coins + "}\"}");
-            return dir;
-        }
-
-        static JObject Prefs(string dir) => JObject.Parse(File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json")));
+        static readonly string[] BuyKit2 = { "tap Canvas/PanelShop/Kits OnItemClick 1", "tap Canvas/PanelShop/Buy Press", "wait 1", HostRun.Settle, "wait 1" };
 
         // The device's career player as the server keeps it.
         static JObject Saved(string dir)
         {
-            var id = (string)JObject.Parse((string)Prefs(dir)["careerplayerkey"])["Id"];
-            return (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "parse-server.json")))["classes"]["Player"][id];
+            var id = (string)JObject.Parse((string)HostRun.Prefs(dir)["careerplayerkey"])["Id"];
+            return (JObject)HostRun.Store(dir)["classes"]["Player"][id];
         }
 
         static JToken SavedKits(string dir) => JObject.Parse((string)Saved(dir)["Inventory"])["Kit"];
@@ -44,9 +29,9 @@ namespace MiniFootball.Tests
         [Fact]
         public void BuyingWithEnoughCoinsAddsTheItemAndTakesThePriceWithoutEnoughItIsRefused()
         {
-            var dir = Player(300);
-            var output = HostRun.Run(dir, ShopKits.Concat(BuyKit2).Concat(new[] {
-                "tap Canvas/PanelShop/Kits OnItemClick 2", "tap Canvas/PanelShop/Buy Press", "show" }).ToArray());
+            var dir = HostRun.WithCoins(300);
+            var output = HostRun.Run(dir, ShopKits, BuyKit2,
+                "tap Canvas/PanelShop/Kits OnItemClick 2", "tap Canvas/PanelShop/Buy Press", "show");
             var kits = SavedKits(dir);
 
             Assert.Equal(new[] { "1", "2" }, kits["Catalog"].Select(k => (string)k["Addr"]));
@@ -60,11 +45,11 @@ namespace MiniFootball.Tests
         [Fact]
         public void EquippingAnOwnedItemInTheInventoryChangesTheEquippedIndexAndIsKept()
         {
-            var dir = Player(200);
-            var output = HostRun.Run(dir, ShopKits.Concat(BuyKit2).Concat(new[] {
-                "tap Canvas/PanelShop/Back Press", "wait 2", "tap Canvas/ProfileBar Press", "wait 2", Settle, "wait 1",
+            var dir = HostRun.WithCoins(200);
+            var output = HostRun.Run(dir, ShopKits, BuyKit2,
+                "tap Canvas/PanelShop/Back Press", "wait 2", "tap Canvas/ProfileBar Press", "wait 2", HostRun.Settle, "wait 1",
                 "tap Canvas/PanelProfile/Inventory Press", "wait 2", "show",
-                "tap Canvas/PanelInventory/Kits OnItemClick 0", "tap Canvas/PanelInventory/Back Press", "wait 3" }).ToArray());
+                "tap Canvas/PanelInventory/Kits OnItemClick 0", "tap Canvas/PanelInventory/Back Press", "wait 3");
 
             Assert.Contains("Canvas/PanelInventory/Kits/Viewport/Content/Item(Clone)/Title: Kit 2", output);
             Assert.Equal(0, (int)SavedKits(dir)["EquipedItemIndex"]);
@@ -75,8 +60,8 @@ namespace MiniFootball.Tests
         [Fact]
         public void RateUsAndShareGrantTheirCoinsOnceAndAVideoNoneIsShownGrantsNothing()
         {
-            var dir = Player(0);
-            var output = HostRun.Run(dir, "wait 3", Settle, "wait 1", "tap Canvas/GetMore Press", "wait 1",
+            var dir = HostRun.WithCoins(0);
+            var output = HostRun.Run(dir, "wait 3", HostRun.Settle, "wait 1", "tap Canvas/GetMore Press", "wait 1",
                 "tap Canvas/PanelGetMore OnItemClick 2", "tap Canvas/PanelGetMore OnItemClick 2",
                 "tap Canvas/PanelGetMore OnItemClick 3", "tap Canvas/PanelGetMore OnItemClick 3",
                 "tap Canvas/PanelGetMore OnItemClick 0", "wait 0.5", "show");
@@ -85,18 +70,18 @@ namespace MiniFootball.Tests
             Assert.Single(Regex.Matches(output, "Device: share \"Check out"));
             Assert.Contains("SponsorPay: start reward video: no offer", output);
             Assert.Contains("Canvas/GetMore/Value: 100$", output);
-            Assert.Equal("{\"Coins\":100}", (string)Prefs(dir)["localcreditkey"]);
+            Assert.Equal("{\"Coins\":100}", (string)HostRun.Prefs(dir)["localcreditkey"]);
         }
 
         [Fact]
         public void AVideoShownAfterTheGameRequestedAnOfferCreditsItsRewardOnceAndOneShownWithoutAnOfferNothing()
         {
-            var (host, output) = SettingsTests.Start(Player(0), "tap Canvas/GetMore Press", "wait 1", "tap Canvas/PanelGetMore OnItemClick 0");
+            var (host, output) = HostRun.InProcess(HostRun.WithCoins(0), "tap Canvas/GetMore Press", "wait 1", "tap Canvas/PanelGetMore OnItemClick 0");
             int unrequested = AppData.LocalWallet.Coins;
             FyberHandler.RequestRewardVideo();
             output += host.Execute("tap Canvas/PanelGetMore OnItemClick 0");
             int credited = AppData.LocalWallet.Coins;
-            SettingsTests.NewProcess(); // leaves no career behind for other in-process starts
+            HostRun.NewProcess(); // leaves no career behind for other in-process starts
 
             Assert.Equal(0, unrequested);
             Assert.Equal(SponsorPay.SponsorPayPlugin.VideoReward, credited);
@@ -107,12 +92,12 @@ namespace MiniFootball.Tests
         [Fact]
         public void RestorePurchasesRestoresNothing()
         {
-            var dir = Player(0);
-            var output = HostRun.Run(dir, "wait 3", Settle, "wait 1", "tap Canvas/GetMore Press", "wait 1",
+            var dir = HostRun.WithCoins(0);
+            var output = HostRun.Run(dir, "wait 3", HostRun.Settle, "wait 1", "tap Canvas/GetMore Press", "wait 1",
                 "tap Canvas/PanelGetMore RestorePurchases");
 
             Assert.Contains("Device: restore purchases: 0 found", output);
-            Assert.Null(Prefs(dir)[AdsData.PURCHASE_MADE_KEY]);
+            Assert.Null(HostRun.Prefs(dir)[AdsData.PURCHASE_MADE_KEY]);
         }
 
         // The server config's catalogues and ads rules, on a new device.

@@ -75,11 +75,14 @@ namespace MiniFootball.Tests
         }
 
         [Fact]
-        public void TheProfessionalsLeagueTableOrdersByPoints()
+        public void TheProfessionalsLeagueTableOrdersByPointsAndTheTreeCountsAnotherLeaguesOwn()
         {
             var output = HostRun.RunWith(Pro + HostRun.Noon, HostRun.ReturningPlayer(), Open,
-                "tap Canvas/PanelCareerHome/Tabs/League Press", "wait 1", "show");
-            var table = output.Split("Scene: ").Last();
+                "tap Canvas/PanelCareerHome/Tabs/League Press", "wait 1", "show", "tap Canvas/PanelCareerHome/Tabs/Home Press", "wait 1",
+                "tap Canvas/PanelCareerHome/Home/Tree Press", "wait 3", "tap Canvas/PanelCareerTree/Top/Button Press", "wait 1",
+                "tap Canvas/PanelCareerTree/Mid/Button Press", "wait 3", "show");
+            var table = output.Split("Scene: ")[^2];
+            var master = output.Split("Scene: ").Last();
             var points = Regex.Matches(table, @"Row\(Clone\)/Points: (\d+)").Select(m => int.Parse(m.Groups[1].Value)).ToList();
             var tile = Regex.Matches(output, @"CareerLeagueTable/Body/Table/Row\d/Score: (\d+)").Select(m => int.Parse(m.Groups[1].Value));
 
@@ -88,6 +91,8 @@ namespace MiniFootball.Tests
             Assert.Equal(points.OrderByDescending(p => p), points);
             Assert.Equal(points.Take(5), tile);
             Assert.Contains("Name/Text: ProStriker\n  Canvas/PanelCareerHome/League/Table/Content/Row(Clone)/Games: 4", table.Replace("\r", ""));
+            Assert.Contains("Canvas/PanelLeagueInfo/League/Name: Master League", master);
+            Assert.Contains("Name: Bicycle_Kick\n  Canvas/PanelLeagueInfo/League/Content/Row(Clone)/Points: 3", master.Replace("\r", ""));
             Assert.DoesNotContain("Exception:", output);
         }
 

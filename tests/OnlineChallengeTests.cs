@@ -63,7 +63,7 @@ namespace MiniFootball.Tests
         {
             var output = HostRun.Run(HostRun.WithCoins(0), ToFind, Type("LeagueRank", "a"), Type("LeagueNumber", "2"),
                 $"tap {Find}Search Press", "wait 1", "show", $"tap {Find}MasterLeague Press", "wait 1", "show",
-                Type("LeagueNumber", "3"), $"tap {Find}Search Press", "wait 1", "show", "tap Dialog/PanelDialog/Ok Press",
+                Type("LeagueNumber", "3"), $"tap {Find}Search Press", "wait 1", "show",
                 Type("LeagueRank", "7"), $"tap {Find}Search Press", "wait 1", "show",
                 Type("LeagueRank", "masterleague"), Type("LeagueNumber", ""), $"tap {Find}Search Press", "wait 1", "show");
             var screens = output.Split("Scene: ");
@@ -72,7 +72,6 @@ namespace MiniFootball.Tests
             Assert.Contains("Row(Clone)/Name/Text: Header", screens[1]);
             Assert.DoesNotContain("Maestro", screens[1]);
             Assert.Contains("Row(Clone)/Name/Text: Maestro", screens[2]);
-            Assert.Contains("Dialog/PanelDialog/Content: No matches found.", screens[3]);
             Assert.DoesNotContain("Row(Clone)", screens[3]);
             Assert.Contains("Exception: invalidName", screens[3]);
             Assert.DoesNotContain("Row(Clone)", screens[4]);

@@ -58,34 +58,33 @@ namespace MiniFootball.Tests
         }
 
         [Fact]
-        public void RateUsAndShareGrantTheirCoinsOnceAndAVideoNoneIsShownGrantsNothing()
+        public void RateUsAndShareGrantTheirCoinsOnceAndAVideoItsReward()
         {
             var dir = HostRun.WithCoins(0);
             var output = HostRun.Run(dir, "wait 3", HostRun.Settle, "wait 1", "tap Canvas/GetMore Press", "wait 1",
                 "tap Canvas/PanelGetMore OnItemClick 2", "tap Canvas/PanelGetMore OnItemClick 2",
                 "tap Canvas/PanelGetMore OnItemClick 3", "tap Canvas/PanelGetMore OnItemClick 3",
                 "tap Canvas/PanelGetMore OnItemClick 0", "wait 0.5", "show");
+            int coins = 100 + SponsorPay.SponsorPayPlugin.VideoReward;
 
             Assert.Single(Regex.Matches(output, Regex.Escape("[OpenURL] " + AppData.ANDROID_STORE_LINK)));
             Assert.Single(Regex.Matches(output, "Device: share \"Check out"));
-            Assert.Contains("SponsorPay: start reward video: no offer", output);
-            Assert.Contains("Canvas/GetMore/Value: 100$", output);
-            Assert.Equal("{\"Coins\":100}", (string)HostRun.Prefs(dir)["localcreditkey"]);
+            Assert.Contains("Canvas/GetMore/Value: " + coins + "$", output);
+            Assert.Equal("{\"Coins\":" + coins + "}", (string)HostRun.Prefs(dir)["localcreditkey"]);
         }
 
         [Fact]
-        public void AVideoShownAfterTheGameRequestedAnOfferCreditsItsRewardOnceAndOneShownWithoutAnOfferNothing()
+        public void EachVideoCreditsItsRewardOnceAndTheGameRequestsTheNextWhenItCloses()
         {
             var (host, output) = HostRun.InProcess(HostRun.WithCoins(0), "tap Canvas/GetMore Press", "wait 1", "tap Canvas/PanelGetMore OnItemClick 0");
-            int unrequested = AppData.LocalWallet.Coins;
-            FyberHandler.RequestRewardVideo();
+            int first = AppData.LocalWallet.Coins;
             output += host.Execute("tap Canvas/PanelGetMore OnItemClick 0");
-            int credited = AppData.LocalWallet.Coins;
+            int second = AppData.LocalWallet.Coins;
             HostRun.NewProcess(); // leaves no career behind for other in-process starts
 
-            Assert.Equal(0, unrequested);
-            Assert.Equal(SponsorPay.SponsorPayPlugin.VideoReward, credited);
-            Assert.Equal("{\"Coins\":" + SponsorPay.SponsorPayPlugin.VideoReward + "}", PlayerPrefs.GetString("localcreditkey"));
+            Assert.Equal(SponsorPay.SponsorPayPlugin.VideoReward, first);
+            Assert.Equal(2 * SponsorPay.SponsorPayPlugin.VideoReward, second);
+            Assert.Equal("{\"Coins\":" + second + "}", PlayerPrefs.GetString("localcreditkey"));
             Assert.DoesNotContain("Exception", output);
         }
 

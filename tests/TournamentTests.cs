@@ -80,7 +80,7 @@ namespace MiniFootball.Tests
         }
 
         [Fact]
-        public void WinningThroughToTheFinalAddsTheTrophy()
+        public void WinningThroughToTheFinalAddsTheTrophyAndUnlocksTheCupsAchievement()
         {
             var host = StartCup(HostRun.NewDataDir(), GameMode.CopaAmerica);
             int before = AppData.Trophies.Catalog[(int)TrophieItem.CopaAmerica].Number;
@@ -92,6 +92,7 @@ namespace MiniFootball.Tests
             Assert.Equal(cup.UserTeamId, cup.GetChampion().Id);
             Assert.Contains("ChampionName: " + cup.GetChampion().Name, screen);
             Assert.Equal(before + 1, PlayerPrefs.GetString("trophieskey").ToObject<Trophies>().Catalog[(int)TrophieItem.CopaAmerica].Number);
+            Assert.True(PlayerPrefs.GetString("achievmentskey").ToObject<Achievements>().Catalog[(int)AchievementItem.WinCopaAmerica].IsUnlocked);
             Assert.True(PlayerPrefs.GetString("tournamentcopaamericacupshort").ToObject<Match>().IsPlayed);
         }
 

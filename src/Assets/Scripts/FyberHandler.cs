@@ -48,6 +48,8 @@ namespace Allemex.Minifootball
 			sponsorPayPlugin.OnDeltaOfCoinsRequestFailed += OnSPDeltaOfCoinsRequestFailed;
 			
 			sponsorPayPlugin.Start(AndroidAppId, AndroidUserId, AndroidSecurityToken);
+			RequestInterstitial();
+			RequestRewardVideo();
 		}
 		
 		public void OnNativeExceptionReceivedFromSDK(string message)

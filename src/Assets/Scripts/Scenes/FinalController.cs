@@ -243,6 +243,7 @@ namespace Allemex.Minifootball.Scenes
             if (AppData.LosingRate >= AppData.GameData.HintData.LosingSteakLimit)
             {
                 DialogController.Instance.ShowDialog("DiffChangeL", "Hint", ChangeDifficultyDown, null, true);
+                PreferencesManager.Instance.SetInt(HintData.LOSING_STEAK_KEY, 1);
                 AppData.WinningRate = 0;
                 AppData.LosingRate = 0;
             }
@@ -252,6 +253,7 @@ namespace Allemex.Minifootball.Scenes
                     ChangeDifficultyUp();
                 else
                     DialogController.Instance.ShowDialog("DiffChangeW", "Hint", ChangeDifficultyUp, null, true);
+                PreferencesManager.Instance.SetInt(HintData.WINNING_STEAK_KEY, 1);
                 AppData.WinningRate = 0;
                 AppData.LosingRate = 0;
             }
@@ -428,6 +430,7 @@ namespace Allemex.Minifootball.Scenes
             data.GameMode = finalData.matchData.GameMode;
             data.StadiumIndexes = finalData.matchData.StadiumIndexes;
             data.Time = finalData.matchData.Time;
+            data.Difficulty = finalData.matchData.Difficulty;
             Transistor.Instance.InitializeMatchData(data);
             var task = Application.LoadLevelAsync(Scene.Game.ToString());
             while (!task.isDone)

@@ -50,6 +50,7 @@ namespace Allemex.Minifootball.Scenes
                 if (tournament.IsFinished && tournament.GetChampion().Id == tournament.UserTeamId)
                 {
                     AppData.Trophies.Unlock((int)Enum.Parse(typeof(TrophieItem), gameMode.ToString()));
+                    AppData.Achievements.Unlock((int)AchievementItem.WinWorldCup + mode); // in GameMode's order
                 }
             }
             else if (tournament == null || tournament.GetNextMatch(tournament.UserTeamId) == null)

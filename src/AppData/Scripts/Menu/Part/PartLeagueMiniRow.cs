@@ -34,8 +34,8 @@ namespace Allemex.Minifootball.Menu.Part {
 			
 			// And the statistics
 			int points = 0;
-			for (int i = 0; i < AppData.Career.League.Matches.Count; i++) {
-				CareerMatch match = AppData.Career.League.Matches [i];
+			for (int i = 0; i < matches.Count; i++) {
+				CareerMatch match = matches [i];
 				
 				if (match.HomePlayer.Id.Equals (careerPlayer.Id)) {
 					if (match.HomeScore > match.AwayScore) {

@@ -95,8 +95,6 @@ namespace Allemex.Minifootball.Menu.Tile
                     yield return null;
                 }
             }
-            if (players.Count == 0)
-                DialogController.Instance.ShowDialog("noMatchesFound", "sorry", null, null, true);
             HideLoading(true);
             yield return null;
         }
@@ -155,8 +153,6 @@ namespace Allemex.Minifootball.Menu.Tile
                     yield return null;
                 }
             }
-            if (players.Count == 0)
-                DialogController.Instance.ShowDialog("noMatchesFound", "sorry", null, null, true);
             HideLoading(true);
             yield return null;
         }

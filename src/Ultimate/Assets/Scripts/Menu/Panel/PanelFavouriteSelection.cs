@@ -40,16 +40,16 @@ namespace Allemex.Minifootball.Menu.Panel
                 "favoriteteamkey",
                 Utils.ToJson(this.HomeSelection.SelectedCursor));
 
+            Analytics.LogEvent(
+                "Mark Favorite",
+                AppData.Leagues[this.HomeSelection.SelectedCursor[0]].Teams[this.HomeSelection.SelectedCursor[1]].Name,
+                string.Empty);
+
             AsyncOperation task = Application.LoadLevelAsync(NextSceneToLoad.ToString());
             while (!task.isDone)
             {
                 yield return null;
             }
-
-            Analytics.LogEvent(
-                "Mark Favorite",
-                AppData.Leagues[this.HomeSelection.SelectedCursor[0]].Teams[this.HomeSelection.SelectedCursor[1]].Name,
-                string.Empty);
         }
 
         private IEnumerator LoadTeams()

@@ -82,6 +82,7 @@ namespace MiniFootball.Tests
             foreach (var field in typeof(AppData).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
                 field.SetValue(null, field.Name == "_gameData" ? new GameSettings() : field.Name == "_qualificationDifficultyController"
                     ? new Allemex.Minifootball.ControllerModel.QualificationDifficultyController() : field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+            typeof(Transistor).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null); // the last menu tab and tile
             AppData.DefaultActiveTournament = GameMode.CopaAmerica;
             AppData.CurrentStandAloneGameMode = GameMode.VsAi;
         }

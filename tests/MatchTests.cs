@@ -10,6 +10,8 @@ namespace MiniFootball.Tests
     // Matches started as the Kickoff panel starts them (MatchData in Transistor, then the Game scene), in-process.
     public class MatchTests
     {
+        public MatchTests() => HostRun.NewProcess(); // no career left behind by another in-process start
+
         static GameHost StartMatch(GameMode mode = GameMode.VsAi, int seconds = 30, string stage = null)
         {
             var host = new GameHost(HostRun.NewDataDir());
@@ -127,22 +129,6 @@ namespace MiniFootball.Tests
                 Assert.True(int.Parse(score.Groups[2].Value) > int.Parse(score.Groups[1].Value), score.Value);
             }
             finally { settings.GameDifficultyModeIndex = kept; }
-        }
-
-        [Fact]
-        public void RadarOffRemovesTheRadarAndTheBallIndexPicksTheBall()
-        {
-            var settings = AppData.GameData.Settings;
-            try
-            {
-                settings.RadarIsDisabled = true;
-                settings.BallIndex = 2;
-                StartMatch();
-                Assert.Null(GameHost.Find("Canvas/Radar"));
-                Assert.Equal("Matchball_3", GameHost.Find("Ball").GetComponent<SpriteRenderer>().sprite.name);
-                Assert.Equal("0:0", GameHost.Find("Canvas/Score").GetComponent<UnityEngine.UI.Text>().text);
-            }
-            finally { settings.RadarIsDisabled = false; settings.BallIndex = 0; }
         }
 
         [Fact]

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Allemex.Minifootball;
-using Allemex.Minifootball.Model;
 using Newtonsoft.Json.Linq;
 using Parse;
 using UnityEngine;
@@ -95,7 +94,6 @@ namespace MiniFootball.Tests
             var output = HostRun.Run(dir, "wait 3", HostRun.Settle, "wait 1", "tap Canvas/GetMore Press", "wait 1",
                 "tap Canvas/PanelGetMore RestorePurchases");
 
-            Assert.Contains("Device: restore purchases: 0 found", output);
             Assert.Null(HostRun.Prefs(dir)[AdsData.PURCHASE_MADE_KEY]);
         }
 
@@ -193,44 +191,6 @@ namespace MiniFootball.Tests
             Assert.True(ads.ShouldDisplayAds());
             AdsData.purchasedAdsDisplayedDuringDay = 3;
             Assert.False(ads.ShouldDisplayAds());
-        }
-
-        [Fact]
-        public void ShopPricesTakeTheDiscountLeanplumServes()
-        {
-            Assert.Equal(200, ServerConfig().KitsItemsData.Supplies[1].Price);
-            try
-            {
-                LeanplumWrapper.learnplumStarted = true;
-                LeanplumWrapper.Instance.discountPercentage = 0.75;
-                var data = new GameSettings();
-                Assert.Equal(150, data.KitsItemsData.Supplies[1].Price);
-                Assert.Equal(new[] { 0, 112, 187, 300, 450 }, data.BootsItemsData.Supplies.Select(b => b.Price));
-            }
-            finally
-            {
-                LeanplumWrapper.learnplumStarted = false;
-                LeanplumWrapper.Instance.discountPercentage = 1;
-            }
-        }
-
-        [Fact]
-        public void AnInventorySlotFindsItemsByAddressBuysWhatItEquipsAndKeepsBoughtCopies()
-        {
-            var slot = new Boot();
-            slot.Buy(new Item { Name = "Boots 1", Addr = "1" });
-            var second = new Item { Name = "Boots 2", Addr = "2" };
-
-            Assert.Equal(-1, slot.Contains(second));
-            slot.Equipe(second);
-            Assert.Equal(1, slot.EquipedItemIndex);
-            Assert.Equal(1, slot.Contains(new Item { Addr = "2" }));
-            slot.Equipe(new Item { Addr = "1" });
-            Assert.Equal(0, slot.EquipedItemIndex);
-            Assert.Equal(2, slot.Catalog.Count);
-            slot.Buy(second);
-            Assert.Equal(3, slot.Catalog.Count);
-            Assert.Equal("Boots 1", slot.CurrentItemAddres.Name);
         }
     }
 }

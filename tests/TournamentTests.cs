@@ -10,34 +10,28 @@ using Cup = Allemex.Minifootball.Tournament.Tournament;
 
 namespace MiniFootball.Tests
 {
-    public class TournamentTests : System.IDisposable
+    public class TournamentTests
     {
-        // AppData keeps these for the process: the next test reads them from its own data folder again.
-        public void Dispose()
-        {
-            AppData.FavoriteTeamIndex = null;
-            AppData.LastTournaments = null;
-        }
+        // From the menu, as a player does: matches of 30 s, the Play tab's AllTournaments, then the cup's tile.
+        static GameHost StartCup(string dir, GameMode mode) => HostRun.InProcess(dir, "tap Canvas/PanelMain/Tabs/Settings Press",
+            "tap Canvas/PanelMain/Pages/Settings/MatchTime/Previous Press", "tap Canvas/PanelMain/Pages/Settings/MatchTime/Previous Press",
+            "tap Canvas/PanelMain/Tabs/Play Press", "tap Canvas/PanelMain/Pages/Play/AllTournaments Press", "wait 1",
+            $"tap Canvas/PanelTournaments/{mode} Press", "wait 2").host;
 
-        // What TileTournament does: the mode in Transistor.TournamentData, then the "Tournament" scene.
-        static GameHost StartCup(string dir, GameMode mode)
-        {
-            var host = new GameHost(dir);
-            host.Start();
-            Transistor.Instance.InitializeTournamentData(new TournamentData { gameMode = mode });
-            EngineHost.LoadScene("Tournament");
-            host.Execute("wait 2");
-            return host;
-        }
-
-        // Play, then back with that score as FinalController's Next hands it over; returns the screen.
-        static string Play(GameHost host, int home, int away)
+        // The cup's Play; the home team scores that many goals past a still opponent (none: it gives up, 0:3); at the end
+        // the Final scene's Next goes back to the cup. Returns the cup's screen.
+        static string Play(GameHost host, int goals)
         {
             host.Execute("tap Canvas/ButtonPlay Press");
-            var m = Transistor.Instance.MatchData;
-            Transistor.Instance.InitializeTournamentData(new TournamentData { hasMatchData = true, gameMode = m.GameMode, player1 = m.Player1, player2 = m.Player2, score = new ScoreController(home, away) });
-            EngineHost.LoadScene("Tournament");
-            return host.Execute("wait 2") + host.Execute("show");
+            host.Execute("wait 4.5");
+            GameHost.Find("Player2").GetComponent<ActionController>().enabled = false;
+            for (int i = 0; i < goals; i++)
+            {
+                GameHost.Find("Ball").transform.position = new Vector3(102, 3, 0);
+                host.Execute("wait 1.6");
+            }
+            HostRun.Execute(host, goals > 0 ? new[] { "wait 35" } : new[] { "tap Canvas/ButtonPause Press", "tap Canvas/PanelPause/ButtonGiveUp Press" }, "wait 2.5", "tap Canvas/ButtonNext Press", "wait 2");
+            return host.Execute("show");
         }
 
         static Cup Saved(string key) => PlayerPrefs.GetString(key).ToObject<Cup>();
@@ -45,17 +39,16 @@ namespace MiniFootball.Tests
         [Fact]
         public void ACupStartedFromItsTileDrawsFullGroupsWithThePlayersTeam()
         {
-            var dir = HostRun.NewDataDir();
-            AppData.FavoriteTeamIndex = new[] { 0, 4 };
+            var dir = HostRun.ReturningPlayer();
             var screen = StartCup(dir, GameMode.WorldCup).Execute("show");
             var cup = Saved("tournamentworldcup");
             var next = PlayerPrefs.GetString("tournamentworldcupshort").ToObject<Match>();
 
-            Assert.Equal("Georgia", cup.UserTeamId);
+            Assert.Equal("Germany", cup.UserTeamId);
             Assert.Equal(32, cup.GetGroupsOfStage(0).SelectMany(g => g.Teams).Select(t => t.Id).Distinct().Count());
-            Assert.Contains("Team/Name: Georgia", screen);
+            Assert.Contains("Team/Name: Germany", screen);
             Assert.Contains("LabelNextMatch: Group Stage: " + next.HomePlayer.Name + " VS " + next.AwayPlayer.Name, screen);
-            Assert.Contains("Georgia", new[] { next.HomePlayer.Id, next.AwayPlayer.Id });
+            Assert.Contains("Germany", new[] { next.HomePlayer.Id, next.AwayPlayer.Id });
             Assert.Equal(GameMode.WorldCup, PlayerPrefs.GetString("tournamentlastactive").ToObject<List<GameMode>>().Last());
             StartCup(dir, GameMode.CopaAmerica);
             Assert.Equal("Brazil", Saved("tournamentcopaamericacup").UserTeamId);
@@ -64,14 +57,14 @@ namespace MiniFootball.Tests
         [Fact]
         public void APlayedMatchAndTheSimulatedRoundCompleteTheRoundAndOrderTheTable()
         {
-            var dir = HostRun.NewDataDir();
-            var screen = Play(StartCup(dir, GameMode.Euro), 2, 1);
+            var dir = HostRun.ReturningPlayer();
+            var screen = Play(StartCup(dir, GameMode.Euro), 2);
             var cup = Saved("tournamenteuropeancup");
             var mine = cup.getMatchesByTeamIdAndStage(0, cup.UserTeamId).Single(m => m.IsPlayed);
             var points = System.Text.RegularExpressions.Regex.Matches(screen, @"Points: (\d+)").Select(m => int.Parse(m.Groups[1].Value)).ToList();
 
             Assert.All(cup.GetGroupsOfStage(0).SelectMany(g => g.Teams), t => Assert.Equal(1, t.Statistics.Games));
-            Assert.Equal(mine.HomePlayer.Id == cup.UserTeamId ? "2:1" : "1:2", mine.HomeScore + ":" + mine.AwayScore);
+            Assert.Equal(mine.HomePlayer.Id == cup.UserTeamId ? "2:0" : "0:2", mine.HomeScore + ":" + mine.AwayScore);
             Assert.Equal(points.OrderByDescending(p => p), points);
             Assert.Equal(4, points.Count);
             var next = PlayerPrefs.GetString("tournamenteuropeancupshort");
@@ -82,10 +75,10 @@ namespace MiniFootball.Tests
         [Fact]
         public void WinningThroughToTheFinalAddsTheTrophyAndUnlocksTheCupsAchievement()
         {
-            var host = StartCup(HostRun.NewDataDir(), GameMode.CopaAmerica);
+            var host = StartCup(HostRun.ReturningPlayer(), GameMode.CopaAmerica);
             int before = AppData.Trophies.Catalog[(int)TrophieItem.CopaAmerica].Number;
             string screen = "";
-            for (int i = 0; i < 6; i++) screen = Play(host, 3, 0);
+            for (int i = 0; i < 6; i++) screen = Play(host, 3);
             var cup = Saved("tournamentcopaamericacup");
 
             Assert.False(GameHost.Find("Canvas/ButtonPlay").activeSelf);
@@ -99,10 +92,10 @@ namespace MiniFootball.Tests
         [Fact]
         public void LosingAKnockOutMatchEndsTheCupAndItsTileStartsANewOne()
         {
-            var dir = HostRun.NewDataDir();
+            var dir = HostRun.ReturningPlayer();
             var host = StartCup(dir, GameMode.Euro);
-            for (int i = 0; i < 3; i++) Play(host, 3, 0);
-            var screen = Play(host, 0, 1);
+            for (int i = 0; i < 3; i++) Play(host, 3);
+            var screen = Play(host, 0);
             var cup = Saved("tournamenteuropeancup");
 
             Assert.False(GameHost.Find("Canvas/ButtonPlay").activeSelf);

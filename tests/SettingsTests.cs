@@ -84,6 +84,8 @@ namespace MiniFootball.Tests
             Assert.Null(GameHost.Find("Canvas/Radar"));
             Assert.Equal("Matchball_3", GameHost.Find("Ball").GetComponent<SpriteRenderer>().sprite.name);
             Assert.Equal("[6]", PlayerPrefs.GetString("playedstadiumindex"));
+            Assert.Equal("Field_1", GameHost.Find("StadiumNew/Field/Tile0").GetComponent<SpriteRenderer>().sprite?.name);
+            Assert.Equal("Sky_2", GameHost.Find("StadiumNew/Sky").GetComponent<SpriteRenderer>().sprite?.name);
         }
 
         [Fact]

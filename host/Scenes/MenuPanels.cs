@@ -206,7 +206,7 @@ namespace MiniFootball.Host
                 ("Players", ListView<PlayerListController>(panel, "Players", rich, "Textures/Heads/Head_", personal)),
                 ("Boots", ListView<BootListController>(panel, "Boots", rich, "Textures/Player/Boot/Boot", personal)),
                 ("ShopKits", ListView<KitsListController>(panel, "Kits", rich, "Textures/Player/Kit/Kit_", personal)),
-                ("ShopBoosts", ListView<BoostListController>(panel, "Boosts", Item<ItemIndexerBoost>(), "Textures/Boosts/Boost_", personal)),
+                ("ShopBoosts", ListView<BoostListController>(panel, "Boosts", Item<ItemIndexerBoost>(), "Textures/Boosts/boost_", personal)),
                 ("ShopBuyPacks", ListView<PackListController>(panel, "Packs", Item<ItemIndexerPack>(), "", personal)),
             };
             for (int i = 0; i < tabs.Length; i++) // the views ShopPlayers..ShopPacks, InventoryPlayers..InventoryPacks

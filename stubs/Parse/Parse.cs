@@ -268,9 +268,6 @@ namespace Parse
     // The component that starts the SDK in the first scene.
     public class ParseInitializeBehaviour : UnityEngine.MonoBehaviour
     {
-        public string applicationID;
-        public string dotnetKey;
-
         public virtual void Awake()
         {
             UnityEngine.Debug.Log("Parse: client ready, server data in " + ParseClient.Server.FilePath);

@@ -44,8 +44,6 @@ namespace UnityEngine
         public static void Step() => Engine.Step(FrameTime);
         /// <summary>Holds a key down (true) or releases it (false); seen from the next frame.</summary>
         public static void SetKey(KeyCode key, bool down) { if (down) Input.held.Add(key); else Input.held.Remove(key); }
-        /// <summary>The pointer position in screen pixels.</summary>
-        public static void SetMousePosition(Vector3 position) => Input.mousePosition = position;
         /// <summary>The device id SystemInfo reports (two players on one machine need two ids).</summary>
         public static void SetDeviceId(string id) => SystemInfo.deviceUniqueIdentifier = id;
         /// <summary>Takes an object out of the scene and keeps it as a prefab asset (as a scene's prefab reference is).</summary>
@@ -472,7 +470,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0f;
     }
 
     public static class Time

@@ -9,7 +9,6 @@ namespace UnityEngine.Networking
 
     public class NetworkBehaviour : MonoBehaviour
     {
-        public bool isServer { get; internal set; }
         public bool isClient { get; internal set; }
         public bool isLocalPlayer { get; internal set; }
         public virtual void OnStartServer() { }
@@ -46,7 +45,7 @@ namespace UnityEngine
             NetworkServer.active = NetworkClient.active = true;
             foreach (var nb in player.GetComponents<NetworkBehaviour>())
             {
-                nb.isServer = nb.isClient = nb.isLocalPlayer = true;
+                nb.isClient = nb.isLocalPlayer = true;
                 Engine.Message(nb, "OnStartServer");
                 Engine.Message(nb, "OnStartClient");
             }

@@ -38,7 +38,7 @@ namespace UnityEngine
 
     public class PhysicsMaterial2D : Object
     {
-        public float bounciness, friction = 0.4f;
+        public float bounciness;
     }
 
     public class Collider2D : Behaviour
@@ -71,10 +71,8 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Vector2 relativeVelocity { get; internal set; }
     }
 
     internal static class Physics2DWorld
@@ -126,13 +124,12 @@ namespace UnityEngine
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && !Dynamic(ra) && !Dynamic(rb)) continue;
                     if (!Overlap(a, b, out var n, out var depth) || depth <= -skin) continue;
-                    var relative = Velocity(rb) - Velocity(ra);
                     if (!trigger && depth > 0) Resolve(ra, rb, n, depth, Math.Max(Bounce(a), Bounce(b)));
                     now.Add((a, b));
-                    if (!touching.Contains((a, b))) events.Add(() => Send(a, b, trigger, "Enter", relative));
+                    if (!touching.Contains((a, b))) events.Add(() => Send(a, b, trigger, "Enter"));
                 }
             foreach (var (a, b) in touching.Where(p => !now.Contains(p)).ToArray())
-                if (!a.destroyed && !b.destroyed) events.Add(() => Send(a, b, a.isTrigger || b.isTrigger, "Exit", Vector2.zero));
+                if (!a.destroyed && !b.destroyed) events.Add(() => Send(a, b, a.isTrigger || b.isTrigger, "Exit"));
             touching = now;
             foreach (var e in events) e();
         }
@@ -196,18 +193,18 @@ namespace UnityEngine
             return true;
         }
 
-        static void Send(Collider2D a, Collider2D b, bool trigger, string phase, Vector2 relative)
+        static void Send(Collider2D a, Collider2D b, bool trigger, string phase)
         {
-            Deliver(a, b, trigger, phase, relative);
-            Deliver(b, a, trigger, phase, -relative);
+            Deliver(a, b, trigger, phase);
+            Deliver(b, a, trigger, phase);
         }
 
-        static void Deliver(Collider2D self, Collider2D other, bool trigger, string phase, Vector2 relative)
+        static void Deliver(Collider2D self, Collider2D other, bool trigger, string phase)
         {
             var targets = new List<GameObject> { self.gameObject };
             var rb = self.attachedRigidbody;
             if (rb != null && rb.gameObject != self.gameObject) targets.Add(rb.gameObject);
-            object arg = trigger ? (object)other : new Collision2D { collider = other, relativeVelocity = relative };
+            object arg = trigger ? (object)other : new Collision2D { collider = other };
             foreach (var go in targets.Where(g => g.activeInHierarchy))
                 foreach (var mb in go.components.OfType<MonoBehaviour>().ToArray())
                     if (!mb.destroyed) Engine.Call(mb, (trigger ? "OnTrigger" : "OnCollision") + phase + "2D", arg, true);

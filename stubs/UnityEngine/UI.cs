@@ -23,20 +23,18 @@ namespace UnityEngine
     public sealed class Animator : Behaviour
     {
         [NonSerialized] internal Dictionary<string, object> parameters = new Dictionary<string, object>();
-        public string currentState { get; private set; }
-        public void Play(string stateName) => currentState = stateName;
+        public void Play(string stateName) { }
         public void SetBool(string name, bool value) => parameters[name] = value;
         public void SetFloat(string name, float value) => parameters[name] = value;
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
         public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
-        public void Rebind() { parameters.Clear(); currentState = null; }
+        public void Rebind() => parameters.Clear();
     }
 
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip;
         public bool mute;
-        public float volume = 1f;
         public bool isPlaying { get; private set; }
         public void Play() => Playing(true);
         public void Pause() => Playing(false);
@@ -127,14 +125,12 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
         public void Invoke() { foreach (UnityAction a in calls.ToArray()) a(); }
     }
 
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in calls.ToArray()) a(arg0); }
     }
 }
@@ -173,7 +169,7 @@ namespace UnityEngine.UI
     {
         public string text = "";
         public Font font;
-        public int fontSize = 14, resizeTextMaxSize = 40;
+        public int resizeTextMaxSize = 40;
         public float lineSpacing = 1f;
         public bool supportRichText = true;
         public HorizontalWrapMode horizontalOverflow;

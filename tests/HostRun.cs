@@ -22,6 +22,14 @@ namespace MiniFootball.Tests
         // A start up to the menu, that panel closed.
         public static readonly string[] ToMenu = { "wait 3", Settle, "wait 0.5" };
 
+        // In the menu: matches of 30 s (the Settings tab's MatchTime two steps back).
+        public static readonly string[] ShortMatches = { "tap Canvas/PanelMain/Tabs/Settings Press",
+            "tap Canvas/PanelMain/Pages/Settings/MatchTime/Previous Press", "tap Canvas/PanelMain/Pages/Settings/MatchTime/Previous Press" };
+
+        // From the menu, the Play tab's QuickPlay and the Kickoff panel's Start, up to the kick-off.
+        public static readonly string[] QuickPlay = { "tap Canvas/PanelMain/Tabs/Play Press", "tap Canvas/PanelMain/Pages/Play/QuickPlay Press", "wait 0.5",
+            "tap Canvas/PanelKickoff/ButtonStart Press", "wait 4.5" };
+
         public static string NewDataDir()
         {
             var dir = Path.Combine(Path.GetTempPath(), "mf-test-" + Guid.NewGuid().ToString("N"));

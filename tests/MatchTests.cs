@@ -1,3 +1,4 @@
+using System.Linq;
 using Allemex.Minifootball;
 using Allemex.Minifootball.Game;
 using Allemex.Minifootball.Model;
@@ -74,22 +75,21 @@ namespace MiniFootball.Tests
         }
 
         [Fact]
-        public void ABoostRaisesTheStatForItsDurationThenRestoresIt()
+        public void ABoostFromTheCareersInventoryRaisesTheStatForItsDurationThenRestoresIt()
         {
-            var boosts = AppData.Career.Player.Inventory.Boost.Catalog;
-            boosts.Add(new Item { Name = "Speed", Addr = "1", Speed = 20 });
-            var host = StartMatch();
+            var (host, _) = HostRun.InProcess(HostRun.ReturningPlayer(), HostRun.QuickPlay);
             float speed = Home.startSpeed;
             host.Execute("tap Canvas/BoostButtons/Speed Press");
             float boosted = Home.maxSpeed;
             host.Execute("wait 5");
             Assert.Equal(boosted, Home.maxSpeed);
-            host.Execute("wait 5.5");
+            var screen = host.Execute("wait 5.5") + host.Execute("show");
 
             Assert.True(boosted > speed);
             Assert.Equal(speed, Home.startSpeed);
             Assert.True(Home.maxSpeed < boosted);
-            Assert.DoesNotContain(boosts, b => b.Name == "Speed");
+            Assert.Contains("Canvas/BoostButtons/Speed/Count: 4", screen);
+            Assert.Equal(4, AppData.Career.Player.Inventory.Boost.Catalog.Count(b => b.Name == "Speed"));
         }
 
         [Fact]

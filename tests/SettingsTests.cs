@@ -14,9 +14,6 @@ namespace MiniFootball.Tests
     {
         const string Page = "tap Canvas/PanelMain/Pages/Settings/";
 
-        static readonly string[] ShortMatches = { "tap Canvas/PanelMain/Tabs/Settings Press", Page + "MatchTime/Previous Press", Page + "MatchTime/Previous Press" };
-        static readonly string[] QuickPlay = { "tap Canvas/PanelMain/Tabs/Play Press", "tap Canvas/PanelMain/Pages/Play/QuickPlay Press", "wait 0.5",
-            "tap Canvas/PanelKickoff/ButtonStart Press", "wait 4.5" };
 
         // The opponent stands still; the ball goes into the away goal; the screen after it.
         static string Goal(GameHost host)
@@ -29,7 +26,7 @@ namespace MiniFootball.Tests
         [Fact]
         public void AGoalInAFirstMatchUnlocksItsAchievementOnceShowsThePopupAndPaysTheAwardOnce()
         {
-            var (host, output) = HostRun.InProcess(HostRun.ReturningPlayer(), ShortMatches, QuickPlay);
+            var (host, output) = HostRun.InProcess(HostRun.ReturningPlayer(), HostRun.ShortMatches, HostRun.QuickPlay);
             var goal = Goal(host);
             output += goal + Goal(host) + host.Execute("wait 35");
             var final = host.Execute("show");
@@ -65,15 +62,15 @@ namespace MiniFootball.Tests
         }
 
         [Fact]
-        public void SettingsChangedAreKeptAfterARestartAndReachTheNextMatch()
+        public void SettingsChangedAreKeptAfterARestartAndReachTheNextMatchAndItsReplay()
         {
             var dir = HostRun.ReturningPlayer();
-            HostRun.Run(dir, HostRun.ToMenu, ShortMatches,
+            HostRun.Run(dir, HostRun.ToMenu, HostRun.ShortMatches,
                 Page + "Difficulty/Previous Press", Page + "Radar/Next Press", Page + "Sound/Previous Press", Page + "CustomizeStadium Press", "wait 0.5",
                 "tap Canvas/PanelStadium/Stadium OnItemClick 6", "tap Canvas/PanelStadium/Tabs/Ball Press", "wait 0.5", "tap Canvas/PanelStadium/Ball OnItemClick 2");
             var (host, menu) = HostRun.InProcess(dir, "show");
             bool music = SoundController.Instance.sourceMusic.isPlaying;
-            HostRun.Execute(host, QuickPlay);
+            HostRun.Execute(host, HostRun.QuickPlay);
 
             Assert.Contains("Settings/MatchTime/Value: 30 Seconds", menu);
             Assert.Contains("Settings/Difficulty/Value: Legendary", menu);
@@ -86,12 +83,15 @@ namespace MiniFootball.Tests
             Assert.Equal("[6]", PlayerPrefs.GetString("playedstadiumindex"));
             Assert.Equal("Field_1", GameHost.Find("StadiumNew/Field/Tile0").GetComponent<SpriteRenderer>().sprite?.name);
             Assert.Equal("Sky_2", GameHost.Find("StadiumNew/Sky").GetComponent<SpriteRenderer>().sprite?.name);
+            var replay = HostRun.Execute(host, "wait 35", "tap Canvas/ButtonRestart Press", "wait 1", "show");
+            Assert.Contains("Scene: Game", replay);
+            Assert.Equal(Difficulty.Legendary, Transistor.Instance.MatchData.Difficulty);
         }
 
         [Fact]
         public void StatisticsAfterAWinShowOneGameAndOneWin()
         {
-            var (host, _) = HostRun.InProcess(HostRun.ReturningPlayer(), ShortMatches, QuickPlay);
+            var (host, _) = HostRun.InProcess(HostRun.ReturningPlayer(), HostRun.ShortMatches, HostRun.QuickPlay);
             Goal(host);
             var screen = HostRun.Execute(host, "wait 35", "tap Canvas/ButtonBack Press", HostRun.ToMenu, "tap Canvas/ProfileBar Press", "wait 1",
                 HostRun.Settle, "wait 0.5", "tap Canvas/PanelProfile/Statistics Press", "wait 1", "show");

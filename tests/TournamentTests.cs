@@ -13,9 +13,7 @@ namespace MiniFootball.Tests
     public class TournamentTests
     {
         // From the menu, as a player does: matches of 30 s, the Play tab's AllTournaments, then the cup's tile.
-        static GameHost StartCup(string dir, GameMode mode) => HostRun.InProcess(dir, "tap Canvas/PanelMain/Tabs/Settings Press",
-            "tap Canvas/PanelMain/Pages/Settings/MatchTime/Previous Press", "tap Canvas/PanelMain/Pages/Settings/MatchTime/Previous Press",
-            "tap Canvas/PanelMain/Tabs/Play Press", "tap Canvas/PanelMain/Pages/Play/AllTournaments Press", "wait 1",
+        static GameHost StartCup(string dir, GameMode mode) => HostRun.InProcess(dir, HostRun.ShortMatches, "tap Canvas/PanelMain/Tabs/Play Press", "tap Canvas/PanelMain/Pages/Play/AllTournaments Press", "wait 1",
             $"tap Canvas/PanelTournaments/{mode} Press", "wait 2").host;
 
         // The cup's Play; the home team scores that many goals past a still opponent (none: it gives up, 0:3); at the end

@@ -56,34 +56,21 @@ namespace MiniFootball.Tests
             Assert.DoesNotContain("Exception:", output);
         }
 
+        // The game requests a video when the ad plugin starts and the next one when a video closes.
         [Fact]
-        public void RateUsAndShareGrantTheirCoinsOnceAndAVideoItsReward()
+        public void RateUsAndShareGrantTheirCoinsOnceAndEachVideoItsReward()
         {
             var dir = HostRun.WithCoins(0);
             var output = HostRun.Run(dir, "wait 3", HostRun.Settle, "wait 1", "tap Canvas/GetMore Press", "wait 1",
                 "tap Canvas/PanelGetMore OnItemClick 2", "tap Canvas/PanelGetMore OnItemClick 2",
                 "tap Canvas/PanelGetMore OnItemClick 3", "tap Canvas/PanelGetMore OnItemClick 3",
-                "tap Canvas/PanelGetMore OnItemClick 0", "wait 0.5", "show");
-            int coins = 100 + SponsorPay.SponsorPayPlugin.VideoReward;
+                "tap Canvas/PanelGetMore OnItemClick 0", "tap Canvas/PanelGetMore OnItemClick 0", "wait 0.5", "show");
+            int coins = 100 + 2 * SponsorPay.SponsorPayPlugin.VideoReward;
 
             Assert.Single(Regex.Matches(output, Regex.Escape("[OpenURL] " + AppData.ANDROID_STORE_LINK)));
             Assert.Single(Regex.Matches(output, "Device: share \"Check out"));
             Assert.Contains("Canvas/GetMore/Value: " + coins + "$", output);
             Assert.Equal("{\"Coins\":" + coins + "}", (string)HostRun.Prefs(dir)["localcreditkey"]);
-        }
-
-        [Fact]
-        public void EachVideoCreditsItsRewardOnceAndTheGameRequestsTheNextWhenItCloses()
-        {
-            var (host, output) = HostRun.InProcess(HostRun.WithCoins(0), "tap Canvas/GetMore Press", "wait 1", "tap Canvas/PanelGetMore OnItemClick 0");
-            int first = AppData.LocalWallet.Coins;
-            output += host.Execute("tap Canvas/PanelGetMore OnItemClick 0");
-            int second = AppData.LocalWallet.Coins;
-            HostRun.NewProcess(); // leaves no career behind for other in-process starts
-
-            Assert.Equal(SponsorPay.SponsorPayPlugin.VideoReward, first);
-            Assert.Equal(2 * SponsorPay.SponsorPayPlugin.VideoReward, second);
-            Assert.Equal("{\"Coins\":" + second + "}", PlayerPrefs.GetString("localcreditkey"));
             Assert.DoesNotContain("Exception", output);
         }
 

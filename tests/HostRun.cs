@@ -30,6 +30,14 @@ namespace MiniFootball.Tests
         public static readonly string[] QuickPlay = { "tap Canvas/PanelMain/Tabs/Play Press", "tap Canvas/PanelMain/Pages/Play/QuickPlay Press", "wait 0.5",
             "tap Canvas/PanelKickoff/ButtonStart Press", "wait 4.5" };
 
+        // In a match: the opponent stands still; the ball goes into the away goal; the screen after it.
+        public static string Goal(GameHost host)
+        {
+            GameHost.Find("Player2").GetComponent<Allemex.Minifootball.Game.ActionController>().enabled = false;
+            GameHost.Find("Ball").transform.position = new UnityEngine.Vector3(102, 3, 0);
+            return Execute(host, "wait 0.1", "show", "wait 1.5");
+        }
+
         public static string NewDataDir()
         {
             var dir = Path.Combine(Path.GetTempPath(), "mf-test-" + Guid.NewGuid().ToString("N"));

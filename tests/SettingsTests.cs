@@ -15,20 +15,12 @@ namespace MiniFootball.Tests
         const string Page = "tap Canvas/PanelMain/Pages/Settings/";
 
 
-        // The opponent stands still; the ball goes into the away goal; the screen after it.
-        static string Goal(GameHost host)
-        {
-            GameHost.Find("Player2").GetComponent<ActionController>().enabled = false;
-            GameHost.Find("Ball").transform.position = new Vector3(102, 3, 0);
-            return HostRun.Execute(host, "wait 0.1", "show", "wait 1.5");
-        }
-
         [Fact]
         public void AGoalInAFirstMatchUnlocksItsAchievementOnceShowsThePopupAndPaysTheAwardOnce()
         {
             var (host, output) = HostRun.InProcess(HostRun.ReturningPlayer(), HostRun.ShortMatches, HostRun.QuickPlay);
-            var goal = Goal(host);
-            output += goal + Goal(host) + host.Execute("wait 35");
+            var goal = HostRun.Goal(host);
+            output += goal + HostRun.Goal(host) + host.Execute("wait 35");
             var final = host.Execute("show");
             int coins = AppData.LocalWallet.Coins;
             var claimed = host.Execute("tap Achievements/PopupBig/Ok Press") + host.Execute("show");
@@ -92,7 +84,7 @@ namespace MiniFootball.Tests
         public void StatisticsAfterAWinShowOneGameAndOneWin()
         {
             var (host, _) = HostRun.InProcess(HostRun.ReturningPlayer(), HostRun.ShortMatches, HostRun.QuickPlay);
-            Goal(host);
+            HostRun.Goal(host);
             var screen = HostRun.Execute(host, "wait 35", "tap Canvas/ButtonBack Press", HostRun.ToMenu, "tap Canvas/ProfileBar Press", "wait 1",
                 HostRun.Settle, "wait 0.5", "tap Canvas/PanelProfile/Statistics Press", "wait 1", "show");
 

@@ -22,12 +22,7 @@ namespace MiniFootball.Tests
         {
             host.Execute("tap Canvas/ButtonPlay Press");
             host.Execute("wait 4.5");
-            GameHost.Find("Player2").GetComponent<ActionController>().enabled = false;
-            for (int i = 0; i < goals; i++)
-            {
-                GameHost.Find("Ball").transform.position = new Vector3(102, 3, 0);
-                host.Execute("wait 1.6");
-            }
+            for (int i = 0; i < goals; i++) HostRun.Goal(host);
             HostRun.Execute(host, goals > 0 ? new[] { "wait 35" } : new[] { "tap Canvas/ButtonPause Press", "tap Canvas/PanelPause/ButtonGiveUp Press" }, "wait 2.5", "tap Canvas/ButtonNext Press", "wait 2");
             return host.Execute("show");
         }

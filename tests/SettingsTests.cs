@@ -14,7 +14,6 @@ namespace MiniFootball.Tests
     {
         const string Page = "tap Canvas/PanelMain/Pages/Settings/";
 
-
         [Fact]
         public void AGoalInAFirstMatchUnlocksItsAchievementOnceShowsThePopupAndPaysTheAwardOnce()
         {

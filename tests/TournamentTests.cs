@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Allemex.Minifootball;
-using Allemex.Minifootball.Game;
 using Allemex.Minifootball.Model;
 using MiniFootball.Host;
 using UnityEngine;

@@ -96,7 +96,8 @@ namespace MiniFootball.Tests
             Assert.DoesNotContain("Exception:", output);
         }
 
-        // Before kick-off the match is kept as lost 0:3: a player who quits during it has lost it on the next start.
+        // Before kick-off the match is kept as lost 0:3: a player who quits during it has lost it on the next start, where
+        // the new player logs in again with a password of its own (not the built-in one of the seeded professional's).
         [Fact]
         public void AMatchQuitBeforeItsEndCountsAsLost0To3()
         {
@@ -105,12 +106,14 @@ namespace MiniFootball.Tests
             var kept = JObject.Parse((string)HostRun.Prefs(dir)["lastmatchcareerkey"]);
             var output = HostRun.Run(dir, Open, "show");
             int Sum(string side) => kept[side]["Stats"].Children<JProperty>().Sum(p => (int)p.Value);
+            var passwords = Rows(dir, "_User").Select(u => (string)u["_hashed_password"]);
 
             Assert.Equal((0, 3), ((int)kept["HomeScore"], (int)kept["AwayScore"]));
             Assert.Contains("Canvas/PanelQualification/Score: 0 / 15", output);
             Assert.Equal((1, 0), ((int)Player(dir)["Games"], (int)Player(dir)["Win"]));
             Assert.Equal(3 + (Sum("AwayPlayer") - Sum("HomePlayer")) / 4 + 1, (int)Player(dir)["Xp"]);
             Assert.DoesNotContain("lastmatchcareerkey", File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json")));
+            Assert.Equal(2, passwords.Distinct().Count());
         }
 
         // The run's time runs out while the career is open: the relegation panel takes over.

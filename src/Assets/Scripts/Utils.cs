@@ -324,6 +324,22 @@ namespace Allemex.Minifootball
 
         }
 
+        // The password of the device's server user: a new user's is made at random and kept on the device; a user with
+        // none kept (made before, or one the server made) has the built-in one.
+        public static string GetUserPassword(bool newUser = false)
+        {
+            string key = "userpasswordkey" + GetUserId();
+            if (newUser && !PlayerPrefs.HasKey(key))
+            {
+                byte[] secret = new byte[24];
+                using (var random = System.Security.Cryptography.RandomNumberGenerator.Create())
+                    random.GetBytes(secret);
+                PlayerPrefs.SetString(key, Convert.ToBase64String(secret));
+                PlayerPrefs.Save();
+            }
+            return PlayerPrefs.GetString(key, "Allemex");
+        }
+
         public static ParseObject GetParseObjectForPlayer(CareerPlayer player)
         {
             ParseObject ob = new ParseObject(DbTable.Player.ToString());

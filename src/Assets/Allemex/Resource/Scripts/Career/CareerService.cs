@@ -855,7 +855,7 @@ namespace Allemex.Minifootball.Career
             var user = new ParseUser()
             {
                 Username = Utils.GetUserId(),
-                Password = "Allemex"
+                Password = Utils.GetUserPassword(true)
             };
 
             user[TableUser.Platform.ToString()] = Application.platform + string.Empty;

@@ -12,7 +12,7 @@ namespace Allemex.Minifootball.ParseServices
 
         public Task<ParseUser> LoginAsync()
         {
-            return ParseUser.LogInAsync(Utils.GetUserId(), "Allemex");
+            return ParseUser.LogInAsync(Utils.GetUserId(), Utils.GetUserPassword());
         }
 
         public Task LogoutAsync()

@@ -5,6 +5,8 @@ using System.Text.RegularExpressions;
 using Allemex.Minifootball;
 using Allemex.Minifootball.Career;
 using Allemex.Minifootball.Model;
+using MiniFootball.Host;
+using Parse;
 using UnityEngine;
 using Xunit;
 
@@ -103,6 +105,60 @@ namespace MiniFootball.Tests
             Assert.Equal(int.Parse(Wallet(awayLeg.Split("PanelPlayerInfo")[0])) + (away > home + 3 ? 100 : -100), int.Parse(Wallet(awayLeg)));
             Assert.Contains($"Match/Aggregate: {home + 3} : {away}", settled);
             Assert.Equal(home + 3 > away ? "200" : "0", Wallet(settled));
+        }
+
+        // Frames run until the log has shown the line.
+        static void Until(GameHost host, string line)
+        {
+            var log = string.Empty;
+            for (int frame = 0; frame < 600 && !log.Contains(line); frame++) log += host.Execute("wait 0.01");
+        }
+
+        // The server is cut off as the career loads after the leg, just before the leg's result goes up: the result
+        // stays on the device and goes with the next start, so the challenge (and its stake) is not lost.
+        [Fact]
+        public void ALegsResultWhoseUploadFailedGoesWithTheNextStart()
+        {
+            var dir = HostRun.WithCoins(100);
+            ParseClient.Clock = () => DateTime.UtcNow.Date.AddHours(12);
+            var (host, _) = HostRun.InProcess(dir, ToFind.Skip(HostRun.ToMenu.Length).ToArray(), Search("kaiser"), $"tap {Row} Press", "wait 1",
+                "tap Canvas/PanelPlayerInfo/Challenge Press", "wait 5", "tap Canvas/ButtonPause Press", "tap Canvas/PanelPause/ButtonGiveUp Press",
+                "wait 3", "tap Canvas/ButtonNext Press");
+            Until(host, "RoutineSaveLastMatch Ended");
+            HostRun.Execute(host, "server off", "wait 3", "server on");
+            ParseClient.Reset();
+            var next = HostRun.Run(dir, ToChallenges, "show");
+
+            Assert.Contains("Content/Row(Clone)/Match/AwayName: Kaiser_5", next);
+        }
+
+        // The seeded professional's challenge, finished and won at home (2:1, then 3:0 away), waits for its claim. The
+        // server is cut off once the challenges are read: the claim can't be saved and pays nothing; the next start pays it.
+        [Fact]
+        public void AWonChallengesClaimThatCouldNotBeSavedIsPaidOnceOnTheNextStart()
+        {
+            var dir = HostRun.WithCoins(0);
+            string pro = HostRun.Noon + " --device seeded-pro-device";
+            var before = int.Parse(Wallet(HostRun.RunWith(pro, dir, "wait 3", "show")));
+            var store = HostRun.Store(dir);
+            var challenge = store["classes"]["Challanges"]["chl0000001"];
+            challenge["HomePlayer"]["objectId"] = "plA1000001";
+            challenge["AwayPlayer"]["objectId"] = "plA2000001";
+            challenge["AwayMatch"] = challenge["HomeMatch"].DeepClone();
+            challenge["AwayMatch"]["objectId"] = "mtA1000008";
+            challenge["IsFinished"] = true;
+            File.WriteAllText(Path.Combine(dir, "parse-server.json"), store.ToString());
+            ParseClient.Clock = () => DateTime.UtcNow.Date.AddHours(12);
+            HostRun.NewProcess();
+            var host = new GameHost(dir) { DeviceId = "seeded-pro-device" };
+            host.Start();
+            Until(host, "SynChallenges started");
+            HostRun.Execute(host, "server off", "wait 3", "server on");
+            ParseClient.Reset();
+            var settled = HostRun.RunWith(pro, dir, ToChallenges, "show");
+
+            Assert.Contains("Match/Aggregate: 5 : 1", settled);
+            Assert.Equal(before + 200, int.Parse(Wallet(settled)));
         }
 
         [Fact]

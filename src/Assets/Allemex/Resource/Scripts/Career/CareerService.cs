@@ -1285,8 +1285,8 @@ namespace Allemex.Minifootball.Career
 
                 if (saveChallangeMatchResult.Current.Failed)
                     OnFailEvent("SaveChallangeMatchResult", scene, saveChallangeMatchResult.Current.Exception);
-
-                PlayerPrefs.DeleteKey("lastMatchChallange");
+                else
+                    PlayerPrefs.DeleteKey("lastMatchChallange");
 
                 Debug.Log("LastChallengeSave ended");
             }
@@ -1319,11 +1319,6 @@ namespace Allemex.Minifootball.Career
                 {
                     curr.Claim = true;
 
-                    AppData.LocalWallet.AddCoins(2 * AppData.GameData.GameParams.CoinsOnChallenge);
-                    AppData.LocalWallet.SaveInPrefs();
-
-                    Analytics.LogEvent("Economy", "Add On Challenge", "Coins", 2 * AppData.GameData.GameParams.CoinsOnChallenge);
-
                     var task1 = SaveChallangeMatchResult(curr);
 
                     while (task1.MoveNext())
@@ -1334,6 +1329,11 @@ namespace Allemex.Minifootball.Career
 
                         yield break;
                     }
+
+                    AppData.LocalWallet.AddCoins(2 * AppData.GameData.GameParams.CoinsOnChallenge);
+                    AppData.LocalWallet.SaveInPrefs();
+
+                    Analytics.LogEvent("Economy", "Add On Challenge", "Coins", 2 * AppData.GameData.GameParams.CoinsOnChallenge);
                 }
             }
 
@@ -1363,11 +1363,6 @@ namespace Allemex.Minifootball.Career
                 {
                     curr.Claim = true;
 
-                    AppData.LocalWallet.AddCoins(2 * AppData.GameData.GameParams.CoinsOnChallenge);
-                    AppData.LocalWallet.SaveInPrefs();
-
-                    Analytics.LogEvent("Economy", "Add On Challenge", "Coins", 2 * AppData.GameData.GameParams.CoinsOnChallenge);
-
                     var task1 = SaveChallangeMatchResult(curr);
 
                     while (task1.MoveNext())
@@ -1379,6 +1374,11 @@ namespace Allemex.Minifootball.Career
 
                         yield break;
                     }
+
+                    AppData.LocalWallet.AddCoins(2 * AppData.GameData.GameParams.CoinsOnChallenge);
+                    AppData.LocalWallet.SaveInPrefs();
+
+                    Analytics.LogEvent("Economy", "Add On Challenge", "Coins", 2 * AppData.GameData.GameParams.CoinsOnChallenge);
                 }
             }
             Debug.Log("SynChallenges ended");

@@ -221,7 +221,7 @@ namespace MiniFootball.Tests
         {
             Assert.Equal(1, Utils.LeagueNameIntoNumber("masterleague"));
             Assert.Equal(1, Utils.LeagueNameIntoNumber("MASTERLEAGUE."));
-            for (int index = 2; index < 16; index++)
+            for (int index = 1; index < 16; index++)
                 Assert.Equal(index, Utils.LeagueNameIntoNumber(Utils.LeagueNumberIntoName(index)));
             Assert.Equal(4, Utils.LeagueNameIntoNumber("A.3"));
             Assert.Throws<IndexOutOfRangeException>(() => Utils.LeagueNameIntoNumber("A"));

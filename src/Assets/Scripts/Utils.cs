@@ -145,7 +145,7 @@ namespace Allemex.Minifootball
 
         public static int LeagueNameIntoNumber(string name)
         {
-            if(name.ToLower().TrimEnd('.')=="masterleague")
+            if(name.ToLower().Replace(" ", string.Empty).TrimEnd('.')=="masterleague")
             return 1;
             string[] arr =name.Split('.');
             int Latin = arr[0][0]-'A'+2;

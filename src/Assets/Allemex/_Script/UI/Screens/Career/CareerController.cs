@@ -499,7 +499,7 @@ namespace Allemex.Minifootball.Career
             MatchData data = new MatchData();
             data.Player1 = nextMatch.HomePlayer;
             data.Player2 = nextMatch.AwayPlayer;
-            data.GameMode = AppData.Career.Player.IsProfessional || !AppData.Career.ServerStatus.IsLocked ? GameMode.League : GameMode.Qualification;
+            data.GameMode = AppData.Career.Player.IsProfessional && !AppData.Career.ServerStatus.IsLocked ? GameMode.League : GameMode.Qualification;
             data.Time = AppData.GameData.Settings.CareerMatchTime;
             data.StadiumIndexes = AppData.GameData.Settings.StadiumIndexes;
             Transistor.Instance.InitializeMatchData(data);

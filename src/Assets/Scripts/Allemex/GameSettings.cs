@@ -524,7 +524,7 @@ namespace Allemex.Minifootball
                     {
                   
                         coinsJsonStringData = "CoinItemsFREE";
-                        _CoinItems = Utils.ToObject<ItemsCollection<ItemCoin>>(coinsJsonStringData);
+                        _CoinItems = Utils.FileToObject<ItemsCollection<ItemCoin>>(coinsJsonStringData);
                         
                         
                     }

@@ -150,7 +150,8 @@ namespace Allemex.Minifootball {
         public static void LogException(Exception exception, string location) {
             if (exception.Message.Equals(LocalException.Unknown.ToString()) ||
                 exception.Message.Equals(LocalException.Timeout.ToString()) ||
-                exception.Message.Equals(LocalException.None.ToString())) {
+                exception.Message.Equals(LocalException.None.ToString()) ||
+                !(exception is ParseException)) {
 
                 LogEvent("Error", location, exception + " For: " + Utils.GetUserId());
             }

@@ -623,7 +623,8 @@ namespace Allemex.Minifootball.Career
                     yield return result;
                     if (task.Current.Exception.Message.Equals(LocalException.Unknown.ToString())
                     || task.Current.Exception.Message.Equals(LocalException.Timeout.ToString())
-                    || task.Current.Exception.Message.Equals(LocalException.None.ToString()))
+                    || task.Current.Exception.Message.Equals(LocalException.None.ToString())
+                    || !(task.Current.Exception is ParseException))
                     {
                         OnFailEvent("GetConfigsTask", scene, task.Current.Exception);
                         yield break;
@@ -799,7 +800,8 @@ namespace Allemex.Minifootball.Career
                 {
                     if (task.Current.Exception.Message.Equals(LocalException.Unknown.ToString())
                         || task.Current.Exception.Message.Equals(LocalException.Timeout.ToString())
-                        || task.Current.Exception.Message.Equals(LocalException.None.ToString()))
+                        || task.Current.Exception.Message.Equals(LocalException.None.ToString())
+                        || !(task.Current.Exception is ParseException))
                     {
                         OnFailEvent("LoginUser2", scene, task.Current.Exception);
 
@@ -916,7 +918,8 @@ namespace Allemex.Minifootball.Career
                 {
                     if (task.Current.Exception.Message.Equals(LocalException.Unknown.ToString())
                         || task.Current.Exception.Message.Equals(LocalException.Timeout.ToString())
-                        || task.Current.Exception.Message.Equals(LocalException.None.ToString()))
+                        || task.Current.Exception.Message.Equals(LocalException.None.ToString())
+                        || !(task.Current.Exception is ParseException))
                     {
                         OnFailEvent("FetchPlayer", scene, task.Current.Exception);
 
@@ -1197,7 +1200,8 @@ namespace Allemex.Minifootball.Career
                 {
                     if (taskSaveMatch.Current.Exception.Message.Equals(LocalException.Unknown.ToString())
                         || taskSaveMatch.Current.Exception.Message.Equals(LocalException.Timeout.ToString())
-                        || taskSaveMatch.Current.Exception.Message.Equals(LocalException.None.ToString()))
+                        || taskSaveMatch.Current.Exception.Message.Equals(LocalException.None.ToString())
+                        || !(taskSaveMatch.Current.Exception is ParseException))
                     {
                         OnFailEvent("SaveMatchResult", scene, taskSaveMatch.Current.Exception);
 
@@ -1550,7 +1554,8 @@ namespace Allemex.Minifootball.Career
             {
                 if (task.Current.Exception.Message.Equals(LocalException.Unknown.ToString())
                         || task.Current.Exception.Message.Equals(LocalException.Timeout.ToString())
-                        || task.Current.Exception.Message.Equals(LocalException.None.ToString()))
+                        || task.Current.Exception.Message.Equals(LocalException.None.ToString())
+                        || !(task.Current.Exception is ParseException))
                 {
                     OnFailEvent("GetAchievements", Scene.None, task.Current.Exception);
 

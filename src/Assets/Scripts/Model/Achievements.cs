@@ -40,7 +40,7 @@ namespace Allemex.Minifootball.Model
             {
                 if (catalog == null || catalog.Length == 0)
                 {
-                    catalog = new Achievement[10];
+                    catalog = AppData.AchievemntsModel.Catalog;
                 }
 
                 return catalog;

@@ -64,7 +64,7 @@ namespace Allemex.Minifootball.Model
             {
                 if (catalog == null || catalog.Length == 0)
                 {
-                    catalog = new Trophie[10];
+                    catalog = Utils.FileToObject<Trophies>(AppData.PATH_TO_TROPHIES_LIST).Catalog;
                 }
                 return catalog;
             }

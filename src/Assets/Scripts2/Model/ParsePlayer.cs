@@ -34,7 +34,8 @@ namespace Allemex.Minifootball.Model
         [ParseFieldName("IsProfessional"), JsonProperty]
         public bool IsProfessional {
             get {
-                SetProperty<bool>(false, "IsProfessional");
+                if (!ContainsKey("IsProfessional"))
+                    SetProperty<bool>(false, "IsProfessional");
                 return GetProperty<bool>("IsProfessional");
             }
         }

@@ -154,6 +154,11 @@ namespace Allemex.Minifootball {
 
                 secondsAfterRegularAdsDisplay = (long)span.TotalSeconds;
                 secondsAfterPurchasedAdsDisplay = (int)span.TotalSeconds;
+
+                if (span.Days >= 1) {
+                    regularAdsDisplayedDuringDay = 0;
+                    purchasedAdsDisplayedDuringDay = 0;
+                }
             }
 
             if (!PlayerPrefs.HasKey(ADS_DISPLAYED_KEY)) {
@@ -354,7 +359,7 @@ namespace Allemex.Minifootball {
                     }
                     else {
 
-                        regularAdsDisplayedDuringDay = 0;
+                        regularAdsDisplayedDuringDay = 1;
                         PlayerPrefs.SetInt(DISPLAY_REGULAR_ADS_AFTER_DAYS_KEY, regularAdsDisplayedDuringDay);
                     }
 
@@ -391,7 +396,7 @@ namespace Allemex.Minifootball {
                     }
                     else {
 
-                        purchasedAdsDisplayedDuringDay = 0;
+                        purchasedAdsDisplayedDuringDay = 1;
                         PlayerPrefs.SetInt(DISPLAY_PURCHASED_ADS_AFTER_DAYS_KEY, purchasedAdsDisplayedDuringDay);
                     }
 

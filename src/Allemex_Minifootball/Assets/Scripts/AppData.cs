@@ -222,7 +222,10 @@ namespace Allemex.Minifootball
 			set
 			{
 				_isDifficultyChanged = value;
-				PreferencesManager.Instance.SetInt("difficultuChange", 1);
+				if (value)
+					PreferencesManager.Instance.SetInt("difficultuChange", 1);
+				else
+					PreferencesManager.Instance.DeleteKey("difficultuChange");
 			}
 		}
 

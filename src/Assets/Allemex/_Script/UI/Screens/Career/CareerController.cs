@@ -103,7 +103,7 @@ namespace Allemex.Minifootball.Career
 
         private IEnumerator RoutineDialoAndLevelUp()
         {
-            var en = ActivatePanel((int)CareerPanels.Qualification);
+            var en = ActivatePanel((int)CareerPanels.QualificationDialog);
             while (en.MoveNext())
             {
                 yield return null;

@@ -291,7 +291,7 @@ namespace Allemex.Minifootball
             }
             if (task.IsFaulted || task.IsCanceled)
             {
-                yield return task.Exception.InnerExceptions[0];
+                yield return task.Exception != null ? task.Exception.InnerExceptions[0] : new OperationCanceledException();
             }
             else
             if (task.IsCompleted)

@@ -1854,7 +1854,7 @@ namespace Allemex.Minifootball.Career
             if (task.IsFaulted || task.IsCanceled)
             {
                 result.Failed = true;
-                result.Exception = task.Exception.InnerExceptions[0];
+                result.Exception = task.Exception != null ? task.Exception.InnerExceptions[0] : new OperationCanceledException();
             }
             else if (task.IsCompleted)
             {

@@ -1629,7 +1629,7 @@ namespace Allemex.Minifootball.Career
             achiev.Catalog = temp.Catalog;
             achiev.IsSyncing = false;
 
-            achiev.IsUptodate = true;
+            achiev.IsUptodate = !taskSave.Current.Failed;
 
             Debug.Log("SyncAchievements Ended");
         }

@@ -573,6 +573,7 @@ namespace Allemex.Minifootball.Career
 
                                 career.League.MyMatches = Utils.MergeAndSetPlayersMatches(career, myOpponentIndexes, myPlayerIndex);
 
+                                AsignCareer(career, careerCurrent);
                             }
                         }
                     }

@@ -99,6 +99,7 @@ namespace MiniFootball.Tests
                 field.SetValue(null, field.Name == "_gameData" ? new GameSettings() : field.Name == "_qualificationDifficultyController"
                     ? new Allemex.Minifootball.ControllerModel.QualificationDifficultyController() : field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
             typeof(Transistor).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null); // the last menu tab and tile
+            typeof(Utils).GetField("lastUserId", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null); // the user logged in last
             AppData.DefaultActiveTournament = GameMode.CopaAmerica;
             AppData.CurrentStandAloneGameMode = GameMode.VsAi;
         }

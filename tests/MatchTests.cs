@@ -164,6 +164,22 @@ namespace MiniFootball.Tests
             Assert.Contains("Canvas/PanelResult/Result: You Lose!", final);
         }
 
+        // A touch of the ball in a jump pushes the player back at the push's own speed, not at his full speed.
+        [Fact]
+        public void APlayerWhoTouchesTheBallInAJumpIsPushedBackSlowerThanHeRuns()
+        {
+            var host = StartMatch();
+            GameHost.Find("Player2").GetComponent<ActionController>().enabled = false;
+            host.Execute("wait 2");
+            var body = GameHost.Find("Player1").GetComponent<Rigidbody2D>();
+            host.Execute("tap Player1 set_TouchJump true");
+            host.Execute("tap Player1 set_TouchJump false");
+            GameHost.Find("Ball").transform.position = body.transform.position + new Vector3(2.4f, 0, 0);
+            host.Execute("wait 0.05");
+
+            Assert.InRange(-body.velocity.x, 1, Home.maxSpeed - 1);
+        }
+
         [Fact]
         public void StaminaRunsDownAndLowersTheStats()
         {

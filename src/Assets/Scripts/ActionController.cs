@@ -182,7 +182,7 @@ namespace Allemex.Minifootball.Game
 				move = new Vector2 (slowedSpeedX + _playerDrag, player.velocity.y);
 			}
 
-			if (move.magnitude >= maxSpeed) 
+			if (Mathf.Abs (move.x) >= maxSpeed) 
 			{
 				move = new Vector2 (System.Math.Sign(move.x) * maxSpeed, player.velocity.y);
 			}

@@ -156,6 +156,9 @@ namespace MiniFootball.Tests
             var paused = host.Execute("show");
             host.Execute("wait 2");
             Assert.Equal(paused, host.Execute("show"));
+            host.Execute("tap \"Main Camera\" OnApplicationPause true"); // the app goes to the background
+            host.Execute("wait 2");
+            Assert.Equal(paused, host.Execute("show"));
             host.Execute("tap Canvas/PanelPause/ButtonGiveUp Press");
             host.Execute("wait 2.5");
             var final = host.Execute("show");

@@ -1116,7 +1116,7 @@ namespace Allemex.Minifootball.Game
 
 		public void OnApplicationPause(bool pause)
 		{
-			if (pause)
+			if (pause && !isPaused)
 			{
 				StartCoroutine(ActionFromLastPanel());
 			}

@@ -814,7 +814,7 @@ namespace Allemex.Minifootball.Game
 				{
 					PlayerTwoSummary.SaveCount += 1;
 				}
-				if (player2Body.transform.position.x < -50)
+				if (player2Body.transform.position.x < -50 && dirX < 0)
 				{
 					PlayerTwoSummary.ShootCount += 1;
 				}

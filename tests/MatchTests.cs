@@ -81,6 +81,8 @@ namespace MiniFootball.Tests
             float speed = Home.startSpeed;
             host.Execute("tap Canvas/BoostButtons/Speed Press");
             float boosted = Home.maxSpeed;
+            host.Execute("tap Canvas/BoostButtons/Jump Press"); // another boost: the one in use stays off
+            host.Execute("tap Canvas/BoostButtons/Speed Press");
             host.Execute("wait 5");
             Assert.Equal(boosted, Home.maxSpeed);
             var screen = host.Execute("wait 5.5") + host.Execute("show");

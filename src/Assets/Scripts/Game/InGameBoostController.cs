@@ -77,7 +77,7 @@ namespace Allemex.Minifootball.Game
             {
                 for (int i = 0; i < items.Length; i++)
                 {
-                    boostButtons[i].interactable = items[i] != null;
+                    boostButtons[i].interactable = items[i] != null && !itemsInUse[i];
 
                     if (!itemsInUse[i])
                     {

@@ -51,7 +51,8 @@ namespace Allemex.Minifootball.Menu.Items
             currentIndex = indx;
             SetSelect(lastIndex, active: false);
             SetSelect(currentIndex, active: true);
-            if (GetBoostQuantity(AppData.Career.Player.Inventory.Boost.Catalog[currentIndex]) > 0)
+            buttonBuy.GetComponent<Button>().interactable = false;
+            if (GetBoostQuantity(items[currentIndex] as Item) > 0)
             {
                 buttonBuy.GetComponent<Button>().interactable = true;
                 clickedItemIndx = indx;

@@ -253,7 +253,7 @@ namespace Allemex.Minifootball.Game
 		{
 			if (player2X - ballX > -8 && player2X - ballX < -5.4) {			
 				if (ballY < 3) {
-				if (ballRigid.velocity.y < 9 && ballRigid.velocity.y > 10) {
+				if (ballRigid.velocity.y < 9 && ballRigid.velocity.y > -1) {
 							if (ballRigid.velocity.x < 26) {
 							jumpIsNotOverYet = true;
 							Jump ();

@@ -208,7 +208,7 @@ namespace Allemex.Minifootball.Game
                 player.velocityX += player.accelerationX;
                 player.velocityY += player.accelerationY;
 
-                if (this.maxSpeed > player.velocityX)
+                if (player.velocityX > this.maxSpeed)
                 {
                     player.velocityX = this.maxSpeed;
                 }

@@ -307,7 +307,7 @@ namespace Allemex.Minifootball.Game
             res.positionY = ballY;
             res.velocityX = ballRigid.velocity.x;
             res.velocityY = ballRigid.velocity.y;
-            res.accelerationX = -ballRigid.gravityScale;
+            res.accelerationY = -ballRigid.gravityScale;
             return res;
         }
 

@@ -25,23 +25,23 @@ namespace Allemex.Minifootball.Menu
 
         public IEnumerator RefreshView()
         {
-            float taskTime = Time.time;
+            float taskTime = Time.realtimeSinceStartup;
             yield return StartCoroutine(DrawCurrentView());
             ExtraRefresh();
-            if (Time.time - taskTime > 0.016666668f) { taskTime = Time.time; yield return null; };
+            if (Time.realtimeSinceStartup - taskTime > 0.016666668f) { taskTime = Time.realtimeSinceStartup; yield return null; };
         }
 
         IEnumerator DrawCurrentView()
         {
-            float taskTime = Time.time;
+            float taskTime = Time.realtimeSinceStartup;
             DrawPlayerModel();
-            if (Time.time - taskTime > 0.016666668f) { taskTime = Time.time; yield return null; };
+            if (Time.realtimeSinceStartup - taskTime > 0.016666668f) { taskTime = Time.realtimeSinceStartup; yield return null; };
 
             DrawPlayerStats();
-            if (Time.time - taskTime > 0.016666668f) { taskTime = Time.time; yield return null; };
+            if (Time.realtimeSinceStartup - taskTime > 0.016666668f) { taskTime = Time.realtimeSinceStartup; yield return null; };
 
             DrawPlayerLabel();
-            if (Time.time - taskTime > 0.016666668f) { taskTime = Time.time; yield return null; };
+            if (Time.realtimeSinceStartup - taskTime > 0.016666668f) { taskTime = Time.realtimeSinceStartup; yield return null; };
         }
 
         void DrawPlayerStats()

@@ -81,6 +81,8 @@ namespace MiniFootball.Tests
             float speed = Home.startSpeed;
             host.Execute("tap Canvas/BoostButtons/Speed Press");
             float boosted = Home.maxSpeed;
+            host.Execute("tap Canvas/BoostButtons/Jump Press"); // another boost: the one in use stays off
+            host.Execute("tap Canvas/BoostButtons/Speed Press");
             host.Execute("wait 5");
             Assert.Equal(boosted, Home.maxSpeed);
             var screen = host.Execute("wait 5.5") + host.Execute("show");
@@ -156,12 +158,31 @@ namespace MiniFootball.Tests
             var paused = host.Execute("show");
             host.Execute("wait 2");
             Assert.Equal(paused, host.Execute("show"));
+            host.Execute("tap \"Main Camera\" OnApplicationPause true"); // the app goes to the background
+            host.Execute("wait 2");
+            Assert.Equal(paused, host.Execute("show"));
             host.Execute("tap Canvas/PanelPause/ButtonGiveUp Press");
             host.Execute("wait 2.5");
             var final = host.Execute("show");
 
             Assert.Contains("Canvas/PanelResult/Score: 0 : 3", final);
             Assert.Contains("Canvas/PanelResult/Result: You Lose!", final);
+        }
+
+        // A touch of the ball in a jump pushes the player back at the push's own speed, not at his full speed.
+        [Fact]
+        public void APlayerWhoTouchesTheBallInAJumpIsPushedBackSlowerThanHeRuns()
+        {
+            var host = StartMatch();
+            GameHost.Find("Player2").GetComponent<ActionController>().enabled = false;
+            host.Execute("wait 2");
+            var body = GameHost.Find("Player1").GetComponent<Rigidbody2D>();
+            host.Execute("tap Player1 set_TouchJump true");
+            host.Execute("tap Player1 set_TouchJump false");
+            GameHost.Find("Ball").transform.position = body.transform.position + new Vector3(2.4f, 0, 0);
+            host.Execute("wait 0.05");
+
+            Assert.InRange(-body.velocity.x, 1, Home.maxSpeed - 1);
         }
 
         [Fact]

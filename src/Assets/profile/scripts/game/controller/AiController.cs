@@ -208,7 +208,7 @@ namespace Allemex.Minifootball.Game
                 player.velocityX += player.accelerationX;
                 player.velocityY += player.accelerationY;
 
-                if (this.maxSpeed > player.velocityX)
+                if (player.velocityX > this.maxSpeed)
                 {
                     player.velocityX = this.maxSpeed;
                 }
@@ -307,7 +307,7 @@ namespace Allemex.Minifootball.Game
             res.positionY = ballY;
             res.velocityX = ballRigid.velocity.x;
             res.velocityY = ballRigid.velocity.y;
-            res.accelerationX = -ballRigid.gravityScale;
+            res.accelerationY = -ballRigid.gravityScale;
             return res;
         }
 

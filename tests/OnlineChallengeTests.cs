@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using Allemex.Minifootball;
 using Allemex.Minifootball.Career;
 using Allemex.Minifootball.Model;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -139,6 +140,37 @@ namespace MiniFootball.Tests
             Assert.Contains("Canvas/Home: Spa", screens[3]);
             Assert.Contains("Canvas/Away: Arg", screens[3]);
             Assert.Contains("MatchesOfTheWeek/Body/Row1/HomeName: Brazil", offline);
+        }
+
+        // A week match whose home team the game doesn't know is dropped: the other one shows, or with none left the
+        // last ones shown.
+        [Fact]
+        public void AWeekMatchWithAnUnknownHomeTeamIsDroppedAndTheRestShows()
+        {
+            var dir = HostRun.ReturningPlayer();
+            var store = Path.Combine(dir, "parse-server.json");
+            EngineHost.Configure(dir);
+            Parse.ParseClient.Reset();
+            Parse.ParseConfig.GetAsync(); // the server's store, seeded (the stand-in answers at once)
+            string Week(params string[] homeAway)
+            {
+                var file = JObject.Parse(File.ReadAllText(store));
+                var week = new JObject(); // the newest first
+                for (int i = 0; i < homeAway.Length / 2; i++)
+                    week["wk" + i] = new JObject { ["objectId"] = "wk" + i, ["HomePlayer"] = homeAway[2 * i], ["AwayPlayer"] = homeAway[2 * i + 1], ["createdAt"] = $"2016-01-0{9 - i}T12:00:00.000Z" };
+                file["classes"]["WeekMatches"] = week;
+                File.WriteAllText(store, file.ToString());
+                Parse.ParseClient.Reset();
+                return HostRun.InProcess(dir, "tap Canvas/PanelMain/Tabs/Play Press", "wait 1", "show").output;
+            }
+
+            foreach (var week in new[] { Week("Nowhere", "Spain", "Brazil", "Georgia"), Week("Brazil", "Georgia", "Nowhere", "Spain"), Week("Nowhere", "Spain") })
+            {
+                Assert.Contains("MatchesOfTheWeek/Body/Row1/HomeName: Brazil", week);
+                Assert.Contains("MatchesOfTheWeek/Body/Row1/AwayName: Georgia", week);
+                Assert.DoesNotContain("MatchesOfTheWeek/Body/Row2", week);
+                Assert.DoesNotContain("Exception:", week);
+            }
         }
 
         [Fact]

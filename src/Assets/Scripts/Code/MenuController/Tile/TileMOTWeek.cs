@@ -72,13 +72,13 @@ namespace Allemex.Minifootball.Menu.Tile
 					}
 				}
 				
-				var a1 = AppData.Leagues[0].Teams.Where(l => l.Id.Equals(matches[0].AwayPlayer.Id));
+				var a1 = AppData.Leagues[0].Teams.Where(l => l.Id.Equals(matches[0]?.AwayPlayer.Id));
 				Player p2;
 				
 				if (a1.Count() > 0) {
 					p2 = a1.First();
 				} else {
-					var a2 = AppData.Leagues[1].Teams.Where(l => l.Id.Equals(matches[0].AwayPlayer.Id));
+					var a2 = AppData.Leagues[1].Teams.Where(l => l.Id.Equals(matches[0]?.AwayPlayer.Id));
 					if (a2.Count() > 0) {
 						p2 = a2.First();
 					} else {
@@ -108,13 +108,13 @@ namespace Allemex.Minifootball.Menu.Tile
 					}
 				}
 				
-				var a1 = AppData.Leagues[0].Teams.Where(l => l.Id.Equals(matches[0].AwayPlayer.Id));
+				var a1 = AppData.Leagues[0].Teams.Where(l => l.Id.Equals(matches[0]?.AwayPlayer.Id));
 				Player p2;
 				
 				if (a1.Count() > 0) {
 					p2 = a1.First();
 				} else {
-					var a2 = AppData.Leagues[1].Teams.Where(l => l.Id.Equals(matches[0].AwayPlayer.Id));
+					var a2 = AppData.Leagues[1].Teams.Where(l => l.Id.Equals(matches[0]?.AwayPlayer.Id));
 					if (a2.Count() > 0) {
 						p2 = a2.First();
 					} else {
@@ -138,13 +138,13 @@ namespace Allemex.Minifootball.Menu.Tile
 					}
 				}
 				
-				var a3 = AppData.Leagues[0].Teams.Where(l => l.Id.Equals(matches[1].AwayPlayer.Id));
+				var a3 = AppData.Leagues[0].Teams.Where(l => l.Id.Equals(matches[1]?.AwayPlayer.Id));
 				Player p4;
 				
 				if (a3.Count() > 0) {
 					p4 = a3.First();
 				} else {
-					var a4 = AppData.Leagues[1].Teams.Where(l => l.Id.Equals(matches[1].AwayPlayer.Id));
+					var a4 = AppData.Leagues[1].Teams.Where(l => l.Id.Equals(matches[1]?.AwayPlayer.Id));
 					if (a4.Count() > 0) {
 						p4 = a4.First();
 					} else {
@@ -357,8 +357,8 @@ namespace Allemex.Minifootball.Menu.Tile
 		private Match[] MatchesFromDefault () {
 
 			Match[] result = new Match[] { 
-				new Match{HomePlayer = new Player() {Id = "Argentina"}, AwayPlayer = new Player() {Id = "Brazil"}},
-				new Match{HomePlayer = new Player() {Id = "Spain"}, AwayPlayer = new Player() {Id = "Georgia"}}
+				new Match{HomePlayer = AppData.Leagues[0].Teams.First(l => l.Id.Equals("Argentina")), AwayPlayer = AppData.Leagues[0].Teams.First(l => l.Id.Equals("Brazil"))},
+				new Match{HomePlayer = AppData.Leagues[0].Teams.First(l => l.Id.Equals("Spain")), AwayPlayer = AppData.Leagues[0].Teams.First(l => l.Id.Equals("Georgia"))}
 			};
 
 			return result;

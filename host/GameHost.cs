@@ -54,12 +54,12 @@ namespace MiniFootball.Host
             if (t.Count == 0 || !Running) return;
             switch (t[0])
             {
-                case "wait" when t.Count == 2:
-                    Frames(Seconds(t[1]));
+                case "wait" when t.Count == 2 && Seconds(t[1], out var wait):
+                    Frames(wait);
                     break;
-                case "key" when t.Count == 3 && Enum.TryParse<KeyCode>(t[1], true, out var key):
+                case "key" when t.Count == 3 && Enum.TryParse<KeyCode>(t[1], true, out var key) && Seconds(t[2], out var hold):
                     EngineHost.SetKey(key, true);
-                    Frames(Seconds(t[2]));
+                    Frames(hold);
                     EngineHost.SetKey(key, false);
                     Frames(0); // the release is seen before the next command
                     break;
@@ -81,7 +81,7 @@ namespace MiniFootball.Host
             }
         }
 
-        static double Seconds(string s) => double.Parse(s, CultureInfo.InvariantCulture);
+        static bool Seconds(string s, out double seconds) => double.TryParse(s, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out seconds);
 
         void Frames(double seconds)
         {
@@ -104,14 +104,16 @@ namespace MiniFootball.Host
             Frames(0);
         }
 
-        // The argument in the type the receiving method takes (int, float, bool, an enum or a string).
+        // The argument in the type the receiving method takes (int, float, bool, an enum or a string); as typed when it
+        // isn't one of that type (the call then fails and is logged, as in Unity).
         static object Argument(GameObject go, string method, string s)
         {
             var p = go.GetComponents<MonoBehaviour>().SelectMany(c => Hierarchy(c.GetType()))
                 .SelectMany(t => t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 .Where(m => m.Name == method && m.GetParameters().Length == 1).Select(m => m.GetParameters()[0].ParameterType).FirstOrDefault();
             if (p == null || p == typeof(string) || p == typeof(object)) return s;
-            return p.IsEnum ? Enum.Parse(p, s, true) : Convert.ChangeType(s, p, CultureInfo.InvariantCulture);
+            try { return p.IsEnum ? Enum.Parse(p, s, true) : Convert.ChangeType(s, p, CultureInfo.InvariantCulture); }
+            catch (Exception e) when (e is FormatException || e is ArgumentException || e is OverflowException || e is InvalidCastException) { return s; }
         }
 
         static IEnumerable<Type> Hierarchy(Type t) { for (; t != null; t = t.BaseType) yield return t; }

@@ -45,6 +45,17 @@ namespace MiniFootball.Tests
             Assert.DoesNotContain("Exception:", output);
         }
 
+        // A wait or a key without a number of seconds is answered with the commands, a tap's argument of the wrong type
+        // fails the call; the game goes on.
+        [Fact]
+        public void ACommandWithAMalformedValueIsRefusedAndTheGameGoesOn()
+        {
+            var (_, output) = HostRun.InProcess(HostRun.ReturningPlayer(), "wait soon", "key Escape long", "tap Canvas/PanelMain Swipe maybe", "show");
+
+            Assert.Equal(2, output.Split("Commands: wait <seconds>").Length - 1);
+            Assert.Contains("Canvas/PanelMain/Pages/Play/QuickPlay/Body/Title: QUICK PLAY", output);
+        }
+
         [Fact]
         public void AHintIsShownOnceThenNotAgainWithinTheInterval()
         {

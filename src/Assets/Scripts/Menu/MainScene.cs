@@ -175,6 +175,7 @@ namespace Allemex.Minifootball.Menu
             {
                 yield return null;
             }
+            LoadingController.HideLoading();
             if (AppData.CareerService.TaskSaveLocalChangesDone)
             {
                 ProfileBarTapEnd();

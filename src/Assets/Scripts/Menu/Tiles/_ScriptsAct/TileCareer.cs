@@ -74,6 +74,7 @@ namespace Allemex.Minifootball.Menu.Tile
             }
             else
             {
+                thisStartedUpdate = true;
                 StartCoroutine(LoadCareer());
             }
         }
@@ -94,6 +95,7 @@ namespace Allemex.Minifootball.Menu.Tile
                 {
                     if(continueClick && thisStartedUpdate && Transistor.Instance.LastMenuTab == Tabs.Career)
                     {
+                        thisStartedUpdate = false;
                         OnClick();
                     }
                     else

@@ -25,6 +25,7 @@ namespace Allemex.Minifootball
 				}
 
 			} else {
+				changed = false;
 				labelLeftTime.color = startColor;
 			}
 		}

@@ -76,8 +76,8 @@ namespace Allemex.Minifootball.Menu.Part
         protected override void OnItemClick(int indx) {
             lastIndex = currentIndex;
             currentIndex = indx;
-            SetSelect(currentIndex, true);
             SetSelect(lastIndex, false);
+            SetSelect(currentIndex, true);
 
             if (OnItemClickCallBack != null)
                 OnItemClickCallBack(currentIndex, items[currentIndex]);

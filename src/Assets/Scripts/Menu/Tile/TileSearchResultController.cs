@@ -50,6 +50,7 @@ namespace Allemex.Minifootball.Menu.Tile
             if (resGetCareerPlayersByName.Failed)
             {
                 print("Fail");
+                Analytics.LogException(resGetCareerPlayersByName.Exception, "GetLeagueWithPlayers");
                 players = new List<Allemex.Minifootball.Career.CareerPlayer>();
             }
             else

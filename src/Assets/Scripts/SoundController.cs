@@ -66,6 +66,7 @@ public class SoundController : MonoBehaviour
 			StopSound ();
 		}
 
+		AppData.LocalWallet.OnChange -= LocalWallet_OnChange;
 		AppData.LocalWallet.OnChange += LocalWallet_OnChange;
 	}
 

@@ -52,6 +52,7 @@ namespace Allemex.Minifootball.Menu.Part
                         announcement.SetActive(false);
                     }
                     content.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, counter * 135 + 10);
+                    scrollBar.SetActive(counter > 5);
                     yield break;
                 }
                 if (Time.time - startTime > 0.016666668f) {
@@ -76,6 +77,7 @@ namespace Allemex.Minifootball.Menu.Part
                         announcement.SetActive(false);
                     }
                     content.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, counter * 135 + 10);
+                    scrollBar.SetActive(counter > 5);
                     yield break;
                 }
                 if (Time.time - startTime > 0.016666668f) {
@@ -101,6 +103,7 @@ namespace Allemex.Minifootball.Menu.Part
                         announcement.SetActive(false);
                     }
                     content.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, counter * 135 + 10);
+                    scrollBar.SetActive(counter > 5);
                     yield break;
                 }
                 if (Time.time - startTime > 0.016666668f) {
@@ -126,6 +129,7 @@ namespace Allemex.Minifootball.Menu.Part
                         announcement.SetActive(false);
                     }
                     content.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, counter * 135 + 10);
+                    scrollBar.SetActive(counter > 5);
                     yield break;
                 }
                 if (Time.time - startTime > 0.016666668f) {

@@ -108,11 +108,13 @@ namespace MiniFootball.Tests
             Assert.Equal(home + 3 > away ? "200" : "0", Wallet(settled));
         }
 
-        // Frames run until the log has shown the line.
-        static void Until(GameHost host, string line)
+        // Frames run until the log has shown the line, then the server is cut off for a while; the next start is a new process.
+        static void CutOffAt(GameHost host, string line)
         {
             var log = string.Empty;
             for (int frame = 0; frame < 600 && !log.Contains(line); frame++) log += host.Execute("wait 0.01");
+            HostRun.Execute(host, "server off", "wait 3", "server on");
+            ParseClient.Reset();
         }
 
         // The server is cut off as the career loads after the leg, just before the leg's result goes up: the result
@@ -125,9 +127,7 @@ namespace MiniFootball.Tests
             var (host, _) = HostRun.InProcess(dir, ToFind.Skip(HostRun.ToMenu.Length).ToArray(), Search("kaiser"), $"tap {Row} Press", "wait 1",
                 "tap Canvas/PanelPlayerInfo/Challenge Press", "wait 5", "tap Canvas/ButtonPause Press", "tap Canvas/PanelPause/ButtonGiveUp Press",
                 "wait 3", "tap Canvas/ButtonNext Press");
-            Until(host, "RoutineSaveLastMatch Ended");
-            HostRun.Execute(host, "server off", "wait 3", "server on");
-            ParseClient.Reset();
+            CutOffAt(host, "RoutineSaveLastMatch Ended");
             var next = HostRun.Run(dir, ToChallenges, "show");
 
             Assert.Contains("Content/Row(Clone)/Match/AwayName: Kaiser_5", next);
@@ -153,9 +153,7 @@ namespace MiniFootball.Tests
             HostRun.NewProcess();
             var host = new GameHost(dir) { DeviceId = "seeded-pro-device" };
             host.Start();
-            Until(host, "SynChallenges started");
-            HostRun.Execute(host, "server off", "wait 3", "server on");
-            ParseClient.Reset();
+            CutOffAt(host, "SynChallenges started");
             var settled = HostRun.RunWith(pro, dir, ToChallenges, "show");
 
             Assert.Contains("Match/Aggregate: 5 : 1", settled);
@@ -206,8 +204,8 @@ namespace MiniFootball.Tests
             var dir = HostRun.ReturningPlayer();
             var store = Path.Combine(dir, "parse-server.json");
             EngineHost.Configure(dir);
-            Parse.ParseClient.Reset();
-            Parse.ParseConfig.GetAsync(); // the server's store, seeded (the stand-in answers at once)
+            ParseClient.Reset();
+            ParseConfig.GetAsync(); // the server's store, seeded (the stand-in answers at once)
             string Week(params string[] homeAway)
             {
                 var file = JObject.Parse(File.ReadAllText(store));
@@ -216,7 +214,7 @@ namespace MiniFootball.Tests
                     week["wk" + i] = new JObject { ["objectId"] = "wk" + i, ["HomePlayer"] = homeAway[2 * i], ["AwayPlayer"] = homeAway[2 * i + 1], ["createdAt"] = $"2016-01-0{9 - i}T12:00:00.000Z" };
                 file["classes"]["WeekMatches"] = week;
                 File.WriteAllText(store, file.ToString());
-                Parse.ParseClient.Reset();
+                ParseClient.Reset();
                 return HostRun.InProcess(dir, "tap Canvas/PanelMain/Tabs/Play Press", "wait 1", "show").output;
             }
 

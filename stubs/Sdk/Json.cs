@@ -1,5 +1,5 @@
 // Stand-ins for the two JSON libraries the game only names: LitJson (IJsonWrapper, in a delegate of the game's
-// JsonHelper.cs) and Boomlagoon.JSON (a using in src/Decompiled/SponsorPay.cs).
+// JsonHelper.cs) and Boomlagoon.JSON (a using in src/Assets/Scripts/SponsorPay/SponsorPay.cs).
 namespace LitJson
 {
     public interface IJsonWrapper

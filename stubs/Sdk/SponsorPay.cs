@@ -4,8 +4,8 @@
 // then, if the request asked for the currency server (queryVCS), the server answers with the coins earned by the
 // videos finished since its last answer. VideoReward is the ad network's coins per finished video (default 20).
 // Showing without a request plays nothing and answers with the error callbacks.
-// The plugin's delegate types are the game's own copy (src/Decompiled/SponsorPay.cs), which this assembly can't
-// see, so the events use the matching System.Action types.
+// The plugin's delegate types are the game's own copy (src/Assets/Scripts/SponsorPay/SponsorPay.cs), which this
+// assembly can't see, so the events use the matching System.Action types.
 using System;
 
 #pragma warning disable CS0067 // raised only for failures this network never has, and by the offer wall the game never opens

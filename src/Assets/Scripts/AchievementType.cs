@@ -2,12 +2,12 @@ namespace Allemex.Minifootball
 {
     public static class AchievementType
     {
-        public const int ChampTime = (int) AchievementItem.FirstMatch;
+        public const int FirstMatch = (int) AchievementItem.FirstMatch;
         public const int Possesion = (int) AchievementItem.Possesion70;
         public const int Stadiums = (int) AchievementItem.Stadiums;
-        public const int ZeroSkill = (int) AchievementItem.CleenSheet;
-        public const int Presence = (int) AchievementItem.UpgradeStats;
-        public const int Kraz = (int) AchievementItem.Handicup;
+        public const int CleanSheet = (int) AchievementItem.CleenSheet;
+        public const int UpgradeStats = (int) AchievementItem.UpgradeStats;
+        public const int Handicap = (int) AchievementItem.Handicup;
         public const int PrestigePro = (int) AchievementItem.WinProfessional;
         public const int World = (int) AchievementItem.WinWorldClass;
         public const int Silver_1 = (int) AchievementItem.Score20Goals;

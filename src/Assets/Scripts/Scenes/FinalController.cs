@@ -320,10 +320,10 @@ namespace Allemex.Minifootball.Scenes
         {
             if (finalData.matchData.GameMode != GameMode.VsPlayer)
             {
-                if (AppData.LocalStatistics.Games == 1) AppData.Achievements.Unlock(AchievementType.ChampTime);
+                if (AppData.LocalStatistics.Games == 1) AppData.Achievements.Unlock(AchievementType.FirstMatch);
                 if (finalData.player1Summary.PossesionCount >= 0.7f) AppData.Achievements.Unlock(AchievementType.Possesion);
-                if (finalData.score.AwayScore == 0) AppData.Achievements.Unlock(AchievementType.ZeroSkill);
-                if ((finalData.score.HomeScore - finalData.score.AwayScore) > 7) AppData.Achievements.Unlock(AchievementType.Kraz);
+                if (finalData.score.AwayScore == 0) AppData.Achievements.Unlock(AchievementType.CleanSheet);
+                if ((finalData.score.HomeScore - finalData.score.AwayScore) > 7) AppData.Achievements.Unlock(AchievementType.Handicap);
                 if (finalData.score.HomeScore > finalData.score.AwayScore)
                 {
                     if (finalData.matchData.Difficulty == Difficulty.Pro) AppData.Achievements.Unlock(AchievementType.PrestigePro);

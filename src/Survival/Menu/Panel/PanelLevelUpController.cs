@@ -95,7 +95,7 @@ using Allemex.Minifootball.Career;
 				}
 				points.text = AppData.Strings.Labels["You"]+" "+AppData.Strings.Labels["Have"]+" "+AppData.Career.Player.SkillPoints+" "+AppData.Strings.Labels["Points"];
 				AppData.Career.CareerDataChanged();
-				AppData.Achievements.Unlock(AchievementType.Presence);
+				AppData.Achievements.Unlock(AchievementType.UpgradeStats);
 			}
 			
 			private void DecreaseStats(int statNumb){

@@ -702,66 +702,66 @@ namespace Allemex.Minifootball.Career
         {
             if (careerCurrent.Player.Statistics.Win >= 10000)
             {
-                achievements.Unlock(18);
+                achievements.Unlock((int)AchievementItem.Win10000CareerMatches);
             }
             if (careerCurrent.Player.Statistics.Win >= 5000)
             {
-                achievements.Unlock(17);
+                achievements.Unlock((int)AchievementItem.Win5000CareerMatches);
             }
             if (careerCurrent.Player.Statistics.Win >= 1000)
             {
-                achievements.Unlock(16);
+                achievements.Unlock((int)AchievementItem.Win1000CareerMatches);
             }
             if (careerCurrent.Player.Statistics.Win >= 500)
             {
-                achievements.Unlock(15);
+                achievements.Unlock((int)AchievementItem.Win500CareerMatches);
             }
             if (careerCurrent.Player.Statistics.Win >= 200)
             {
-                achievements.Unlock(14);
+                achievements.Unlock((int)AchievementItem.Win200CareerMatches);
             }
             if (careerCurrent.Player.Statistics.Win >= 100)
             {
-                achievements.Unlock(13);
+                achievements.Unlock((int)AchievementItem.Win100CareerMatches);
             }
             if (careerCurrent.Player.Statistics.Win >= 50)
             {
-                achievements.Unlock(12);
+                achievements.Unlock((int)AchievementItem.Win50CareerMatches);
             }
             if (careerCurrent.Player.Statistics.Win >= 20)
             {
-                achievements.Unlock(11);
+                achievements.Unlock((int)AchievementItem.Win20CareerMatches);
             }
             if (careerCurrent.Player.Statistics.Win >= 10)
             {
-                achievements.Unlock(10);
+                achievements.Unlock((int)AchievementItem.Win10CareerMatches);
             }
             if (careerCurrent.Player.Statistics.Win >= 5)
             {
-                achievements.Unlock(9);
+                achievements.Unlock((int)AchievementItem.Win5CareerMatches);
             }
             if (careerCurrent.Player.Statistics.Win >= 1)
             {
-                achievements.Unlock(19);
+                achievements.Unlock((int)AchievementItem.WinACareerMatch);
             }
 
             if (careerCurrent.Player.LastRunInfo.LastLeagueIndex == (int)LeagueIndex.LaLiga)
             {
                 if (careerCurrent.Player.LastRunInfo.LastLeaguePosition == (int)LeagueLaLigaPlace.First)
                 {
-                    achievements.Unlock(38);
+                    achievements.Unlock((int)AchievementItem.MasterChampion);
                 }
                 else if (careerCurrent.Player.LastRunInfo.LastLeaguePosition == (int)LeagueLaLigaPlace.Second)
                 {
-                    achievements.Unlock(37);
+                    achievements.Unlock((int)AchievementItem.Master2nd);
                 }
                 else if (careerCurrent.Player.LastRunInfo.LastLeaguePosition == (int)LeagueLaLigaPlace.Third)
                 {
-                    achievements.Unlock(36);
+                    achievements.Unlock((int)AchievementItem.Master3rd);
                 }
                 else if (careerCurrent.Player.LastRunInfo.LastLeaguePosition < 10)
                 {
-                    achievements.Unlock(35);
+                    achievements.Unlock((int)AchievementItem.MasterMiddle);
                 }
             }
 
@@ -769,7 +769,7 @@ namespace Allemex.Minifootball.Career
             {
                 if (careerCurrent.League.MyMatches.Where(p => p.HomeScore > p.AwayScore).Count() == careerCurrent.League.MyMatches.Length)
                 {
-                    achievements.Unlock(20);    // The Perfect Season
+                    achievements.Unlock((int)AchievementItem.WinAllCareerMatches);    // The Perfect Season
                 }
             }
         }
@@ -817,7 +817,7 @@ namespace Allemex.Minifootball.Career
                     var code = ((ParseException)task.Current.Exception).Code;
 
                     // Username or password is invalid
-                    if (code == ParseException.ErrorCode.ObjectNotFound || (int)code == -1)
+                    if (code == ParseException.ErrorCode.ObjectNotFound || code == ParseException.ErrorCode.OtherCause)
                     {
                         var taskSignup = RoutineSignup();
 

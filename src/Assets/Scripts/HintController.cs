@@ -102,25 +102,25 @@ namespace Allemex.Minifootball
         private static void ActionFollowQuickPlayHint()
         {
             var menu = Camera.main.GetComponent<MenuController>();
-            var main = (PanelMainMenu) menu.panels[0];
+            var main = (PanelMainMenu) menu.panels[(int)MenuController.MainMenuPanels.Main];
 
-            main.ButtonTab( 2);
+            main.ButtonTab((int)Tabs.Play);
         }
 
         private static void ActionFollowCareerHint()
         {
             var menu = Camera.main.GetComponent<MenuController>();
-            var main = (PanelMainMenu)menu.panels[0];
+            var main = (PanelMainMenu)menu.panels[(int)MenuController.MainMenuPanels.Main];
 
-            main.ButtonTab( 3);
+            main.ButtonTab((int)Tabs.Career);
         }
 
         private static void ActionFollowOnlineHint()
         {
             var menu = Camera.main.GetComponent<MenuController>();
-            var main = (PanelMainMenu)menu.panels[0];
+            var main = (PanelMainMenu)menu.panels[(int)MenuController.MainMenuPanels.Main];
 
-            main.ButtonTab( 4);
+            main.ButtonTab((int)Tabs.Online);
         }
 
         private static void ActionFollowProfileHint()
@@ -131,9 +131,9 @@ namespace Allemex.Minifootball
         private static void ActionFollowShopHint()
         {
             var menu = Camera.main.GetComponent<MenuController>();
-            var main = (PanelMainMenu)menu.panels[0];
+            var main = (PanelMainMenu)menu.panels[(int)MenuController.MainMenuPanels.Main];
 
-            main.ButtonTab( 5);
+            main.ButtonTab((int)Tabs.Store);
         }
 
         private static void ActionFollowBoostsHint()
@@ -146,9 +146,9 @@ namespace Allemex.Minifootball
         private static void ActionFollowSettingsHint()
         {
             var menu = Camera.main.GetComponent<MenuController>();
-            var main = (PanelMainMenu)menu.panels[0];
+            var main = (PanelMainMenu)menu.panels[(int)MenuController.MainMenuPanels.Main];
 
-            main.ButtonTab( 0);
+            main.ButtonTab((int)Tabs.Settings);
         }
 
         // HINT CONTROLLER END

@@ -59,10 +59,10 @@ namespace Allemex.Minifootball
 
         public static void BuildPlayerStatsFromModel(Transform statsView, Stats stats)
         {
-            UpdateStat(statsView, stats.Speed, 0);
-            UpdateStat(statsView, stats.Stamina, 1);
-            UpdateStat(statsView, stats.Jump, 2);
-            UpdateStat(statsView, stats.Shoot, 3);
+            UpdateStat(statsView, stats.Speed, (int)StatsParts.Speed);
+            UpdateStat(statsView, stats.Stamina, (int)StatsParts.Stamina);
+            UpdateStat(statsView, stats.Jump, (int)StatsParts.Jump);
+            UpdateStat(statsView, stats.Shoot, (int)StatsParts.Shoot);
         }
         public static void UpdateStat(Transform statsView, int statScore, int statNumb)
         {
@@ -95,16 +95,16 @@ namespace Allemex.Minifootball
 
         public static void BuildShopPlayerStatsFromModel(Transform statsView, Stats stats, Stats additional)
         {
-            UpdateStat(statsView, stats.Speed, 0);
-            UpdateStat(statsView, stats.Stamina, 1);
-            UpdateStat(statsView, stats.Jump, 2);
-            UpdateStat(statsView, stats.Shoot, 3);
+            UpdateStat(statsView, stats.Speed, (int)StatsParts.Speed);
+            UpdateStat(statsView, stats.Stamina, (int)StatsParts.Stamina);
+            UpdateStat(statsView, stats.Jump, (int)StatsParts.Jump);
+            UpdateStat(statsView, stats.Shoot, (int)StatsParts.Shoot);
             if (additional != null)
             {
-                UpdateShopStatsAdditional(statsView, stats.Speed, additional.Speed, 0);
-                UpdateShopStatsAdditional(statsView, stats.Stamina, additional.Stamina, 1);
-                UpdateShopStatsAdditional(statsView, stats.Jump, additional.Jump, 2);
-                UpdateShopStatsAdditional(statsView, stats.Shoot, additional.Shoot, 3);
+                UpdateShopStatsAdditional(statsView, stats.Speed, additional.Speed, (int)StatsParts.Speed);
+                UpdateShopStatsAdditional(statsView, stats.Stamina, additional.Stamina, (int)StatsParts.Stamina);
+                UpdateShopStatsAdditional(statsView, stats.Jump, additional.Jump, (int)StatsParts.Jump);
+                UpdateShopStatsAdditional(statsView, stats.Shoot, additional.Shoot, (int)StatsParts.Shoot);
             }
         }
 

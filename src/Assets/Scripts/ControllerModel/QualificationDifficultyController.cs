@@ -60,7 +60,7 @@ namespace Allemex.Minifootball.ControllerModel
 		{
 			if (_difficulty < UPPER_LIMIT) 
 			{
-				_difficulty = (Difficulty)_difficulty + 1;
+				_difficulty = _difficulty + 1;
 			}
 			resetCounters ();
 		}
@@ -69,7 +69,7 @@ namespace Allemex.Minifootball.ControllerModel
 		{
 			if (_difficulty > LOWER_LIMIT) 
 			{
-				_difficulty = (Difficulty)_difficulty - 1;
+				_difficulty = _difficulty - 1;
 			}
 			resetCounters ();
 		}

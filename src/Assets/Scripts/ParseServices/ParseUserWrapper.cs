@@ -47,7 +47,7 @@ namespace Allemex.Minifootball.ParseServices
 
         public Task FetchCurrentPlayer()
         {
-            return ((ParseObject)ParseUser.CurrentUser.Get<ParseObject>(TableUser.Player.ToString())).FetchIfNeededAsync();
+            return ParseUser.CurrentUser.Get<ParseObject>(TableUser.Player.ToString()).FetchIfNeededAsync();
         }
     }
 }

@@ -114,9 +114,9 @@ namespace Allemex.Minifootball
             float value = ((float)statScore / 100);
             float value2 = ((float)statScore + (float)statAdditional) / 100;
             statsView.GetChild(statNumb).GetChild(2).GetComponent<Slider>().value = value2;
-            Color temp = GetProperColor(value);
-            temp.a = 0.5f;
-            statsView.GetChild(statNumb).transform.GetChild(2).transform.GetChild(1).transform.GetChild(0).GetComponent<Image>().color = temp;
+            Color color = GetProperColor(value);
+            color.a = 0.5f;
+            statsView.GetChild(statNumb).transform.GetChild(2).transform.GetChild(1).transform.GetChild(0).GetComponent<Image>().color = color;
             try
             {
                 statsView.GetChild(statNumb).GetChild(2).GetComponent<Text>().text = (statScore + statAdditional) + "";
@@ -190,23 +190,23 @@ namespace Allemex.Minifootball
 
         public static List<CareerMatch> GetMatchesFromParesObjectList(IEnumerable<ParseObject> ob)
         {
-            CareerMatch[] career = new CareerMatch[ob.Count()];
+            CareerMatch[] matches = new CareerMatch[ob.Count()];
             for (int i = 0; i < ob.Count(); i++)
             {
-                career[i] = GetCareerMatchFormParseObject(ob.ElementAt(i));
-                career[i].IsPlayed = true;
+                matches[i] = GetCareerMatchFormParseObject(ob.ElementAt(i));
+                matches[i].IsPlayed = true;
             }
-            return career.ToList();
+            return matches.ToList();
         }
 
         public static List<CareerPlayer> GetPlayersFromParseObject(IEnumerable<ParseObject> ob)
         {
-            List<CareerPlayer> listCarpl = new List<CareerPlayer>();
+            List<CareerPlayer> players = new List<CareerPlayer>();
             for (int i = 0; i < ob.Count(); i++)
             {
-                listCarpl.Add(GetPlayerFromParseObject(ob.ElementAt(i)));
+                players.Add(GetPlayerFromParseObject(ob.ElementAt(i)));
             }
-            return listCarpl;
+            return players;
         }
         private static ChallangeMatch GetChallangeMatchFormParseObject(ParseObject ob)
         {
@@ -472,18 +472,18 @@ namespace Allemex.Minifootball
         public static ParseObject GetParseObjectForMatch(Match match)
         {
             ParseObject ob = new ParseObject(DbTable.Match.ToString());
-            ParseObject pla = new ParseObject(DbTable.Player.ToString());
-            pla.ObjectId = match.HomePlayer.Id;
-            ParseObject pla2 = new ParseObject(DbTable.Player.ToString());
-            pla2.ObjectId = match.AwayPlayer.Id;
+            ParseObject homePlayer = new ParseObject(DbTable.Player.ToString());
+            homePlayer.ObjectId = match.HomePlayer.Id;
+            ParseObject awayPlayer = new ParseObject(DbTable.Player.ToString());
+            awayPlayer.ObjectId = match.AwayPlayer.Id;
 
-            ob[TableMatch.HomePlayer.ToString()] = pla;
-            ob[TableMatch.AwayPlayer.ToString()] = pla2;
+            ob[TableMatch.HomePlayer.ToString()] = homePlayer;
+            ob[TableMatch.AwayPlayer.ToString()] = awayPlayer;
             ob[TableMatch.HomeScore.ToString()] = match.HomeScore;
             ob[TableMatch.AwayScore.ToString()] = match.AwayScore;
             ob[TableMatch.Category.ToString()] = match.Category.ToString();
-            ob[TableMatch.HomeSumarry.ToString()] = GetParseObjectForSumarry(match.HomeSumarry, pla);
-            ob[TableMatch.AwaySumarry.ToString()] = GetParseObjectForSumarry(match.AwaySumarry, pla2);
+            ob[TableMatch.HomeSumarry.ToString()] = GetParseObjectForSumarry(match.HomeSumarry, homePlayer);
+            ob[TableMatch.AwaySumarry.ToString()] = GetParseObjectForSumarry(match.AwaySumarry, awayPlayer);
             return ob;
         }
 
@@ -549,11 +549,11 @@ namespace Allemex.Minifootball
                 Id = ob.ObjectId,
                 Data = ob
             };
-            List<object> catee = ob.Get<List<object>>(TableLeague.Players.ToString());
-            league.Players = new CareerPlayer[catee.Count];
-            for (int i = 0; i < catee.Count; i++)
+            List<object> players = ob.Get<List<object>>(TableLeague.Players.ToString());
+            league.Players = new CareerPlayer[players.Count];
+            for (int i = 0; i < players.Count; i++)
             {
-                league.Players[i] = GetPlayerFromParseObject((ParseObject)catee[i]);
+                league.Players[i] = GetPlayerFromParseObject((ParseObject)players[i]);
             }
 
             return league;
@@ -567,22 +567,22 @@ namespace Allemex.Minifootball
         {
             List<int> indexList = new List<int>();
             int[] coPrimes = new int[teamsLength];
-            int jk = 0;
+            int found = 0;
             for (int i = teamsLength / 2; i < 1000000; i++)
             {
                 if (GCD(i, teamsLength) == 1)
                 {
-                    coPrimes[jk] = i;
+                    coPrimes[found] = i;
 
-                    jk++;
-                    if (jk >= teamsLength)
+                    found++;
+                    if (found >= teamsLength)
                         break;
                 }
             }
-            int coPriem = coPrimes[myPos];
+            int coPrime = coPrimes[myPos];
             for (int i = 1; i < teamsLength + 1; i++)
             {
-                int result = (i * coPriem) % teamsLength;
+                int result = (i * coPrime) % teamsLength;
                 if (result == myPos)
                     continue;
                 indexList.Add(result);
@@ -626,10 +626,10 @@ namespace Allemex.Minifootball
             }
             for (int i = 0; i < career.League.Matches.Count; i++)
             {
-                CareerMatch macthh = career.League.Matches[i];
-                if (macthh.HomePlayer.Id == career.Player.Id)
+                CareerMatch match = career.League.Matches[i];
+                if (match.HomePlayer.Id == career.Player.Id)
                 {
-                    int index = FindPlayerIndexById(career.League.Players, macthh.AwayPlayer.Id);
+                    int index = FindPlayerIndexById(career.League.Players, match.AwayPlayer.Id);
                     if (index == -1)
                         continue;
                     int findex = -1;
@@ -638,7 +638,7 @@ namespace Allemex.Minifootball
                         if (myOpponentIndexes[ii] == index)
                             findex = ii;
                     }
-                    matches[findex] = macthh;
+                    matches[findex] = match;
                 }
             }
 

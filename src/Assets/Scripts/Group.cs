@@ -98,7 +98,7 @@ namespace Allemex.Minifootball
             return sortedTeams[index];
         }
 
-        public Match GetNextMatchByTeamName(string teamId)
+        public Match GetNextMatchByTeamId(string teamId)
         {
             return GetAllMatchesByTeamId(teamId).Find(m => !m.IsPlayed);
         }

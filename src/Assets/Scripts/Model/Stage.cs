@@ -51,28 +51,28 @@ namespace Allemex.Minifootball.Model
         public Player[] GetNextStageTeams(int n)
         {
             Player[] teams = new Player[n];
-            int toRi = n / Groups.Length;
-            int toWi = n % Groups.Length;
+            int qualifiedPerGroup = n / Groups.Length;
+            int wildCards = n % Groups.Length;
 
-            for (int i = 0; i < toRi * Groups.Length; i++)
+            for (int i = 0; i < qualifiedPerGroup * Groups.Length; i++)
             {
                 Player team = Utils.DeepCopy<Player>(Groups[i % Groups.Length].GetTeamByIndex(i / Groups.Length));
                 team.Statistics = new Model.Statistics();
                 teams[i] = team;
             }
 
-			if (toWi != 0) {
-				Player[] wiTeams = new Player[Groups.Length];
+			if (wildCards != 0) {
+				Player[] wildCardTeams = new Player[Groups.Length];
 				for (int i = 0; i < Groups.Length; i++) {
-					wiTeams [i] = Groups [i].GetTeamByIndex (toRi);
+					wildCardTeams [i] = Groups [i].GetTeamByIndex (qualifiedPerGroup);
 				}
 
-				Player.SortTeams (wiTeams);
+				Player.SortTeams (wildCardTeams);
 
-				for (int i = 0; i < toWi; i++) {
-					Player team = Utils.DeepCopy<Player> (wiTeams [i]);
+				for (int i = 0; i < wildCards; i++) {
+					Player team = Utils.DeepCopy<Player> (wildCardTeams [i]);
 					team.Statistics = new Model.Statistics ();
-					teams [toRi * Groups.Length + i] = team;
+					teams [qualifiedPerGroup * Groups.Length + i] = team;
 				}
 			}
 
@@ -158,7 +158,7 @@ namespace Allemex.Minifootball.Model
 			int index = GetGroupIndexByTeamId(teamId);
 			if(index == -1)
 				return null;
-			return Groups[index].GetNextMatchByTeamName(teamId);
+			return Groups[index].GetNextMatchByTeamId(teamId);
 		}
 			
 		public List<Match> getMatcheByTeamId(string teamId){
@@ -172,8 +172,7 @@ namespace Allemex.Minifootball.Model
 		public int GetGroupIndexByTeamId(string teamId){
 			for(int i = 0; i < Groups.Length; i++)
             {
-				Player[] tempTeams = Groups[i].Teams;
-				foreach (var team in tempTeams)
+				foreach (var team in Groups[i].Teams)
 				{
 					if (team.Id == teamId)
 					{

@@ -74,9 +74,9 @@ namespace Allemex.Minifootball.Tournament
             return Stages[stageIndex].Groups;
         }
 
-        public Model.Match GetNextMatch(string teamName)
+        public Model.Match GetNextMatch(string teamId)
         {
-            return Stages[CurrentStage].GetNextMatchByTeamId(teamName);
+            return Stages[CurrentStage].GetNextMatchByTeamId(teamId);
         }
 
         public void generateAllMatchForCurrentStage()

@@ -393,8 +393,7 @@ namespace Allemex.Minifootball.Career
             {
                 if (AppData.Career.League.MyMatches.Where(p => p.IsPlayed == false).Count() > 0)
                 {
-                    CareerMatch temp = AppData.Career.League.MyMatches.Where(p => p.IsPlayed == false).First();
-                    ShowNextMatch(temp);
+                    ShowNextMatch(AppData.Career.League.MyMatches.Where(p => p.IsPlayed == false).First());
 					AppData.FriendlyMatchHintShown = false;
 				}
                 else

@@ -348,16 +348,16 @@ namespace Allemex.Minifootball.Career
 
 		public int Coins { get; set; }
 
-		public void AddCoins(int p)
+		public void AddCoins(int amount)
 		{
-			Coins += p;
+			Coins += amount;
 			if (OnChange != null)
 				OnChange(true);
 		}
 
-		public void RemoveCoins(int p)
+		public void RemoveCoins(int amount)
 		{
-			Coins -= p;
+			Coins -= amount;
 			if (OnChange != null)
                 OnChange(false);
 		}

@@ -178,8 +178,7 @@ namespace Allemex.Minifootball.Career
                 career.ServerStatus.TimeNow = serverTime;
 
                 DateTime relegationTime;
-                var conTime = ParseConfig.CurrentConfig.TryGetValue(TableStatus.RelegationTime.ToString(), out relegationTime);
-                if (!conTime)
+                if (!ParseConfig.CurrentConfig.TryGetValue(TableStatus.RelegationTime.ToString(), out relegationTime))
                     relegationTime = serverTime;
                 career.ServerStatus.TimeEnd = relegationTime;
 
@@ -1178,11 +1177,11 @@ namespace Allemex.Minifootball.Career
             }
         }
 
-        private void UpdateLevelForResult(Level statistics, int homeScore, int awayScore, int levelDifference, MatchCategory category)
+        private void UpdateLevelForResult(Level level, int homeScore, int awayScore, int levelDifference, MatchCategory category)
         {
             int xp = XpOnResult(homeScore, awayScore, levelDifference, category);
 
-            statistics.AddXp(xp);
+            level.AddXp(xp);
         }
 
         // Save last match, if any
@@ -1603,14 +1602,14 @@ namespace Allemex.Minifootball.Career
             }
 
             // Merge in place
-            var temp = Utils.ToObject<Achievements>(task.Current.Response.Get<string>(TableAchievements.Value.ToString()));
+            var remote = Utils.ToObject<Achievements>(task.Current.Response.Get<string>(TableAchievements.Value.ToString()));
 
             // Merge Here
-            temp = MergeAchievements(temp, achiev);
+            remote = MergeAchievements(remote, achiev);
 
-            temp.Id = task.Current.Response.ObjectId;
+            remote.Id = task.Current.Response.ObjectId;
 
-            var taskSave = SaveLocalAchievementsOnRemote(temp);
+            var taskSave = SaveLocalAchievementsOnRemote(remote);
 
             while (taskSave.MoveNext())
                 yield return result;
@@ -1626,8 +1625,8 @@ namespace Allemex.Minifootball.Career
             }
 
             // Set local data on end
-            achiev.Id = temp.Id;
-            achiev.Catalog = temp.Catalog;
+            achiev.Id = remote.Id;
+            achiev.Catalog = remote.Catalog;
             achiev.IsSyncing = false;
 
             achiev.IsUptodate = !taskSave.Current.Failed;
@@ -1643,15 +1642,15 @@ namespace Allemex.Minifootball.Career
                 yield return task.Current;
         }
 
-        private Achievements MergeAchievements(Achievements temp, Achievements achievements)
+        private Achievements MergeAchievements(Achievements remote, Achievements achievements)
         {
             var local = AppData.AchievemntsModel;
 
             // Get the achievements already completed
-            for (int i = 0; i < temp.Catalog.Length; i++)
+            for (int i = 0; i < remote.Catalog.Length; i++)
             {
-                if (temp.Catalog[i].IsUnlocked)
-                    local.Catalog.Where(a => a.Id == temp.Catalog[i].Id).FirstOrDefault().IsUnlocked = true;
+                if (remote.Catalog[i].IsUnlocked)
+                    local.Catalog.Where(a => a.Id == remote.Catalog[i].Id).FirstOrDefault().IsUnlocked = true;
             }
 
             // And the ones which were completed locally
@@ -1661,9 +1660,9 @@ namespace Allemex.Minifootball.Career
                     local.Catalog.Where(a => a.Id == achievements.Catalog[i].Id).FirstOrDefault().IsUnlocked = true;
             }
 
-            temp.Catalog = local.Catalog;
+            remote.Catalog = local.Catalog;
 
-            return temp;
+            return remote;
         }
 
         private IEnumerator<Result> SaveLocalAchievementsOnRemote(Achievements achievements)

@@ -40,11 +40,11 @@ namespace Allemex.Minifootball.Career
             {
                 Utils.SortTeams(AppData.Career.League.Players, AppData.Career.League.Matches);
 
-                foreach(var pp in AppData.Career.League.Players)
+                foreach(var player in AppData.Career.League.Players)
                 {
-                    if(pp.Name == "TestUser")
+                    if(player.Name == "TestUser")
                     {
-                        Debug.Log(pp.Statistics);
+                        Debug.Log(player.Statistics);
                     }
                 }
 

@@ -130,12 +130,12 @@ namespace Allemex.Minifootball.Career
 
                 
 
-                var taskForInstance = AppData.CareerService.GetLeagueMatches(result.Response.ObjectId, AppData.Career.ServerStatus.Run);
-                while (taskForInstance.MoveNext())
+                var taskForMatches = AppData.CareerService.GetLeagueMatches(result.Response.ObjectId, AppData.Career.ServerStatus.Run);
+                while (taskForMatches.MoveNext())
                 {
                     yield return null;
                 }
-                if(taskForInstance.Current.Failed){
+                if(taskForMatches.Current.Failed){
                     DialogController.Instance.ShowDialog("DialogContentConnectionProblem", "ConnectionProblem", null, null, true);
 
                     LoadingController.HideLoading();
@@ -143,7 +143,7 @@ namespace Allemex.Minifootball.Career
                 }
 
                 playersArray = new CareerPlayer[players.Count];
-                this.matches = Utils.GetMatchesFromParesObjectList(taskForInstance.Current.Response);
+                this.matches = Utils.GetMatchesFromParesObjectList(taskForMatches.Current.Response);
                 for (int i = 0; i < players.Count; i++)
                 {
                     playersArray[i] = players[i];

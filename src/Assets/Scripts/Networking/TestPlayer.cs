@@ -36,9 +36,9 @@ namespace Allemex.Minifootball.Networking
 
         private void Update()
         {
-            bool b = Input.GetButtonDown("Fire1");
-            b |= Input.GetButtonDown("Fire2");
-            if (b)
+            bool firePressed = Input.GetButtonDown("Fire1");
+            firePressed |= Input.GetButtonDown("Fire2");
+            if (firePressed)
             {
                 Debug.Log(" NetworkClient.active " + NetworkClient.active +
                           "\n  NetworkServer.active " + NetworkServer.active +
@@ -55,7 +55,7 @@ namespace Allemex.Minifootball.Networking
                 vec *= Time.deltaTime;
                 transform.Translate(vec);
                 
-                if (b)
+                if (firePressed)
                 {
                     CmdTest();
                 }
@@ -87,9 +87,9 @@ namespace Allemex.Minifootball.Networking
         }
 			
 
-        public static void registerActionPlayerChoosePanel(System.Action<int,bool> a)
+        public static void registerActionPlayerChoosePanel(System.Action<int,bool> action)
         {
-            ActionPlayerChoosePanel = a;
+            ActionPlayerChoosePanel = action;
         }
 
         public static void unregisterActionPlayerChoosePanel()

@@ -16,7 +16,7 @@ namespace Allemex.Minifootball
 		public const float VirtualWidth 				= 1920.0f;
 		public const float VirtuaHeight 				= 1080.0f;
 
-		public const float ROUTINE_TASK_TIME_LIMIT 		= 1.66666666666666666666666666666666666666666666666666666666666666666666666666666666666666666666666666666666666667E-2f; // in seconds
+		public const float ROUTINE_TASK_TIME_LIMIT 		= 1f / 60f; // in seconds
 
 		public const int DrawMaxScore 					= 5;
 		public const int GroupLooserMaxScore 			= 4;

@@ -15,7 +15,7 @@ namespace Allemex.Minifootball.Model
         public Status()
         {   
             TimeNow = DateTime.UtcNow;
-            TimeEnd = new DateTime(36000000000 + TimeNow.Ticks); //one hour lock after Run
+            TimeEnd = new DateTime(TimeSpan.TicksPerHour + TimeNow.Ticks); //one hour lock after Run
         }
 
         [JsonProperty,ParseFieldName("Working")]

@@ -148,8 +148,8 @@ namespace Allemex.Minifootball
             if(name.ToLower().Replace(" ", string.Empty).TrimEnd('.')=="masterleague")
             return 1;
             string[] arr =name.Split('.');
-            int Latin = arr[0][0]-'A'+2;
-            int Numb = ((int)Math.Pow(2,Latin-1))+int.Parse(arr[1])-1;
+            int Rank = arr[0][0]-'A'+2;
+            int Numb = ((int)Math.Pow(2,Rank-1))+int.Parse(arr[1])-1;
             return Numb;
         }
 

@@ -1298,22 +1298,22 @@ namespace Allemex.Minifootball.Career
             Debug.Log("SynChallenges started");
             Result result = new Result();
 
-            var getHomeChallangeMatches = GetHomeChallangeMatches(career.Player.Id);
+            var getChallangeMatches = GetHomeChallangeMatches(career.Player.Id);
 
-            while (getHomeChallangeMatches.MoveNext())
+            while (getChallangeMatches.MoveNext())
                 yield return result;
 
-            if (getHomeChallangeMatches.Current.Failed)
+            if (getChallangeMatches.Current.Failed)
             {
-                OnFailEvent("GetHomeChallangeMatches", scene, getHomeChallangeMatches.Current.Exception);
+                OnFailEvent("GetHomeChallangeMatches", scene, getChallangeMatches.Current.Exception);
 
                 result.Failed = true;
-                result.Exception = getHomeChallangeMatches.Current.Exception;
+                result.Exception = getChallangeMatches.Current.Exception;
                 yield return result;
                 yield break;
             }
 
-            career.Player.HomeChallangeMatches = GetChallangeMatchesFromParesObjectList(getHomeChallangeMatches.Current.Response, true);
+            career.Player.HomeChallangeMatches = GetChallangeMatchesFromParesObjectList(getChallangeMatches.Current.Response, true);
 
             // Check for completed challanges 
             for (int i = 0; i < career.Player.HomeChallangeMatches.Count; i++)
@@ -1342,22 +1342,22 @@ namespace Allemex.Minifootball.Career
             }
 
 
-            getHomeChallangeMatches = GetAwayChallangeMatches(career.Player.Id);
+            getChallangeMatches = GetAwayChallangeMatches(career.Player.Id);
 
-            while (getHomeChallangeMatches.MoveNext())
+            while (getChallangeMatches.MoveNext())
                 yield return result;
 
-            if (getHomeChallangeMatches.Current.Failed)
+            if (getChallangeMatches.Current.Failed)
             {
-                OnFailEvent("GetAwayChallangeMatches", scene, getHomeChallangeMatches.Current.Exception);
+                OnFailEvent("GetAwayChallangeMatches", scene, getChallangeMatches.Current.Exception);
 
                 result.Failed = true;
-                result.Exception = getHomeChallangeMatches.Current.Exception;
+                result.Exception = getChallangeMatches.Current.Exception;
                 yield return result;
                 yield break;
             }
 
-            career.Player.AwayChallangeMatches = GetChallangeMatchesFromParesObjectList(getHomeChallangeMatches.Current.Response);
+            career.Player.AwayChallangeMatches = GetChallangeMatchesFromParesObjectList(getChallangeMatches.Current.Response);
 
             // Check for completed challanges 
             for (int i = 0; i < career.Player.AwayChallangeMatches.Count; i++)

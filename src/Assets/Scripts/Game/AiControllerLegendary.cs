@@ -136,11 +136,11 @@ namespace Allemex.Minifootball.Game
 
 		protected bool ShouldChooseMandatoryBlock()
 		{
-			float pos1 = Math.Abs(player2X - ballX);
-			bool pos2 = player2Y < ballY;
-			float pos3 = ballX - player1X;
-			bool pos4 = player1Y - ballY < 0.0f;
-			if (pos1 < 2.0f && pos2 && pos3 < 9.0f && pos4 && !PlayerIsOnTheGround(player1Y) && CheckActionDependOnTime(timeIntervalForJump, probMandatoryBlock, ref lastMandatoryBlock))
+			float aiToBallX = Math.Abs(player2X - ballX);
+			bool aiBelowBall = player2Y < ballY;
+			float opponentToBallX = ballX - player1X;
+			bool opponentBelowBall = player1Y - ballY < 0.0f;
+			if (aiToBallX < 2.0f && aiBelowBall && opponentToBallX < 9.0f && opponentBelowBall && !PlayerIsOnTheGround(player1Y) && CheckActionDependOnTime(timeIntervalForJump, probMandatoryBlock, ref lastMandatoryBlock))
 			{
 				blockingCriticalShot = true;
 			}
@@ -456,8 +456,8 @@ namespace Allemex.Minifootball.Game
 				MovingObject player = buildPlayerMovingObject();
 				MovingObject ball = buildBallMovingObject();
 				
-				float k = (ballRadius + playerRadius + 0.03f);
-				float timeBeforeCollision = getTimeBeforeCollision(ref player, ref ball, k);
+				float contactDistance = (ballRadius + playerRadius + 0.03f);
+				float timeBeforeCollision = getTimeBeforeCollision(ref player, ref ball, contactDistance);
 				float collisionAngle = player.positionX - ball.positionX;
 				log("slowDown: timeBeforeCollision=" + timeBeforeCollision 
 					+ "; delta time= " + Time.deltaTime

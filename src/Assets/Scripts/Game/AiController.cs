@@ -95,7 +95,7 @@ namespace Allemex.Minifootball.Game
             Camera.main.GetComponent<OutController>().RegisterForOutEvent(GameController_OnOut);
             outHitPercent = AppData.GameData.GameParams.OutHitPercent;
             gameController = Camera.main.GetComponent<GameController>();
-            statsMultiplier = (double) LeanplumWrapper.Instance.SecondStatsMultiplierDifficulty;
+            statsMultiplier = LeanplumWrapper.Instance.SecondStatsMultiplierDifficulty;
         }
 
         public override void UpdateInner()

@@ -16,15 +16,15 @@ namespace Allemex.Minifootball.Game
 			base.InitializeVariables(ballTransform, opponentTransform, ballRigid);
 			defenceLowBallHitProb = AppData.GameData.GameParams.DefenceLowBallHitProb;
 			timeIntervalForJump = AppData.GameData.GameParams.TimeIntervalForJump;
-			attPercentOnTheStart = (double) LeanplumWrapper.Instance.AttackPercentOnTheStart;
+			attPercentOnTheStart = LeanplumWrapper.Instance.AttackPercentOnTheStart;
 			
-			probJumpBallTooNearToMyHead = (double) LeanplumWrapper.Instance.ProbJumpBallTooNearToMyHead;
-			probJumpIfBallIsOnMidHeightFromTopToBottom = (double) LeanplumWrapper.Instance.ProbJumpIfBallIsOnMidHeightFromTopToBottom;
-			probJumpIfBallIsOnMidHeightFromBottomToTop = (double) LeanplumWrapper.Instance.ProbJumpIfBallIsOnMidHeightFromBottomToTop;
-			probKickIfBallIsCloseEnough = (double) LeanplumWrapper.Instance.ProbKickIfBallIsCloseEnough;
-			probMandatoryBlock = (double) LeanplumWrapper.Instance.ProbMandatoryBlock;			
-			probJumpToBlockBallFlyingToOwnGate = (double) LeanplumWrapper.Instance.ProbJumpToBlockBallFlyingToOwnGate;
-			statsMultiplier = (double) LeanplumWrapper.Instance.SecondStatsMultiplierCareer;
+			probJumpBallTooNearToMyHead = LeanplumWrapper.Instance.ProbJumpBallTooNearToMyHead;
+			probJumpIfBallIsOnMidHeightFromTopToBottom = LeanplumWrapper.Instance.ProbJumpIfBallIsOnMidHeightFromTopToBottom;
+			probJumpIfBallIsOnMidHeightFromBottomToTop = LeanplumWrapper.Instance.ProbJumpIfBallIsOnMidHeightFromBottomToTop;
+			probKickIfBallIsCloseEnough = LeanplumWrapper.Instance.ProbKickIfBallIsCloseEnough;
+			probMandatoryBlock = LeanplumWrapper.Instance.ProbMandatoryBlock;			
+			probJumpToBlockBallFlyingToOwnGate = LeanplumWrapper.Instance.ProbJumpToBlockBallFlyingToOwnGate;
+			statsMultiplier = LeanplumWrapper.Instance.SecondStatsMultiplierCareer;
 		}
 
 		public override void RandomizeStart()

@@ -214,22 +214,22 @@ namespace Allemex.Minifootball.Game
             boostButtonsCover[indx].fillAmount = 1f;
             if (currBoost.Name.Equals("Jump"))
             {
-                GameObject effect = Instantiate(boostEffectOnJump) as GameObject;
+                GameObject effect = Instantiate(boostEffectOnJump);
                 effect.transform.SetParent(player, false);
             }
             else if (currBoost.Name.Equals("Speed"))
             {
-                GameObject effect = Instantiate(boostEffectOnSpeed) as GameObject;
+                GameObject effect = Instantiate(boostEffectOnSpeed);
                 effect.transform.SetParent(player, false);
             }
             else if (currBoost.Name.Equals("Shoot"))
             {
-                GameObject effect = Instantiate(boostEffectOnShoot) as GameObject;
+                GameObject effect = Instantiate(boostEffectOnShoot);
                 effect.transform.SetParent(player, false);
             }
             else if (currBoost.Name.Equals("Stamina"))
             {
-                GameObject effect = Instantiate(boostEffectOnStamina) as GameObject;
+                GameObject effect = Instantiate(boostEffectOnStamina);
                 effect.transform.SetParent(player, false);
             }
             float incr = 1f / AppData.GameData.GameParams.BoostDuration;

@@ -438,9 +438,9 @@ namespace Allemex.Minifootball.Game
 					banners.transform.GetChild(i).GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Textures/Stadiums/add2");
 				}
 
-				float coef = 1.0390625f;
-				float coef3 = 0.8f;
-				banners.transform.GetChild(i).localScale = new Vector3(banners.transform.GetChild(i).localScale.x * coef, banners.transform.GetChild(i).localScale.y * coef3);
+				float coefX = 1.0390625f;
+				float coefY = 0.8f;
+				banners.transform.GetChild(i).localScale = new Vector3(banners.transform.GetChild(i).localScale.x * coefX, banners.transform.GetChild(i).localScale.y * coefY);
 			}
 		}
 

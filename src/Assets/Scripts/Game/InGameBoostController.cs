@@ -98,14 +98,14 @@ namespace Allemex.Minifootball.Game
 
         void NormalizeList()
         {
-            List<Model.Item> l = new List<Model.Item>();
+            List<Model.Item> distinctItems = new List<Model.Item>();
 
             for (int i = 0; i < myItems.Count; i++)
             {
                 bool found = false;
-                for (int j = 0; j < l.Count; j++)
+                for (int j = 0; j < distinctItems.Count; j++)
                 {
-                    if (ItemEquals(myItems[i], l[j]))
+                    if (ItemEquals(myItems[i], distinctItems[j]))
                     {
                         found = true;
 
@@ -127,35 +127,35 @@ namespace Allemex.Minifootball.Game
                         case "Speed": itemsCount[2]++; break;
                         default: itemsCount[3]++; break;
                     }
-                    l.Add(myItems[i]);
+                    distinctItems.Add(myItems[i]);
                 }
             }
 
 
             //Order by name
-            items = l.OrderBy(b => b.Name).ToArray();
-            Model.Item[] o = new Model.Item[4];
+            items = distinctItems.OrderBy(b => b.Name).ToArray();
+            Model.Item[] orderedItems = new Model.Item[4];
             for (int i = 0; i < items.Length; i++)
             {
                 print(items[i].Name);
                 if (items[i].Name == "Jump")
                 {
-                    o[0] = items[i];
+                    orderedItems[0] = items[i];
                 }
                 else if (items[i].Name == "Shoot")
                 {
-                    o[1] = items[i];
+                    orderedItems[1] = items[i];
                 }
                 else if (items[i].Name == "Speed")
                 {
-                    o[2] = items[i];
+                    orderedItems[2] = items[i];
                 }
                 else
                 {
-                    o[3] = items[i];
+                    orderedItems[3] = items[i];
                 }
             }
-            items = o;
+            items = orderedItems;
         }
 
         bool ItemEquals(Model.Item a, Model.Item b)

@@ -40,9 +40,9 @@ namespace Allemex.Minifootball.Game
         void ActionBuy()
         { 
 
-            var b = Utils.DeepCopy(curItem);
+            var boost = Utils.DeepCopy(curItem);
             for (int i = 0; i < totalNumber; i++)
-                AppData.Career.Player.Inventory.Boost.Buy(b);
+                AppData.Career.Player.Inventory.Boost.Buy(boost);
 
             AppData.LocalWallet.RemoveCoins(totalCost);
             AppData.LocalWallet.SaveInPrefs();

@@ -114,29 +114,29 @@ namespace Allemex.Minifootball.Game
 			int tutorialIndex = 0;
 			if (matchData.GameMode == GameMode.League || matchData.GameMode == GameMode.Friendly)
 			{
-				tutorialIndex = 4;
+				tutorialIndex = (int)Hint.Career;
 				PreferencesManager.Instance.SetInt(HintData.hintPrefix + tutorialIndex, 2);
 			}
 			else if (matchData.GameMode == GameMode.Challange)
 			{
-				tutorialIndex = 5;
+				tutorialIndex = (int)Hint.Challenge;
 				PreferencesManager.Instance.SetInt(HintData.hintPrefix + tutorialIndex, 2);
-				tutorialIndex = 4;
+				tutorialIndex = (int)Hint.Career;
 				PreferencesManager.Instance.SetInt(HintData.hintPrefix + tutorialIndex, 2);
 			}
 			else if (matchData.GameMode == GameMode.VsAi || matchData.GameMode == GameMode.VsPlayer)
 			{
-				tutorialIndex = 1;
+				tutorialIndex = (int)Hint.QuickPlay;
 				PreferencesManager.Instance.SetInt(HintData.hintPrefix + tutorialIndex, 2);
 			}
 			else if (matchData.GameMode == GameMode.MatchOfTheWeek)
 			{
-				tutorialIndex = 2;
+				tutorialIndex = (int)Hint.WeeklyMatch;
 				PreferencesManager.Instance.SetInt(HintData.hintPrefix + tutorialIndex, 2);
 			}
 			else if (matchData.GameMode == GameMode.Tournament)
 			{
-				tutorialIndex = 3;
+				tutorialIndex = (int)Hint.Tournament;
 				PreferencesManager.Instance.SetInt(HintData.hintPrefix + tutorialIndex, 2);
 			}
 
@@ -853,15 +853,15 @@ namespace Allemex.Minifootball.Game
 			{
 				if (scoreController.HomeScore == 3)
 				{
-					AppData.Achievements.Unlock(3);
+					AppData.Achievements.Unlock((int)AchievementItem.Hattric);
 				}
 				if (scoreController.HomeScore == 5)
 				{
-					AppData.Achievements.Unlock(4);
+					AppData.Achievements.Unlock((int)AchievementItem.SuperPoker);
 				}
 				if (scoreController.HomeScore == 1 && AppData.LocalStatistics.GoalsFor == 0)
 				{
-					AppData.Achievements.Unlock(2);
+					AppData.Achievements.Unlock((int)AchievementItem.FirstGoal);
 				}
 			}
 		}

@@ -23,7 +23,7 @@ namespace Allemex.Minifootball.Game
 
         public override float PassedTimePercent()
         {
-            return time.Ticks / 5.4e+10f;
+            return time.Ticks / (float)MAX_TIME;
         }
 
         public override void CountTime()

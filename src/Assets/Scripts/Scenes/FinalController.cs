@@ -140,28 +140,28 @@ namespace Allemex.Minifootball.Scenes
                 ResetButtonsState(true, false, true);
                 finalData.matchData.CurrentStageName = "Friendly";
             }
-            var panelResul = (PanelResultController)panels[0];
-            Model.Match match2 = new Model.Match();
-            match2.HomePlayer = finalData.matchData.Player1;
-            match2.AwayPlayer = finalData.matchData.Player2;
-            match2.HomeScore = finalData.score.HomeScore;
-            match2.AwayScore = finalData.score.AwayScore;            
-            match2.HomeSumarry = finalData.player1Summary;
-            match2.AwaySumarry = finalData.player2Summary;
-            match2.Stage = finalData.matchData.CurrentStageName;
-            panelResul.Activate(match2, isCareer);
+            var panelResult = (PanelResultController)panels[0];
+            Model.Match resultMatch = new Model.Match();
+            resultMatch.HomePlayer = finalData.matchData.Player1;
+            resultMatch.AwayPlayer = finalData.matchData.Player2;
+            resultMatch.HomeScore = finalData.score.HomeScore;
+            resultMatch.AwayScore = finalData.score.AwayScore;            
+            resultMatch.HomeSumarry = finalData.player1Summary;
+            resultMatch.AwaySumarry = finalData.player2Summary;
+            resultMatch.Stage = finalData.matchData.CurrentStageName;
+            panelResult.Activate(resultMatch, isCareer);
             if (shareView)
             {
                 PanelResultController pView = shareView;
-                Model.Match match3 = new Model.Match();
-                match3.HomePlayer = finalData.matchData.Player1;
-                match3.AwayPlayer = finalData.matchData.Player2;
-                match3.HomeScore = finalData.score.HomeScore;
-                match3.AwayScore = finalData.score.AwayScore;
-                match3.HomeSumarry = finalData.player1Summary;
-                match3.AwaySumarry = finalData.player2Summary;
-                match3.Stage = finalData.matchData.CurrentStageName;
-                pView.Activate(match3, isCareer);
+                Model.Match shareMatch = new Model.Match();
+                shareMatch.HomePlayer = finalData.matchData.Player1;
+                shareMatch.AwayPlayer = finalData.matchData.Player2;
+                shareMatch.HomeScore = finalData.score.HomeScore;
+                shareMatch.AwayScore = finalData.score.AwayScore;
+                shareMatch.HomeSumarry = finalData.player1Summary;
+                shareMatch.AwaySumarry = finalData.player2Summary;
+                shareMatch.Stage = finalData.matchData.CurrentStageName;
+                pView.Activate(shareMatch, isCareer);
             }
             switch (finalData.matchData.GameMode)
             {

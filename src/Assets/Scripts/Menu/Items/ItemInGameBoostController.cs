@@ -32,9 +32,9 @@ namespace Allemex.Minifootball.Menu.Items
 
         private Action<Item> NotifyForBoostUse;
 
-        public void RegisterForUsedBoost(Action<Item> ac)
+        public void RegisterForUsedBoost(Action<Item> action)
         {
-            NotifyForBoostUse += ac;
+            NotifyForBoostUse += action;
         }
 
         protected override IEnumerator Initialize()
@@ -78,23 +78,23 @@ namespace Allemex.Minifootball.Menu.Items
         {
             if (item.Name.Equals("Jump"))
             {
-                GameObject gameObject = UnityEngine.Object.Instantiate(boostEffectOnJump);
-                gameObject.transform.SetParent(player.transform, worldPositionStays: false);
+                GameObject effect = UnityEngine.Object.Instantiate(boostEffectOnJump);
+                effect.transform.SetParent(player.transform, worldPositionStays: false);
             }
             else if (item.Name.Equals("Speed"))
             {
-                GameObject gameObject2 = UnityEngine.Object.Instantiate(boostEffectOnSpeed);
-                gameObject2.transform.SetParent(player.transform, worldPositionStays: false);
+                GameObject effect = UnityEngine.Object.Instantiate(boostEffectOnSpeed);
+                effect.transform.SetParent(player.transform, worldPositionStays: false);
             }
             else if (item.Name.Equals("Shoot"))
             {
-                GameObject gameObject3 = UnityEngine.Object.Instantiate(boostEffectOnShoot);
-                gameObject3.transform.SetParent(player.transform, worldPositionStays: false);
+                GameObject effect = UnityEngine.Object.Instantiate(boostEffectOnShoot);
+                effect.transform.SetParent(player.transform, worldPositionStays: false);
             }
             else if (item.Name.Equals("Stamina"))
             {
-                GameObject gameObject4 = UnityEngine.Object.Instantiate(boostEffectOnStamina);
-                gameObject4.transform.SetParent(player.transform, worldPositionStays: false);
+                GameObject effect = UnityEngine.Object.Instantiate(boostEffectOnStamina);
+                effect.transform.SetParent(player.transform, worldPositionStays: false);
             }
         }
     }

@@ -109,18 +109,18 @@ namespace Allemex.Minifootball.Menu.Tile
                 else
                 {
                     matches = new CareerMatch[] { matches[0], matches[1] };
-                    var enemy12 = matches[0].AwayPlayer;
-                    var enemy22 = matches[1].AwayPlayer;
+                    var enemy1 = matches[0].AwayPlayer;
+                    var enemy2 = matches[1].AwayPlayer;
 
                     labelRow1Player1.text = AppData.Career.Player.Name;
-                    labelRow1Player2.text = enemy12.Name;
+                    labelRow1Player2.text = enemy1.Name;
                     labelRow2Player1.text = AppData.Career.Player.Name;
-                    labelRow2Player2.text = enemy22.Name;
+                    labelRow2Player2.text = enemy2.Name;
 
                     Utils.BuildProfilePlayerViewFromModelOnlyKitsUI(Row1HomeTeam.transform, AppData.Career.Player.Inventory);
-                    Utils.BuildProfilePlayerViewFromModelOnlyKitsUI(Row1AwayTeam.transform, enemy12.Inventory);
+                    Utils.BuildProfilePlayerViewFromModelOnlyKitsUI(Row1AwayTeam.transform, enemy1.Inventory);
                     Utils.BuildProfilePlayerViewFromModelOnlyKitsUI(Row2HomeTeam.transform, AppData.Career.Player.Inventory);
-                    Utils.BuildProfilePlayerViewFromModelOnlyKitsUI(Row2AwayTeam.transform, enemy22.Inventory);
+                    Utils.BuildProfilePlayerViewFromModelOnlyKitsUI(Row2AwayTeam.transform, enemy2.Inventory);
 
                     if (Time.time - taskTime > 0.016666668f)
                     {

@@ -45,24 +45,24 @@ namespace Allemex.Minifootball.Menu.Tile
             {
                 yield return null;
             }
-            Result<ParseObject> resGetCareerPlayersByName = taskGetPlayers.Current;
+            Result<ParseObject> resGetLeagueWithPlayers = taskGetPlayers.Current;
 
-            if (resGetCareerPlayersByName.Failed)
+            if (resGetLeagueWithPlayers.Failed)
             {
                 print("Fail");
-                Analytics.LogException(resGetCareerPlayersByName.Exception, "GetLeagueWithPlayers");
+                Analytics.LogException(resGetLeagueWithPlayers.Exception, "GetLeagueWithPlayers");
                 players = new List<Allemex.Minifootball.Career.CareerPlayer>();
             }
             else
             {
-                IEnumerable<System.Object> playerList = resGetCareerPlayersByName.Response.Get<IEnumerable<System.Object>>(TableLeague.Players.ToString());
-                List<ParseObject> playerList2 = new List<ParseObject>();
+                IEnumerable<System.Object> playerList = resGetLeagueWithPlayers.Response.Get<IEnumerable<System.Object>>(TableLeague.Players.ToString());
+                List<ParseObject> playerObjects = new List<ParseObject>();
                 foreach (System.Object item in playerList)
                 {
-                    playerList2.Add((ParseObject)item);
+                    playerObjects.Add((ParseObject)item);
                 }
                 players =
-                     Utils.GetPlayersFromParseObject(playerList2);
+                     Utils.GetPlayersFromParseObject(playerObjects);
                 
             }
 

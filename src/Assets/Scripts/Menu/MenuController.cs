@@ -200,10 +200,10 @@ namespace Allemex.Minifootball.Menu
         bool exitDialogIsOn;
         int direction;
 
-        public void ActionOnTileClick(TileCategory obj)
+        public void ActionOnTileClick(TileCategory tile)
         {
-            this.currentTile = obj;
-            switch (obj)
+            this.currentTile = tile;
+            switch (tile)
             {
                 case TileCategory.QuickPlay:
                     ActionTileQuickPlay();
@@ -800,8 +800,8 @@ namespace Allemex.Minifootball.Menu
         }
         private IEnumerator RoutineDialoAndLevelUp()
         {
-            var t = ActivatePanel(MainMenuPanels.Qualification);
-            while (t.MoveNext())
+            var task = ActivatePanel(MainMenuPanels.Qualification);
+            while (task.MoveNext())
             {
                 yield return null;
             }
@@ -809,8 +809,8 @@ namespace Allemex.Minifootball.Menu
         }
         private IEnumerator ProfileBarActivation()
         {
-            var t = ActivatePanel(MainMenuPanels.Profile);
-            while (t.MoveNext()) { yield return null; }
+            var task = ActivatePanel(MainMenuPanels.Profile);
+            while (task.MoveNext()) { yield return null; }
             if (!AppData.Career.ServerStatus.IsLocked)
             {
                 CareerLoadEndCheck();
@@ -820,8 +820,8 @@ namespace Allemex.Minifootball.Menu
         }
         private IEnumerator ShopActivation()
         {
-            var t = ActivatePanel(MainMenuPanels.Shop);
-            while (t.MoveNext()) { yield return null; }
+            var task = ActivatePanel(MainMenuPanels.Shop);
+            while (task.MoveNext()) { yield return null; }
             if (!AppData.Career.ServerStatus.IsLocked)
             {
                 CareerLoadEndCheck();

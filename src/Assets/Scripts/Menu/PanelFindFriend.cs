@@ -34,7 +34,7 @@ namespace Allemex.Minifootball.Menu
             {
                 this.InputFieldName.onEndEdit.AddListener(this.getinputFieldName);
                 this.InputFieldLeagueRank.onEndEdit.AddListener(this.getinputFieldLeagueRank);
-                this.InputFieldLeagueNumb.onEndEdit.AddListener(this.getinputFieldLeagueName);
+                this.InputFieldLeagueNumb.onEndEdit.AddListener(this.getinputFieldLeagueNumb);
 
                 loaded = true;
             }
@@ -49,9 +49,9 @@ namespace Allemex.Minifootball.Menu
         {
             leaguaRank = Rank;
         }
-        void getinputFieldLeagueName(string leagueName)
+        void getinputFieldLeagueNumb(string number)
         {
-            leagueNumb = leagueName;
+            leagueNumb = number;
         }
 
         public void OnClickSearch()

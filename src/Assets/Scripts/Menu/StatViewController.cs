@@ -88,23 +88,23 @@ namespace Allemex.Minifootball.Menu
             }
         }
 
-        public void RefreshView(Stats stats, Item one = null, Item two = null)
+        public void RefreshView(Stats stats, Item face = null, Item boot = null)
         {
             for (int i = 0; i < parts.Length; i++)
             {
                 switch (parts[i])
                 {
                     case StatsParts.Speed:
-                        RefreshRow(i, stats.Speed, one == null ? 0 : one.Speed, two == null ? 0 : two.Speed);
+                        RefreshRow(i, stats.Speed, face == null ? 0 : face.Speed, boot == null ? 0 : boot.Speed);
                         break;
                     case StatsParts.Stamina:
-                        RefreshRow(i, stats.Stamina, one == null ? 0 : one.Stamina, two == null ? 0 : two.Stamina);
+                        RefreshRow(i, stats.Stamina, face == null ? 0 : face.Stamina, boot == null ? 0 : boot.Stamina);
                         break;
                     case StatsParts.Jump:
-                        RefreshRow(i, stats.Jump, one == null ? 0 : one.Jump, two == null ? 0 : two.Jump);
+                        RefreshRow(i, stats.Jump, face == null ? 0 : face.Jump, boot == null ? 0 : boot.Jump);
                         break;
                     case StatsParts.Shoot:
-                        RefreshRow(i, stats.Shoot, one == null ? 0 : one.Shoot, two == null ? 0 : two.Shoot);
+                        RefreshRow(i, stats.Shoot, face == null ? 0 : face.Shoot, boot == null ? 0 : boot.Shoot);
                         break;
                     default:
                         break;

@@ -227,13 +227,13 @@ namespace Allemex.Minifootball.Menu.Panel
 
         private void ShowSummary()
         {
-            var packState = match.HomeScore - match.AwayScore;
+            var goalDifference = match.HomeScore - match.AwayScore;
 
-            if (packState == 0)
+            if (goalDifference == 0)
             {
                 labelResultSummary.text = AppData.Strings.Labels["Draws"] + "!";
             }
-            else if (packState > 0)
+            else if (goalDifference > 0)
             {
                 labelResultSummary.text = AppData.Strings.Labels["YouWin"] + "!";
             }

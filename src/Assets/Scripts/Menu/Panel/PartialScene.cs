@@ -206,9 +206,9 @@ namespace Allemex.Minifootball.Menu.Panel
 		
 		}
 
-        public void SetStartTab(int v)
+        public void SetStartTab(int tab)
         {
-            tabToActivate = v;
+            tabToActivate = tab;
         }
 
 	}

@@ -28,7 +28,7 @@ namespace Allemex.Minifootball.Menu.Part {
 			this.showNextMatch = showNextMatch;
 			this.showMatchResult = showMatchResult;
 
-			Match mm = matches.Where (p => !p.IsPlayed).FirstOrDefault ();
+			Match nextMatch = matches.Where (p => !p.IsPlayed).FirstOrDefault ();
 
 			float startTime = Time.time;
 			int contentWidth = matches.Length * 130 + 10;
@@ -36,7 +36,7 @@ namespace Allemex.Minifootball.Menu.Part {
 			for (int i = 0; i < matches.Length; i++) {
 				GameObject ob = Instantiate (simpleRow) as GameObject;
 				ob.transform.SetParent (content.transform, false);
-				if (isHome && mm != null && mm.Equals (matches [i])) {
+				if (isHome && nextMatch != null && nextMatch.Equals (matches [i])) {
 					ob.GetComponent <PartFixturesMiniRow> ().Initialize (matches [i], showNextMatch, showMatchResult, isCareer, true);
 				} else {
 					ob.GetComponent <PartFixturesMiniRow> ().Initialize (matches [i], showNextMatch, showMatchResult, isCareer);

@@ -31,8 +31,8 @@ namespace Allemex.Minifootball.Menu.Tile
 
         protected virtual IEnumerator LoadCareer()
         {
-             var politezza = AppData.CareerService.LoadCareer(Scene.Menu, AppData.Career, AppData.Achievements);
-             while (politezza.MoveNext()) yield return null;
+             var task = AppData.CareerService.LoadCareer(Scene.Menu, AppData.Career, AppData.Achievements);
+             while (task.MoveNext()) yield return null;
         }
 
         protected virtual IEnumerator LoadData()

@@ -95,7 +95,7 @@ namespace Allemex.Minifootball.Menu
 
         protected virtual IEnumerator ActionFromLastPanel()
         {
-            if (previousScene != 0)
+            if (previousScene != Scene.None)
             {
                 AsyncOperation task = Application.LoadLevelAsync(previousScene.ToString());
                 while (!task.isDone)

@@ -73,23 +73,23 @@ namespace Allemex.Minifootball.Menu.Panel
 				}
 			}
 			GameObject currPanel = Panels[(int)currentTabValue];
-			switch((int)currentTabValue)
+			switch(currentTabValue)
 			{
-				case 1:
+				case Minifootball.Tabs.Home:
 				currPanel.transform.GetChild(currPanel.transform.childCount - 1).GetChild(0).
 					GetChild(1).GetComponent<Animator>().Rebind();
 				currPanel.transform.GetChild(currPanel.transform.childCount - 1).GetChild(0).
 					GetChild(1).GetComponent<Animator>().Play("KitTileSlide");
 				break;
 				
-				case 2:
+				case Minifootball.Tabs.Play:
 				currPanel.transform.GetChild(currPanel.transform.childCount - 1).GetChild(0).
 					GetChild(2).GetComponent<Animator>().Rebind();
 				currPanel.transform.GetChild(currPanel.transform.childCount - 1).GetChild(0).
 					GetChild(2).GetComponent<Animator>().Play("TournamentTileSlide");
 				break;
 				
-				case 5:
+				case Minifootball.Tabs.Store:
 				currPanel.transform.GetChild(currPanel.transform.childCount - 2).GetChild(0).
 					GetChild(1).GetComponent<Animator>().Rebind();
 				currPanel.transform.GetChild(currPanel.transform.childCount - 2).GetChild(0).
@@ -131,7 +131,7 @@ namespace Allemex.Minifootball.Menu.Panel
 					Tabs[i].transform.GetChild(0).GetComponent<Text>().color = Color.white;
 				}
 			}
-			if((int)currentTabValue == 0){
+			if(currentTabValue == Minifootball.Tabs.Settings){
 				Tabs[(int)currentTabValue].transform.GetChild(0).GetComponent<Image>().color = AppData.ColorYellow;
 				
 			}else{
@@ -145,23 +145,23 @@ namespace Allemex.Minifootball.Menu.Panel
 			SwipeObject.GetComponent<RectTransform>().anchoredPosition = swipePanelPosition;
 			int previousIndex = (Panels.Length + ((int)currentTabValue - 1)  % Panels.Length)  % Panels.Length;
 			GameObject currPanel = Panels[(int)currentTabValue];
-			switch((int)currentTabValue)
+			switch(currentTabValue)
 			{
-				case 1:
+				case Minifootball.Tabs.Home:
 				currPanel.transform.GetChild(currPanel.transform.childCount - 1).GetChild(0).
 					GetChild(1).GetComponent<Animator>().Rebind();
 				currPanel.transform.GetChild(currPanel.transform.childCount - 1).GetChild(0).
 					GetChild(1).GetComponent<Animator>().Play("KitTileSlide");
 				break;
 				
-				case 2:
+				case Minifootball.Tabs.Play:
 				currPanel.transform.GetChild(currPanel.transform.childCount - 1).GetChild(0).
 					GetChild(2).GetComponent<Animator>().Rebind();
 				currPanel.transform.GetChild(currPanel.transform.childCount - 1).GetChild(0).
 					GetChild(2).GetComponent<Animator>().Play("TournamentTileSlide");
 				break;
 				
-				case 5:
+				case Minifootball.Tabs.Store:
 				currPanel.transform.GetChild(currPanel.transform.childCount - 2).GetChild(0).
 					GetChild(1).GetComponent<Animator>().Rebind();
 				currPanel.transform.GetChild(currPanel.transform.childCount - 2).GetChild(0).

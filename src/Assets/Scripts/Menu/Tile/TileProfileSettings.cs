@@ -50,7 +50,7 @@ namespace Allemex.Minifootball.Menu.Tile
                 return;
             switch (statNumb)
             {
-                case 0:
+                case (int)StatsParts.Speed:
                     if (StatIsFull(AppData.Career.Player.Stats.Speed))
                         return;
                     else
@@ -61,7 +61,7 @@ namespace Allemex.Minifootball.Menu.Tile
                                                    AppData.Career.Player.Inventory.Boot.CurrentItemAddres.Speed);
                     }
                     break;
-                case 1:
+                case (int)StatsParts.Stamina:
                     if (StatIsFull(AppData.Career.Player.Stats.Stamina))
                         return;
                     else
@@ -72,7 +72,7 @@ namespace Allemex.Minifootball.Menu.Tile
                                                    AppData.Career.Player.Inventory.Boot.CurrentItemAddres.Stamina);
                     }
                     break;
-                case 2:
+                case (int)StatsParts.Jump:
                     if (StatIsFull(AppData.Career.Player.Stats.Jump))
                         return;
                     else
@@ -97,14 +97,14 @@ namespace Allemex.Minifootball.Menu.Tile
             }
             points.text = string.Empty + AppData.Career.Player.SkillPoints + " " + AppData.Strings.Labels["Points"];
             AppData.Career.CareerDataChanged();
-            AppData.Achievements.Unlock(8);
+            AppData.Achievements.Unlock((int)AchievementItem.UpgradeStats);
         }
 
         private void DecreaseStats(int statNumb)
         {
             switch (statNumb)
             {
-                case 0:
+                case (int)StatsParts.Speed:
                     if (StatIsZero(AppData.Career.Player.Stats.Speed))
                         return;
                     else
@@ -115,7 +115,7 @@ namespace Allemex.Minifootball.Menu.Tile
                                                    AppData.Career.Player.Inventory.Boot.CurrentItemAddres.Speed);
                     }
                     break;
-                case 1:
+                case (int)StatsParts.Stamina:
                     if (StatIsZero(AppData.Career.Player.Stats.Stamina))
                         return;
                     else
@@ -126,7 +126,7 @@ namespace Allemex.Minifootball.Menu.Tile
                                                    AppData.Career.Player.Inventory.Boot.CurrentItemAddres.Stamina);
                     }
                     break;
-                case 2:
+                case (int)StatsParts.Jump:
                     if (StatIsZero(AppData.Career.Player.Stats.Jump))
                         return;
                     else
@@ -211,7 +211,7 @@ namespace Allemex.Minifootball.Menu.Tile
                     return;
                 AppData.Career.Player.Name = playerName.text;
                 AppData.Career.CareerDataChanged();
-                AppData.Achievements.Unlock(0);
+                AppData.Achievements.Unlock((int)AchievementItem.ChangeYourName);
                 labelTooShort.gameObject.SetActive(false);
             }
             else

@@ -26,7 +26,7 @@ namespace Allemex.Minifootball.Menu
             float taskTime = Time.time;
             selectionTeams = teams;
             selectedTeam = selectionTeams[leagueCursor].Teams[teamCursor];
-            if (Time.time - taskTime > 0.016666668f) { taskTime = Time.time; yield return null; };
+            if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT) { taskTime = Time.time; yield return null; };
 
             RoutineRefreshView();
         }
@@ -38,7 +38,7 @@ namespace Allemex.Minifootball.Menu
             teamCursor = teamIndex;
             leagueCursor = leagueIndex;
             selectedTeam = selectionTeams[leagueCursor].Teams[teamCursor];
-            if (Time.time - taskTime > 0.016666668f) { taskTime = Time.time; yield return null; };
+            if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT) { taskTime = Time.time; yield return null; };
 
             RoutineRefreshView();
         }
@@ -149,7 +149,7 @@ namespace Allemex.Minifootball.Menu
             if (start) startPositionX = Input.mousePosition.x;
             else
             {
-                deltaX = (Input.mousePosition.x - startPositionX) / (Screen.width / 1920f);
+                deltaX = (Input.mousePosition.x - startPositionX) / (Screen.width / AppData.VirtualWidth);
                 if (Mathf.Abs(deltaX) > GetComponent<RectTransform>().rect.width * 0.33f)
                 {
                     SoundController.PlayButtonClick(ButtonType.Switch);

@@ -28,20 +28,20 @@ namespace Allemex.Minifootball.Menu
             float taskTime = Time.realtimeSinceStartup;
             yield return StartCoroutine(DrawCurrentView());
             ExtraRefresh();
-            if (Time.realtimeSinceStartup - taskTime > 0.016666668f) { taskTime = Time.realtimeSinceStartup; yield return null; };
+            if (Time.realtimeSinceStartup - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT) { taskTime = Time.realtimeSinceStartup; yield return null; };
         }
 
         IEnumerator DrawCurrentView()
         {
             float taskTime = Time.realtimeSinceStartup;
             DrawPlayerModel();
-            if (Time.realtimeSinceStartup - taskTime > 0.016666668f) { taskTime = Time.realtimeSinceStartup; yield return null; };
+            if (Time.realtimeSinceStartup - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT) { taskTime = Time.realtimeSinceStartup; yield return null; };
 
             DrawPlayerStats();
-            if (Time.realtimeSinceStartup - taskTime > 0.016666668f) { taskTime = Time.realtimeSinceStartup; yield return null; };
+            if (Time.realtimeSinceStartup - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT) { taskTime = Time.realtimeSinceStartup; yield return null; };
 
             DrawPlayerLabel();
-            if (Time.realtimeSinceStartup - taskTime > 0.016666668f) { taskTime = Time.realtimeSinceStartup; yield return null; };
+            if (Time.realtimeSinceStartup - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT) { taskTime = Time.realtimeSinceStartup; yield return null; };
         }
 
         void DrawPlayerStats()

@@ -77,7 +77,7 @@ namespace Allemex.Minifootball.Menu.Panel
 
             MarkLastRunInfo();
 
-            if (Time.time - taskTime > 0.016666668f)
+            if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT)
             {
                 taskTime = Time.time;
                 yield return null;

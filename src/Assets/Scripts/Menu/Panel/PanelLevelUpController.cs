@@ -27,7 +27,7 @@ using Allemex.Minifootball.Career;
 				points.text = AppData.Strings.Labels["You"]+" "+AppData.Strings.Labels["Have"]+" "+AppData.Career.Player.SkillPoints+" "+AppData.Strings.Labels["Points"];
 				labelLevel.text = ""+AppData.Career.Player.Level.Current;
 				
-				if(Time.time-taskTime>0.016666668f){
+				if(Time.time-taskTime>AppData.ROUTINE_TASK_TIME_LIMIT){
 					taskTime = Time.time;
 					yield return null;
 				}
@@ -40,7 +40,7 @@ using Allemex.Minifootball.Career;
 				ProfileBar.SetActive(false);
 				GetMore.SetActive(false);
 				
-				if(Time.time-taskTime>0.016666668f){
+				if(Time.time-taskTime>AppData.ROUTINE_TASK_TIME_LIMIT){
 					taskTime = Time.time;
 					yield return null;
 				}

@@ -36,7 +36,7 @@ namespace Allemex.Minifootball.Menu.Panel
             {
                 bar.GetComponent<Button>().interactable = false;
             }
-            if (Time.time - taskTime > 0.016666668f)
+            if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT)
             {
                 taskTime = Time.time;
                 yield return null;

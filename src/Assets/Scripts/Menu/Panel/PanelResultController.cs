@@ -123,31 +123,31 @@ namespace Allemex.Minifootball.Menu.Panel
         {
             float taskTime = Time.time;
             ShowPlayers();
-            if (Time.time - taskTime > 0.016666668f)
+            if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT)
             {
                 taskTime = Time.time;
                 yield return null;
             }
             ShowBadge();
-            if (Time.time - taskTime > 0.016666668f)
+            if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT)
             {
                 taskTime = Time.time;
                 yield return null;
             }
             ShowTeamNames();
-            if (Time.time - taskTime > 0.016666668f)
+            if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT)
             {
                 taskTime = Time.time;
                 yield return null;
             }
             ShowSummary();
-            if (Time.time - taskTime > 0.016666668f)
+            if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT)
             {
                 taskTime = Time.time;
                 yield return null;
             }
             ShowGameModeAndStage();
-            if (Time.time - taskTime > 0.016666668f)
+            if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT)
             {
                 taskTime = Time.time;
                 yield return null;
@@ -161,7 +161,7 @@ namespace Allemex.Minifootball.Menu.Panel
             {
                 this.statisticPart.SetActive(false);
             }
-            if (Time.time - taskTime > 0.016666668f)
+            if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT)
             {
                 taskTime = Time.time;
                 yield return null;

@@ -26,7 +26,7 @@ namespace Allemex.Minifootball.Menu.Part
                     GameObject ob = GameObject.Instantiate(itemPrefab);
                     ob.transform.SetParent(content, false);
                     SetContent(ob, i, OnItemClick);
-                    if(Time.time - startTime > 0.016666668f) {
+                    if(Time.time - startTime > AppData.ROUTINE_TASK_TIME_LIMIT) {
                         startTime = Time.time;
                         yield return null;
                     }

@@ -55,7 +55,7 @@ namespace Allemex.Minifootball.Menu.Part
                     scrollBar.SetActive(counter > 5);
                     yield break;
                 }
-                if (Time.time - startTime > 0.016666668f) {
+                if (Time.time - startTime > AppData.ROUTINE_TASK_TIME_LIMIT) {
                     startTime = Time.time;
                     yield return null;
                 }
@@ -80,7 +80,7 @@ namespace Allemex.Minifootball.Menu.Part
                     scrollBar.SetActive(counter > 5);
                     yield break;
                 }
-                if (Time.time - startTime > 0.016666668f) {
+                if (Time.time - startTime > AppData.ROUTINE_TASK_TIME_LIMIT) {
                     startTime = Time.time;
                     yield return null;
                 }
@@ -106,7 +106,7 @@ namespace Allemex.Minifootball.Menu.Part
                     scrollBar.SetActive(counter > 5);
                     yield break;
                 }
-                if (Time.time - startTime > 0.016666668f) {
+                if (Time.time - startTime > AppData.ROUTINE_TASK_TIME_LIMIT) {
                     startTime = Time.time;
                     yield return null;
                 }
@@ -132,7 +132,7 @@ namespace Allemex.Minifootball.Menu.Part
                     scrollBar.SetActive(counter > 5);
                     yield break;
                 }
-                if (Time.time - startTime > 0.016666668f) {
+                if (Time.time - startTime > AppData.ROUTINE_TASK_TIME_LIMIT) {
                     startTime = Time.time;
                     yield return null;
                 }

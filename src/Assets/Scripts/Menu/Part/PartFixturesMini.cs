@@ -42,7 +42,7 @@ namespace Allemex.Minifootball.Menu.Part {
 					ob.GetComponent <PartFixturesMiniRow> ().Initialize (matches [i], showNextMatch, showMatchResult, isCareer);
 				}
 
-				if (Time.time - startTime > 1f / 60f) {
+				if (Time.time - startTime > AppData.ROUTINE_TASK_TIME_LIMIT) {
 					startTime = Time.time;
 					yield return null;
 				}

@@ -37,7 +37,7 @@ namespace Allemex.Minifootball.Menu.Tile
                     // In the players model does not have the latest statistics updated so take the statistics from Career Matches list
                     Model.Statistics st = Utils.GetOnlyLeagueStatistic(players[i].Id, AppData.Career.League.Matches);
                     scores[i].text = string.Empty + st.Score;
-                    if (Time.time - taskTime > 0.016666668f) { taskTime = Time.time; yield return null; };
+                    if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT) { taskTime = Time.time; yield return null; };
                 }
 
                 table.SetActive(true);

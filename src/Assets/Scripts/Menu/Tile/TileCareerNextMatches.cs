@@ -85,7 +85,7 @@ namespace Allemex.Minifootball.Menu.Tile
                     Utils.BuildProfilePlayerViewFromModelOnlyKitsUI(Row1HomeTeam.transform, enemy1.Inventory);
                     Utils.BuildProfilePlayerViewFromModelOnlyKitsUI(Row1AwayTeam.transform, enemy2.Inventory);
 
-                    if (Time.time - taskTime > 0.016666668f)
+                    if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT)
                     {
                         taskTime = Time.time;
                         yield return null;
@@ -100,7 +100,7 @@ namespace Allemex.Minifootball.Menu.Tile
                     loaded = true;
                     HideLoading(true);
 
-                    if (Time.time - taskTime > 0.016666668f)
+                    if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT)
                     {
                         taskTime = Time.time;
                         yield return null;
@@ -122,7 +122,7 @@ namespace Allemex.Minifootball.Menu.Tile
                     Utils.BuildProfilePlayerViewFromModelOnlyKitsUI(Row2HomeTeam.transform, AppData.Career.Player.Inventory);
                     Utils.BuildProfilePlayerViewFromModelOnlyKitsUI(Row2AwayTeam.transform, enemy2.Inventory);
 
-                    if (Time.time - taskTime > 0.016666668f)
+                    if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT)
                     {
                         taskTime = Time.time;
                         yield return null;
@@ -136,7 +136,7 @@ namespace Allemex.Minifootball.Menu.Tile
                     loaded = true;
                     HideLoading(true);
 
-                    if (Time.time - taskTime > 0.016666668f)
+                    if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT)
                     {
                         taskTime = Time.time;
                         yield return null;

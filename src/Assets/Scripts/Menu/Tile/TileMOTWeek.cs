@@ -289,12 +289,12 @@ namespace Allemex.Minifootball.Menu.Tile
 				labelRow1Player2.text = matches[0].AwayPlayer.Name;
 
 				Utils.BuildProfilePlayerViewFromModelOnlyKitsUI(Row1HomeTeam.transform, matches[0].HomePlayer.Inventory);
-				if (Time.time - taskTime > 0.016666668f) {
+				if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT) {
 					taskTime = Time.time;
 					yield return null;
 				}
 				Utils.BuildProfilePlayerViewFromModelOnlyKitsUI(Row1AwayTeam.transform, matches[0].AwayPlayer.Inventory);
-				if (Time.time - taskTime > 0.016666668f) {
+				if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT) {
 					taskTime = Time.time;
 					yield return null;
 				}
@@ -309,23 +309,23 @@ namespace Allemex.Minifootball.Menu.Tile
 				labelRow2Player2.text = matches[1].AwayPlayer.Name;
 				
 				Utils.BuildProfilePlayerViewFromModelOnlyKitsUI(Row1HomeTeam.transform, matches[0].HomePlayer.Inventory);
-				if (Time.time - taskTime > 0.016666668f) {
+				if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT) {
 					taskTime = Time.time;
 					yield return null;
 				}
 				Utils.BuildProfilePlayerViewFromModelOnlyKitsUI(Row1AwayTeam.transform, matches[0].AwayPlayer.Inventory);
-				if (Time.time - taskTime > 0.016666668f) {
+				if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT) {
 					taskTime = Time.time;
 					yield return null;
 				}
 				
 				Utils.BuildProfilePlayerViewFromModelOnlyKitsUI(Row2HomeTeam.transform, matches[1].HomePlayer.Inventory);
-				if (Time.time - taskTime > 0.016666668f) {
+				if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT) {
 					taskTime = Time.time;
 					yield return null;
 				}
 				Utils.BuildProfilePlayerViewFromModelOnlyKitsUI(Row2AwayTeam.transform, matches[1].AwayPlayer.Inventory);
-				if (Time.time - taskTime > 0.016666668f) {
+				if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT) {
 					taskTime = Time.time;
 					yield return null;
 				}
@@ -340,7 +340,7 @@ namespace Allemex.Minifootball.Menu.Tile
 
 			AppData.Career.MatchesOfTheWeek = matches;
 			PreferencesManager.Instance.SetString("matchoftheweek", AppData.Career.MatchesOfTheWeek.ToJson());
-			if (Time.time - taskTime > 0.016666668f) {
+			if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT) {
 				taskTime = Time.time;
 				yield return null;
 			}

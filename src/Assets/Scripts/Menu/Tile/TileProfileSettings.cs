@@ -32,7 +32,7 @@ namespace Allemex.Minifootball.Menu.Tile
             playerName.onEndEdit.AddListener(OnPlayerNameChangeEnded);
             playerName.onValueChange.AddListener(OnPlayerNameChanged);
             points.text = string.Empty + AppData.Career.Player.SkillPoints + " " + AppData.Strings.Labels["Points"];
-            if(Time.time - taskTime > 0.016666668f)
+            if(Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT)
             {
                 taskTime = Time.time;
                 yield return null;

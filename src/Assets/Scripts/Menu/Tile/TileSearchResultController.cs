@@ -90,7 +90,7 @@ namespace Allemex.Minifootball.Menu.Tile
                 ob.GetComponent<Image>().color = Color.black;
                 ob.GetComponent<PartFindPlayerMiniRow>().Initialize(players[i], i, onClick);
                 ob.SetActive(true);
-                if (Time.time - taskTime > 0.016666668f)
+                if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT)
                 {
                     taskTime = Time.time;
                     yield return null;
@@ -148,7 +148,7 @@ namespace Allemex.Minifootball.Menu.Tile
                 ob.GetComponent<Image>().color = Color.black;
                 ob.GetComponent<PartFindPlayerMiniRow>().Initialize(players[i], i, onClick);
                 ob.SetActive(true);
-                if (Time.time - taskTime > 0.016666668f)
+                if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT)
                 {
                     taskTime = Time.time;
                     yield return null;

@@ -35,13 +35,13 @@ namespace Allemex.Minifootball.Menu.Tile
             {
                 Match match = PreferencesManager.Instance.GetString(path, string.Empty).ToObject<Match>();
                 badgeHome.sprite = Resources.Load<Sprite>("Textures/Flags/" + match.HomePlayer.Id);
-                if (Time.time - taskTime > 0.016666668f)
+                if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT)
                 {
                     taskTime = Time.time;
                     yield return null;
                 }
                 badgeAway.sprite = Resources.Load<Sprite>("Textures/Flags/" + match.AwayPlayer.Id);
-                if (Time.time - taskTime > 0.016666668f)
+                if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT)
                 {
                     taskTime = Time.time;
                     yield return null;
@@ -58,7 +58,7 @@ namespace Allemex.Minifootball.Menu.Tile
                 }
 
                 Default.SetActive(false);
-                if (Time.time - taskTime > 0.016666668f)
+                if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT)
                 {
                     taskTime = Time.time;
                     yield return null;
@@ -70,7 +70,7 @@ namespace Allemex.Minifootball.Menu.Tile
             {
                 labelTitle.text = AppData.Strings.Labels[gameMode.ToString()];
                 Default.transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load<Sprite>("Textures/UI/" + gameMode + "tile");
-                if (Time.time - taskTime > 0.016666668f)
+                if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT)
                 {
                     taskTime = Time.time;
                     yield return null;

@@ -64,8 +64,7 @@ public class ItemIndexer : MonoBehaviour {
 	}
     public virtual void SetBestSellerBadge()
     {
-        var path = "Textures/UI/BestSellerBadge";
-        bestSellerBadge.sprite = Resources.Load<Sprite>(path);
+        bestSellerBadge.sprite = Resources.Load<Sprite>("Textures/UI/BestSellerBadge");
         bestSellerBadge.gameObject.SetActive(true);
     }
 }

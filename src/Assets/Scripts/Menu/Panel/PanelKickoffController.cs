@@ -33,7 +33,7 @@ namespace Allemex.Minifootball.Menu.Panel
 
         private void ActionSwitchMode(bool next)
         {
-            this.mode = (GameMode)(this.mode == GameMode.VsAi ? GameMode.VsPlayer : GameMode.VsAi);
+            this.mode = (this.mode == GameMode.VsAi ? GameMode.VsPlayer : GameMode.VsAi);
             AppData.CurrentStandAloneGameMode = this.mode;
             this.labelMode.text = AppData.Strings.Labels[this.mode.ToString()];
         }

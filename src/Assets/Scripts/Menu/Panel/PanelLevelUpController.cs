@@ -192,8 +192,7 @@ using Allemex.Minifootball.Career;
 						yield return null;
 					}
 					
-					Result saveResult = saveCheck.Current;
-					if(saveResult.Failed){
+					if(saveCheck.Current.Failed){
 						LoadingController.HideLoading();
 						DialogController.Instance.ShowDialog("DialogContentConnectionProblem", "ConnectionProblem",
 								() => ProblemCancel(),

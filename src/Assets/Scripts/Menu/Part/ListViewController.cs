@@ -46,7 +46,7 @@ namespace Allemex.Minifootball.Menu.Part
 				float startTime = Time.time;
 				for(int i = 0; i < items.Length; i++){
 					if (items[i] == null) continue;
-					var ob = (GameObject)Instantiate(itemPrefab);
+					var ob = Instantiate(itemPrefab);
 					ob.transform.SetParent(content, false);
 					SetContent(ob,i, OnItemClick);
 					

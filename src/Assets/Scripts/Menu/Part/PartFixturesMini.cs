@@ -34,7 +34,7 @@ namespace Allemex.Minifootball.Menu.Part {
 			int contentWidth = matches.Length * 130 + 10;
 			content.GetComponent <RectTransform> ().SetSizeWithCurrentAnchors (RectTransform.Axis.Horizontal, contentWidth);
 			for (int i = 0; i < matches.Length; i++) {
-				GameObject ob = Instantiate (simpleRow) as GameObject;
+				GameObject ob = Instantiate (simpleRow);
 				ob.transform.SetParent (content.transform, false);
 				if (isHome && nextMatch != null && nextMatch.Equals (matches [i])) {
 					ob.GetComponent <PartFixturesMiniRow> ().Initialize (matches [i], showNextMatch, showMatchResult, isCareer, true);

@@ -40,7 +40,7 @@ namespace Allemex.Minifootball.Menu.Part {
 
 			for (int i = 0; i < players.Length; i++) {
 				
-				GameObject ob = Instantiate (simpleRow) as GameObject;
+				GameObject ob = Instantiate (simpleRow);
 				ob.transform.SetParent (content.transform, false);
 
 				if (i == 0) {

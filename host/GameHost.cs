@@ -49,28 +49,28 @@ namespace MiniFootball.Host
         /// <summary>Runs one command line; returns what was printed meanwhile (it also goes to standard output).</summary>
         public string Execute(string commandLine) => Capture(() => Run(Tokens(commandLine)));
 
-        void Run(List<string> t)
+        void Run(List<string> words)
         {
-            if (t.Count == 0 || !Running) return;
-            switch (t[0])
+            if (words.Count == 0 || !Running) return;
+            switch (words[0])
             {
-                case "wait" when t.Count == 2 && Seconds(t[1], out var wait):
+                case "wait" when words.Count == 2 && Seconds(words[1], out var wait):
                     Frames(wait);
                     break;
-                case "key" when t.Count == 3 && Enum.TryParse<KeyCode>(t[1], true, out var key) && Seconds(t[2], out var hold):
+                case "key" when words.Count == 3 && Enum.TryParse<KeyCode>(words[1], true, out var key) && Seconds(words[2], out var hold):
                     EngineHost.SetKey(key, true);
                     Frames(hold);
                     EngineHost.SetKey(key, false);
                     Frames(0); // the release is seen before the next command
                     break;
-                case "tap" when t.Count == 3 || t.Count == 4:
-                    Tap(t[1], t[2], t.Count == 4 ? t[3] : null);
+                case "tap" when words.Count == 3 || words.Count == 4:
+                    Tap(words[1], words[2], words.Count == 4 ? words[3] : null);
                     break;
                 case "show":
                     Show();
                     break;
-                case "server" when t.Count == 2 && (t[1] == "off" || t[1] == "on"):
-                    Parse.ParseClient.Unreachable = t[1] == "off";
+                case "server" when words.Count == 2 && (words[1] == "off" || words[1] == "on"):
+                    Parse.ParseClient.Unreachable = words[1] == "off";
                     break;
                 case "quit":
                     Running = false;
@@ -106,14 +106,14 @@ namespace MiniFootball.Host
 
         // The argument in the type the receiving method takes (int, float, bool, an enum or a string); as typed when it
         // isn't one of that type (the call then fails and is logged, as in Unity).
-        static object Argument(GameObject go, string method, string s)
+        static object Argument(GameObject go, string method, string text)
         {
-            var p = go.GetComponents<MonoBehaviour>().SelectMany(c => Hierarchy(c.GetType()))
+            var type = go.GetComponents<MonoBehaviour>().SelectMany(c => Hierarchy(c.GetType()))
                 .SelectMany(t => t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 .Where(m => m.Name == method && m.GetParameters().Length == 1).Select(m => m.GetParameters()[0].ParameterType).FirstOrDefault();
-            if (p == null || p == typeof(string) || p == typeof(object)) return s;
-            try { return p.IsEnum ? Enum.Parse(p, s, true) : Convert.ChangeType(s, p, CultureInfo.InvariantCulture); }
-            catch (Exception e) when (e is FormatException || e is ArgumentException || e is OverflowException || e is InvalidCastException) { return s; }
+            if (type == null || type == typeof(string) || type == typeof(object)) return text;
+            try { return type.IsEnum ? Enum.Parse(type, text, true) : Convert.ChangeType(text, type, CultureInfo.InvariantCulture); }
+            catch (Exception e) when (e is FormatException || e is ArgumentException || e is OverflowException || e is InvalidCastException) { return text; }
         }
 
         static IEnumerable<Type> Hierarchy(Type t) { for (; t != null; t = t.BaseType) yield return t; }
@@ -171,12 +171,12 @@ namespace MiniFootball.Host
 
         sealed class Tee : TextWriter
         {
-            readonly TextWriter a, b;
-            public Tee(TextWriter a, TextWriter b) { this.a = a; this.b = b; }
-            public override Encoding Encoding => a.Encoding;
-            public override void Write(char value) { a.Write(value); b.Write(value); }
-            public override void Write(string value) { a.Write(value); b.Write(value); }
-            public override void Flush() => a.Flush();
+            readonly TextWriter output, copy;
+            public Tee(TextWriter output, TextWriter copy) { this.output = output; this.copy = copy; }
+            public override Encoding Encoding => output.Encoding;
+            public override void Write(char value) { output.Write(value); copy.Write(value); }
+            public override void Write(string value) { output.Write(value); copy.Write(value); }
+            public override void Flush() => output.Flush();
         }
     }
 }

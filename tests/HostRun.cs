@@ -16,7 +16,7 @@ namespace MiniFootball.Tests
         // The server's clock at noon (UTC), clear of the career's daily lock.
         public const string Noon = "--clock 12:00";
 
-        // On a start the career's qualification panel may open over the menu; its Back closes it.
+        // On a start the run's news (PanelCareerDialog) may open over the menu; its Back closes it.
         public const string Settle = "tap Canvas/PanelCareerDialog/Back Press";
 
         // A start up to the menu, that panel closed.

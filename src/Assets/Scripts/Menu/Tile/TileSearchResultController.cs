@@ -45,24 +45,24 @@ namespace Allemex.Minifootball.Menu.Tile
             {
                 yield return null;
             }
-            Result<ParseObject> resGetCareerPlayersByName = taskGetPlayers.Current;
+            Result<ParseObject> resGetLeagueWithPlayers = taskGetPlayers.Current;
 
-            if (resGetCareerPlayersByName.Failed)
+            if (resGetLeagueWithPlayers.Failed)
             {
                 print("Fail");
-                Analytics.LogException(resGetCareerPlayersByName.Exception, "GetLeagueWithPlayers");
+                Analytics.LogException(resGetLeagueWithPlayers.Exception, "GetLeagueWithPlayers");
                 players = new List<Allemex.Minifootball.Career.CareerPlayer>();
             }
             else
             {
-                IEnumerable<System.Object> playerList = resGetCareerPlayersByName.Response.Get<IEnumerable<System.Object>>(TableLeague.Players.ToString());
-                List<ParseObject> playerList2 = new List<ParseObject>();
+                IEnumerable<System.Object> playerList = resGetLeagueWithPlayers.Response.Get<IEnumerable<System.Object>>(TableLeague.Players.ToString());
+                List<ParseObject> playerObjects = new List<ParseObject>();
                 foreach (System.Object item in playerList)
                 {
-                    playerList2.Add((ParseObject)item);
+                    playerObjects.Add((ParseObject)item);
                 }
                 players =
-                     Utils.GetPlayersFromParseObject(playerList2);
+                     Utils.GetPlayersFromParseObject(playerObjects);
                 
             }
 
@@ -90,7 +90,7 @@ namespace Allemex.Minifootball.Menu.Tile
                 ob.GetComponent<Image>().color = Color.black;
                 ob.GetComponent<PartFindPlayerMiniRow>().Initialize(players[i], i, onClick);
                 ob.SetActive(true);
-                if (Time.time - taskTime > 0.016666668f)
+                if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT)
                 {
                     taskTime = Time.time;
                     yield return null;
@@ -148,7 +148,7 @@ namespace Allemex.Minifootball.Menu.Tile
                 ob.GetComponent<Image>().color = Color.black;
                 ob.GetComponent<PartFindPlayerMiniRow>().Initialize(players[i], i, onClick);
                 ob.SetActive(true);
-                if (Time.time - taskTime > 0.016666668f)
+                if (Time.time - taskTime > AppData.ROUTINE_TASK_TIME_LIMIT)
                 {
                     taskTime = Time.time;
                     yield return null;

@@ -97,7 +97,7 @@ namespace Allemex.Minifootball.Menu.Tile
             }
             points.text = string.Empty + AppData.Career.Player.SkillPoints + " " + AppData.Strings.Labels["Points"];
             AppData.Career.CareerDataChanged();
-            AppData.Achievements.Unlock((int)AchievementItem.UpgradeStats);
+            AppData.Achievements.Unlock(AchievementType.UpgradeStats);
         }
 
         private void DecreaseStats(int statNumb)
